@@ -1,0 +1,18 @@
+// Stand-in for NGUI's UIEventListener: a tap on its object calls onClick with the object.
+using UnityEngine;
+
+public class UIEventListener : MonoBehaviour {
+
+	public delegate void VoidDelegate(GameObject go);
+
+	public VoidDelegate onClick;
+
+	public static UIEventListener Get(GameObject go) {
+		UIEventListener listener = go.GetComponent<UIEventListener>();
+		return listener != null ? listener : go.AddComponent<UIEventListener>();
+	}
+
+	void OnClick() {
+		onClick?.Invoke(gameObject);
+	}
+}
