@@ -59,6 +59,7 @@ namespace Example {
 			}
 			Engine.Tap(target);
 			Engine.Step();
+			Engine.Step();
 		}
 
 		/// <summary>Calls a public handler on the live component, as the button wired to it would.</summary>

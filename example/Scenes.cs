@@ -11,7 +11,13 @@ namespace Example {
 
 		public static void Register() {
 			Engine.RegisterScene(Boot, BuildBoot);
-			Engine.RegisterScene("map", BuildMap);
+			Engine.RegisterScene("menu", BuildMenu);
+			Engine.RegisterScene("loader", () => {});
+			Engine.RegisterScene("comicbook", BuildComicBook);
+			Engine.RegisterPrefab("Loader", BuildLoader);
+			MapScene.Register();
+			LevelScene.Register();
+			RealMoneyStoreScene.Register();
 		}
 
 		/// <summary>A new object under a parent (or a root), active unless told otherwise.</summary>
@@ -49,14 +55,64 @@ namespace Example {
 					"Use your powers when the enemies crowd together.",
 				};
 			});
+			GameObject game = Obj("Game");
+			Add<GameInit>(game);
+			Add<BackButtonMenager>(game);
+			Add<SendGAEvents>(game);
 			GameObject console = Obj("ConsoleLine");
 			Add<ConsoleLine>(console, c => c.label = Add<UILabel>(Obj("Label", console)));
 		}
 
-		static void BuildMap() {
-			GameObject root = Obj("UI Root (2D)");
-			GameObject mapPanel = Obj("MapPanel", Obj("Camera", root));
-			Add<CoverClouds>(Obj("StaticCoverClouds", mapPanel));
+		/// <summary>The title menu: the tap-to-play text, loading percent and tips, and the sign-in buttons.</summary>
+		static void BuildMenu() {
+			GameObject menu = Obj("MainMenu");
+			Add<Camera>(menu);
+			Add<MainMenu>(menu, m => {
+				m.tapToPlay = Text("TapToPlay", menu);
+				m.tapToPlayShadow = Text("Shadow", m.tapToPlay.gameObject);
+				m.loadingProgress = Text("Progress", menu);
+				m.loadingProgressShadow = Text("Shadow", m.loadingProgress.gameObject);
+				m.loadingTip = Text("Tip", menu);
+				m.loadingTipShadow = Text("Shadow", m.loadingTip.gameObject);
+				m.tips = new[] {
+					"Tap the hero's floor to upgrade it.",
+					"The dragon's breath burns every enemy on a floor.",
+					"Conquer islands to unlock new floors and powers.",
+				};
+				m.fbButton = Obj("FacebookButton", menu);
+				Add<BoxCollider>(m.fbButton);
+				m.gpButton = Obj("GooglePlayButton", menu);
+				Add<BoxCollider>(m.gpButton);
+			});
+			Add<BoxCollider>(Obj("Background", menu));
+		}
+
+		/// <summary>The loading screen that closes over one scene and opens on the next.</summary>
+		static GameObject BuildLoader() {
+			GameObject loader = Obj("Loader");
+			Add<LevelLoader>(loader, l => {
+				l.myCamera = Add<Camera>(loader);
+				l.visuals = Obj("Visuals", loader, false);
+				l.loadingAnimation = Add<Animation>(Obj("Gate", l.visuals));
+				l.cog = Add<Animation>(Obj("Cog", l.visuals));
+				l.loadingText = Text("Progress", l.visuals);
+				l.loadingTextShadow = Text("Shadow", l.loadingText.gameObject);
+				l.loadingTips = Text("Tip", l.visuals);
+				l.loadingTipsShadow = Text("Shadow", l.loadingTips.gameObject);
+			});
+			return loader;
+		}
+
+		/// <summary>The intro comic: its pages, the first one showing.</summary>
+		static void BuildComicBook() {
+			GameObject comic = Obj("ComicBook");
+			Add<ComicBook>(comic, c => {
+				for (int i = 1; i <= 3; i++) {
+					GameObject page = Obj("Page" + i, comic, i == 1);
+					Add<UISprite>(page, s => s.spriteName = "comic_page_" + i);
+					c.pages.Add(page);
+				}
+			});
 		}
 	}
 }

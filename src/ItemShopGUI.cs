@@ -649,6 +649,7 @@ public class ItemShopGUI : MonoBehaviour {
 
 		// Added on each opening and removed in finalizeShopClosing, so each open/close pair leaves
 		// the back-button handler list unchanged.
+		EventManager.manager.onBackButtonClick -= HQ.center.uiManager.onBackButtonClickHandlerThatAlwaysClosesShop;
 		EventManager.manager.onBackButtonClick += HQ.center.uiManager.onBackButtonClickHandlerThatAlwaysClosesShop;
 
 		opening = true;
@@ -2079,7 +2080,7 @@ public class ItemShopGUI : MonoBehaviour {
 				rushLabelObj.SetActive(itemState.upgrading);
 				rushPriceLabelObj.SetActive(itemState.upgrading);
 				priceLabel.gameObject.SetActive(!itemState.upgrading);
-				goldIcon.gameObject.SetActive(!itemState.upgrading);
+				goldIcon.gameObject.SetActive(!itemState.upgrading && nextLevel.costGold > 0);
 				if(itemState.upgrading)
 				{
 					bool hasEnoughGoldToRush = HQ.center.currency.gold >= itemState.currentRushPrice;

@@ -1495,6 +1495,7 @@ public class TutorialControl : MonoBehaviour {
             ChangeableFloor.tutorialBlockChangeIconL6t2 = true;
 
             L3t1RemodelFinished = true;
+            Game.manager.thePlayer.Receive(Message.BLOCK_INPUT, null, new object[] { false });
             lvl3Tut1EventValueForGA = 1f;
             SendTutorialEvent(lvl3Tut1EventNameForGA, lvl3Tut1EventValueForGA);
             lateUpdater += this.StartNextStep;

@@ -95,6 +95,7 @@ public class UIManager : MonoBehaviour
 		this.mapScript = this.map.GetComponent<Map>();
 
 		this.uiScrollMap = this.mapPanel.GetComponent<UIScrollMap>();
+		this.uiScrollViewMap = this.mapPanel.GetComponent<UIScrollView>();
 	
 		this.showMap(true);
 		this.mapUI = uiCamera.GetComponent<MapUI>();
@@ -207,6 +208,9 @@ public class UIManager : MonoBehaviour
 
 	public void announce(string announcement, string targetName, Alert.Kind alertKind)
 	{
+		UIAnnouncement announcementPanel = this.GetComponentsInChildren<UIAnnouncement>(true)[0];
+		announcementPanel.enqueueAnnouncement(announcement, targetName, alertKind);
+		announcementPanel.showAnnouncementsFromThisTurn();
 	}
 
 	public void onShopCloseClickHandlerThatAlwaysClosesShop()

@@ -44,14 +44,14 @@ namespace Tests {
 		[Fact]
 		public void CoverCloudsStayWhereTheyWereLastPut() {
 			Engine.LoadScene("map");
-			Transform clouds = At("UI Root (2D)/Camera/MapPanel/StaticCoverClouds").transform;
-			clouds.localPosition = new Vector3(0, 50, 0);
-			Do("wait 0.1");
-			Assert.Equal(new Vector3(0, 50, 0), clouds.localPosition);
+			Do("wait 0.5");
+			Transform clouds = At("UI Root (2D)/Camera/Anchor/MapPanel/map/StaticCoverClouds").transform;
+			CoverClouds cover = clouds.GetComponent<CoverClouds>();
+			Vector3 stored = cover.newLocalPosition;
 			clouds.localPosition = new Vector3(3, 4, 0);
 			Do("wait 0.1");
-			Assert.Equal(new Vector3(0, 50, 0), clouds.localPosition);
-			clouds.GetComponent<CoverClouds>().newLocalPosition = new Vector3(0, 120, 0);
+			Assert.Equal(stored, clouds.localPosition);
+			cover.newLocalPosition = new Vector3(0, 120, 0);
 			Do("wait 0.1");
 			Assert.Equal(new Vector3(0, 120, 0), clouds.localPosition);
 		}

@@ -1,6 +1,7 @@
 // Stand-in for NGUI's EventDelegate: a handler that a button or tween calls.
 using System.Collections.Generic;
 
+[System.Serializable]
 public class EventDelegate {
 
 	public delegate void Callback();

@@ -17,10 +17,6 @@ public abstract class UITweener : MonoBehaviour {
 		get { return duration > 0 ? amount / duration : 1000f * amount; }
 	}
 
-	public float tweenFactor {
-		get { return factor; }
-	}
-
 	void Update() {
 		float delta = ignoreTimeScale ? RealTime.deltaTime : Time.deltaTime;
 		factor = Mathf.Clamp01(factor + amountPerDelta * delta);
@@ -40,12 +36,23 @@ public abstract class UITweener : MonoBehaviour {
 		Update();
 	}
 
+	/// <summary>Plays forward (NGUI's older form).</summary>
+	public void Play() {
+		Play(true);
+	}
+
 	public void PlayForward() {
 		Play(true);
 	}
 
 	public void PlayReverse() {
 		Play(false);
+	}
+
+	/// <summary>Turns the direction round (forward from the start) and plays on.</summary>
+	public void Toggle() {
+		amount = factor > 0f ? -amount : 1f;
+		enabled = true;
 	}
 
 	public void ResetToBeginning() {

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's legacy Animation and TextMesh: each clip plays for 0.5 s of game
-// time, queued clips follow it; a TextMesh keeps its text. Nothing is drawn.
+// Stand-in for the Unity engine's legacy Animation, TextMesh and renderers: each clip plays for 0.5 s
+// of game time, queued clips follow it; a TextMesh keeps its text. Nothing is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -50,4 +50,11 @@ namespace UnityEngine {
 
 		public string text = string.Empty;
 	}
+
+	public class Renderer : Component {
+
+		public bool enabled = true;
+	}
+
+	public class MeshRenderer : Renderer {}
 }

@@ -30,6 +30,11 @@ namespace UnityEngine {
 			get { return GetComponent<Collider>(); }
 		}
 
+		/// <summary>Unity 4's shortcut to the object's Animation.</summary>
+		public Animation animation {
+			get { return GetComponent<Animation>(); }
+		}
+
 		public T GetComponent<T>() {
 			return gameObjectRef.GetComponent<T>();
 		}

@@ -51,12 +51,16 @@ namespace UnityEngine {
 		/// <summary>Destroys every object and starts time again: a fresh engine for a test.</summary>
 		public static void Reset() {
 			foreach (GameObject go in objects.ToArray()) {
+				foreach (Component c in go.components) {
+					c.destroyed = true;
+				}
 				go.destroyed = true;
 			}
 			objects.Clear();
 			destroyQueue.Clear();
 			coroutines.Clear();
 			touching.Clear();
+			errors.Clear();
 			pendingLoad = null;
 			tapped = null;
 			Time.Reset();
@@ -90,8 +94,14 @@ namespace UnityEngine {
 			if (building == 0) {
 				Component[] fresh = built.ToArray();
 				built.Clear();
-				foreach (Component c in fresh) {
-					FillPlaceholders(c, 0);
+				// Still building while the placeholders are made: their components wake with the rest.
+				building++;
+				try {
+					foreach (Component c in fresh) {
+						FillPlaceholders(c, 0);
+					}
+				} finally {
+					building--;
 				}
 				foreach (Component c in fresh) {
 					if (c.gameObject.transform.parent == null) {
@@ -189,13 +199,27 @@ namespace UnityEngine {
 			Send(mb, "Awake");
 		}
 
+		/// <summary>What scripts threw, as Unity logs it and goes on with the frame.</summary>
+		public static readonly List<Exception> errors = new List<Exception>();
+
+		static void Fail(Exception e) {
+			errors.Add(e);
+			Console.WriteLine("Exception: " + e);
+		}
+
 		/// <summary>Calls a message by name, private ones too; true when the behaviour has it.</summary>
 		public static bool Send(Component c, string message, params object[] args) {
 			MethodInfo m = Message(c.GetType(), message, args.Length);
 			if (m == null) {
 				return false;
 			}
-			object result = m.Invoke(c, args);
+			object result;
+			try {
+				result = m.Invoke(c, args);
+			} catch (TargetInvocationException e) {
+				Fail(e.InnerException);
+				return true;
+			}
 			if (result is IEnumerator routine && c is MonoBehaviour mb) {
 				StartCoroutine(mb, routine, null);
 			}
@@ -236,7 +260,14 @@ namespace UnityEngine {
 
 		/// <summary>Runs a coroutine to its next yield and notes what it waits for.</summary>
 		static void Advance(CoroutineState state) {
-			if (!state.routine.MoveNext()) {
+			bool more;
+			try {
+				more = state.routine.MoveNext();
+			} catch (Exception e) {
+				Fail(e);
+				more = false;
+			}
+			if (!more) {
 				state.done = true;
 				coroutines.Remove(state);
 				return;
@@ -302,7 +333,7 @@ namespace UnityEngine {
 		}
 
 		/// <summary>One frame (of 1/30 s unless told): time, load, input, triggers, Start, Update,
-		/// coroutines, LateUpdate, end of frame.</summary>
+		/// coroutines, Start again, LateUpdate, end of frame.</summary>
 		public static void Step(float frame = FrameTime) {
 			Time.Advance(frame);
 			pendingLoad?.Step();
@@ -311,19 +342,16 @@ namespace UnityEngine {
 			}
 			StepTriggers();
 			List<MonoBehaviour> live = LiveBehaviours();
-			foreach (MonoBehaviour mb in live) {
-				if (!mb.started && IsLive(mb)) {
-					mb.started = true;
-					Send(mb, "Start");
-				}
-			}
+			StartPending(live);
 			foreach (MonoBehaviour mb in live) {
 				if (mb.started && IsLive(mb)) {
 					Send(mb, "Update");
 				}
 			}
 			StepCoroutines(false);
-			foreach (MonoBehaviour mb in LiveBehaviours()) {
+			live = LiveBehaviours();
+			StartPending(live);
+			foreach (MonoBehaviour mb in live) {
 				if (mb.started && IsLive(mb)) {
 					Send(mb, "LateUpdate");
 				}
@@ -333,6 +361,17 @@ namespace UnityEngine {
 				DestroyNow(o);
 			}
 			destroyQueue.Clear();
+		}
+
+		/// <summary>Start for each live behaviour not yet started, before an update phase, as Unity does
+		/// for one that became active during the frame.</summary>
+		static void StartPending(List<MonoBehaviour> live) {
+			foreach (MonoBehaviour mb in live) {
+				if (!mb.started && IsLive(mb)) {
+					mb.started = true;
+					Send(mb, "Start");
+				}
+			}
 		}
 
 		static List<MonoBehaviour> LiveBehaviours() {
@@ -438,30 +477,75 @@ namespace UnityEngine {
 			return copy;
 		}
 
+		/// <summary>Copies what Unity's serializer keeps: for the game's (and NGUI's) components, its
+		/// public and [SerializeField] fields of serializable types; for the engine's own, every field.</summary>
 		static void CopyFields(Component from, Component to, Dictionary<Object, Object> map) {
 			for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType) {
 				if (t == typeof(MonoBehaviour)) {
 					continue;
 				}
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || (!f.IsPublic && !f.IsDefined(typeof(SerializeField)) && t.Namespace == null)) {
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) {
 						continue;
 					}
-					object value = f.GetValue(from);
-					if (value is Object o && map.TryGetValue(o, out Object mapped)) {
-						value = mapped;
-					} else if (value is Array array && !f.FieldType.GetElementType().IsValueType) {
-						Array copied = (Array)array.Clone();
-						for (int i = 0; i < copied.Length; i++) {
-							if (copied.GetValue(i) is Object e && map.TryGetValue(e, out Object m)) {
-								copied.SetValue(m, i);
-							}
-						}
-						value = copied;
+					if (t.Namespace == null && ((!f.IsPublic && !f.IsDefined(typeof(SerializeField))) || !Serializable(f.FieldType))) {
+						continue;
 					}
-					f.SetValue(to, value);
+					f.SetValue(to, CopyValue(f.GetValue(from), map));
 				}
 			}
+		}
+
+		/// <summary>Values, objects, arrays and lists of them, and [Serializable] classes; not
+		/// dictionaries, delegates or other collections.</summary>
+		static bool Serializable(Type t) {
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) {
+				return true;
+			}
+			if (t.IsArray) {
+				return Serializable(t.GetElementType());
+			}
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) {
+				return Serializable(t.GetGenericArguments()[0]);
+			}
+			if (t.Namespace == "UnityEngine") {
+				return t.IsValueType;
+			}
+			return t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(t);
+		}
+
+		/// <summary>A copy as Unity's serializer makes one: references into the copied tree point at
+		/// the copies; arrays, lists and [Serializable] class values are copied, not shared.</summary>
+		static object CopyValue(object value, Dictionary<Object, Object> map) {
+			switch (value) {
+				case null:
+					return null;
+				case Object o:
+					return map.TryGetValue(o, out Object mapped) ? mapped : o;
+				case Array array:
+					Array copiedArray = (Array)array.Clone();
+					for (int i = 0; i < copiedArray.Length; i++) {
+						copiedArray.SetValue(CopyValue(copiedArray.GetValue(i), map), i);
+					}
+					return copiedArray;
+				case IList list when value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>):
+					IList copiedList = (IList)Activator.CreateInstance(value.GetType());
+					foreach (object item in list) {
+						copiedList.Add(CopyValue(item, map));
+					}
+					return copiedList;
+			}
+			Type t = value.GetType();
+			if (!t.IsClass || t == typeof(string) || !Serializable(t) || t.Namespace == "UnityEngine") {
+				return value;
+			}
+			object copied = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
+				if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute))) {
+					f.SetValue(copied, CopyValue(f.GetValue(value), map));
+				}
+			}
+			return copied;
 		}
 	}
 

@@ -54,6 +54,9 @@ namespace UnityEngine {
 
 	public class Camera : Behaviour {
 
+		/// <summary>The layers the camera sees; layers are not kept, so it is every one.</summary>
+		public int cullingMask = -1;
+
 		/// <summary>The first enabled camera tagged MainCamera.</summary>
 		public static Camera main {
 			get {
@@ -106,6 +109,11 @@ namespace UnityEngine {
 			hit.collider = ray.target.GetComponents<Collider>().FirstOrDefault(c => c.enabled);
 			return hit.collider != null;
 		}
+
+		/// <summary>As above: the tap is always near, and layers are not kept, so neither limits the hit.</summary>
+		public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask) {
+			return Raycast(ray, out hit);
+		}
 	}
 
 	public struct Bounds {
@@ -128,6 +136,11 @@ namespace UnityEngine {
 
 		public Vector3 max {
 			get { return center + extents; }
+		}
+
+		public void SetMinMax(Vector3 min, Vector3 max) {
+			size = max - min;
+			center = min + size * 0.5f;
 		}
 
 		public bool Intersects(Bounds other) {

@@ -139,4 +139,15 @@ namespace UnityEngine {
 			Console.WriteLine("Warning: " + message);
 		}
 	}
+
+	public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
+
+	public static class Handheld {
+
+		/// <summary>No movie is shown: a line says which would play.</summary>
+		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) {
+			Console.WriteLine("[Handheld] play movie " + path);
+			return true;
+		}
+	}
 }

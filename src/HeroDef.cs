@@ -1,0 +1,64 @@
+using System;
+using System.Xml;
+using LitJson;
+
+/// <summary>
+/// A playable hero from MapSheet.xml, keyed by prefabName (which is also the hero id kept in
+/// PlayerState.selectedHero and HeroItemDefinition.heroID). Written as &lt;Hero prefabName="..."
+/// name="..." desc="..." iconName="..." defaultPowerKind="..."/&gt;.
+/// </summary>
+public class HeroDef
+{
+	[JsonIgnore]
+	public const string TagName = "Hero";
+
+	/// <summary>Key of MapSheet.heroDefs and the hero's id; the hero prefab's name.</summary>
+	public string prefabName = string.Empty;
+	/// <summary>Display name (the shop's hero name label).</summary>
+	public string name = string.Empty;
+	/// <summary>Display description (the shop's hero description label).</summary>
+	public string desc = string.Empty;
+	/// <summary>Icon suffix; the shop's hero tab shows sprite "nav_hero_" + iconName.</summary>
+	public string iconName = string.Empty;
+	/// <summary>The hero's own power: shown on the heroes tab, left out of the powers tab, and its name is the power sheet key.</summary>
+	public PowerSheet.Kind defaultPowerKind;
+
+	/// <summary>Reads a Hero element; prefabName is required, the other attributes are optional.</summary>
+	public static HeroDef CreateFrom(XmlNode node)
+	{
+		HeroDef def = new HeroDef();
+		XmlAttribute prefabName = node.Attributes["prefabName"];
+		if (prefabName == null)
+		{
+			throw new XmlException("MapSheet: <" + node.Name + "> has no prefabName attribute");
+		}
+		def.prefabName = prefabName.Value;
+		def.name = ReadString(node, "name", def.name);
+		def.desc = ReadString(node, "desc", def.desc);
+		def.iconName = ReadString(node, "iconName", def.iconName);
+		XmlAttribute defaultPowerKind = node.Attributes["defaultPowerKind"];
+		if (defaultPowerKind != null)
+		{
+			def.defaultPowerKind = (PowerSheet.Kind)Enum.Parse(typeof(PowerSheet.Kind), defaultPowerKind.Value);
+		}
+		return def;
+	}
+
+	/// <summary>Writes the element that CreateFrom reads.</summary>
+	public void Save(XmlTextWriter writer)
+	{
+		writer.WriteStartElement(TagName);
+		writer.WriteAttributeString("prefabName", prefabName);
+		writer.WriteAttributeString("name", name);
+		writer.WriteAttributeString("desc", desc);
+		writer.WriteAttributeString("iconName", iconName);
+		writer.WriteAttributeString("defaultPowerKind", defaultPowerKind.ToString());
+		writer.WriteEndElement();
+	}
+
+	private static string ReadString(XmlNode node, string attributeName, string fallback)
+	{
+		XmlAttribute attribute = node.Attributes[attributeName];
+		return attribute != null ? attribute.Value : fallback;
+	}
+}

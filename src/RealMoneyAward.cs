@@ -1,0 +1,30 @@
+using System.Globalization;
+using System.Xml;
+
+/// <summary>
+/// What a real-money pack gives: an amount of gold (kind 0) or gems (kind 1), the values of
+/// ShopItemState.RewardKind. Written as &lt;Award kind="0" amount="..."/&gt; inside a RealMoneyItem.
+/// </summary>
+public class RealMoneyAward {
+	public const string TagName = "Award";
+
+	/// <summary>0 = gold, 1 = gems.</summary>
+	public int kind;
+	/// <summary>How much of it the pack gives.</summary>
+	public int amount;
+
+	/// <summary>Reads an Award element; kind and amount are required.</summary>
+	public static RealMoneyAward CreateFrom(XmlNode node) {
+		RealMoneyAward award = new RealMoneyAward();
+		award.kind = int.Parse(RealMoneyItemDefinition.RequiredAttribute(node, "kind"), NumberStyles.Integer, CultureInfo.InvariantCulture);
+		award.amount = int.Parse(RealMoneyItemDefinition.RequiredAttribute(node, "amount"), NumberStyles.Integer, CultureInfo.InvariantCulture);
+		return award;
+	}
+
+	public RealMoneyAward Clone() {
+		RealMoneyAward award = new RealMoneyAward();
+		award.kind = kind;
+		award.amount = amount;
+		return award;
+	}
+}

@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Xml;
+
+/// <summary>
+/// A tower layout from MapSheet.xml: a named, ordered list of placed floors, bottom floor first.
+/// Written as &lt;Tower name="..."&gt;&lt;Floor kind="..." level="..."/&gt;...&lt;/Tower&gt;.
+/// </summary>
+public class TowerDefinition
+{
+	private const string TagName = "Tower";
+	private const string FloorTagName = "Floor";
+
+	/// <summary>Key of MapSheet.mapDefinitions.</summary>
+	public string name = string.Empty;
+	/// <summary>The placed floors, indexed by floor number (the hero's floor index in InGameUI).</summary>
+	public List<FloorDefinition> floors = new List<FloorDefinition>();
+
+	/// <summary>
+	/// Reads a Tower element. The name attribute is required; each Floor child needs a kind
+	/// (a Floor.Kind name) and may give a level (1 when absent).
+	/// </summary>
+	public static TowerDefinition CreateFrom(XmlNode node)
+	{
+		TowerDefinition def = new TowerDefinition();
+		def.name = RequiredAttribute(node, "name");
+		foreach (XmlNode child in node.ChildNodes)
+		{
+			if (child.Name != FloorTagName)
+			{
+				continue;
+			}
+			FloorDefinition floor = new FloorDefinition();
+			floor.kind = (Floor.Kind)Enum.Parse(typeof(Floor.Kind), RequiredAttribute(child, "kind"));
+			XmlAttribute level = child.Attributes["level"];
+			floor.level = level != null ? int.Parse(level.Value, NumberStyles.Integer, CultureInfo.InvariantCulture) : 1;
+			def.floors.Add(floor);
+		}
+		return def;
+	}
+
+	/// <summary>Writes the element that CreateFrom reads.</summary>
+	public void Save(XmlTextWriter writer)
+	{
+		writer.WriteStartElement(TagName);
+		writer.WriteAttributeString("name", name);
+		foreach (FloorDefinition floor in floors)
+		{
+			writer.WriteStartElement(FloorTagName);
+			writer.WriteAttributeString("kind", floor.kind.ToString());
+			writer.WriteAttributeString("level", floor.level.ToString(CultureInfo.InvariantCulture));
+			writer.WriteEndElement();
+		}
+		writer.WriteEndElement();
+	}
+
+	private static string RequiredAttribute(XmlNode node, string attributeName)
+	{
+		XmlAttribute attribute = node.Attributes[attributeName];
+		if (attribute == null)
+		{
+			throw new XmlException("MapSheet: <" + node.Name + "> has no " + attributeName + " attribute");
+		}
+		return attribute.Value;
+	}
+}

@@ -1,0 +1,12 @@
+// Stand-in for NGUI's TweenScale: the local scale goes from `from` to `to` with the tween.
+using UnityEngine;
+
+public class TweenScale : UITweener {
+
+	public Vector3 from = Vector3.one;
+	public Vector3 to = Vector3.one;
+
+	protected override void OnUpdate(float factor) {
+		transform.localScale = from * (1f - factor) + to * factor;
+	}
+}

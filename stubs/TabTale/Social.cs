@@ -1,0 +1,76 @@
+// Stand-in for the TabTale SDK's social services: Facebook log-in (ISocialNetworkService) and
+// Google Play / Game Center (ISocialService). Both sign in at once and dispatch their signal.
+using System;
+
+namespace TabTale {
+
+	/// <summary>Facebook.</summary>
+	public interface ISocialNetworkService {
+
+		bool IsLoggedIn { get; }
+
+		void Login();
+	}
+
+	/// <summary>Google Play / Game Center: sign-in, leaderboards and achievements.</summary>
+	public interface ISocialService {
+
+		bool IsAuthenticated { get; }
+
+		void Authenticate();
+
+		void ShowLeaderboard();
+
+		void ShowAchievements();
+	}
+
+	/// <summary>Dispatched after ISocialService.Authenticate with (result, text).</summary>
+	public class SocialServiceAuthenticateSignal : Signal<bool, string> {
+	}
+
+	/// <summary>Dispatched after ISocialNetworkService.Login, once the player is logged in.</summary>
+	public class SocialSyncCompletedSignal : Signal {
+	}
+
+	class SocialNetworkService : ISocialNetworkService {
+
+		readonly SocialSyncCompletedSignal syncCompleted;
+
+		internal SocialNetworkService(SocialSyncCompletedSignal syncCompleted) {
+			this.syncCompleted = syncCompleted;
+		}
+
+		public bool IsLoggedIn { get; private set; }
+
+		public void Login() {
+			IsLoggedIn = true;
+			Console.WriteLine("[TabTale] Facebook: logged in");
+			syncCompleted.Dispatch();
+		}
+	}
+
+	class SocialService : ISocialService {
+
+		readonly SocialServiceAuthenticateSignal authenticated;
+
+		internal SocialService(SocialServiceAuthenticateSignal authenticated) {
+			this.authenticated = authenticated;
+		}
+
+		public bool IsAuthenticated { get; private set; }
+
+		public void Authenticate() {
+			IsAuthenticated = true;
+			Console.WriteLine("[TabTale] social service: authenticated");
+			authenticated.Dispatch(true, "authenticated");
+		}
+
+		public void ShowLeaderboard() {
+			Console.WriteLine("[TabTale] social service: leaderboard shown");
+		}
+
+		public void ShowAchievements() {
+			Console.WriteLine("[TabTale] social service: achievements shown");
+		}
+	}
+}

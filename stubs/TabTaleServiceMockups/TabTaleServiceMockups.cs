@@ -1,0 +1,7 @@
+// Stand-in for the TabTaleServiceMockups namespace: src imports it and uses nothing from it.
+namespace TabTaleServiceMockups {
+
+	/// <summary>Only gives the namespace a type, so that a using of it compiles from another assembly.</summary>
+	static class NamespaceMarker {
+	}
+}
