@@ -31,11 +31,11 @@ namespace Example {
 
 			GameObject background = Scenes.Obj("BackgroundPanel", panel);
 			gui.backgroundPanel = background;
-			Sprite("ItemShopBgYellow", background, "shop_bg_yellow", 640, 900);
+			Scenes.Sprite("ItemShopBgYellow", background, "shop_bg_yellow", 640, 900);
 			GameObject threeInOne = Scenes.Obj("ThreeInOnePage", background);
 			gui.threeInOnePage = threeInOne;
-			gui.parchmentShort = Sprite("ParchmentShort", threeInOne, "shop_parchment_short", 600, 560).gameObject;
-			gui.parchmentFull = Sprite("ParchmentFull", threeInOne, "shop_parchment_full", 600, 760).gameObject;
+			gui.parchmentShort = Scenes.Sprite("ParchmentShort", threeInOne, "shop_parchment_short", 600, 560).gameObject;
+			gui.parchmentFull = Scenes.Sprite("ParchmentFull", threeInOne, "shop_parchment_full", 600, 760).gameObject;
 			BuildHeroPanel(gui, threeInOne);
 			BuildGuideBook(gui, background);
 
@@ -68,20 +68,20 @@ namespace Example {
 			gui.statsButton = Tab("StatsButton", tabsPanel, 0, "nav_hero_knight", "Heroes");
 			gui.rmStoreButton = Tab("RmStoreButton", tabsPanel, 120, "nav_shop", "Shop");
 			gui.guideBookButton = Tab("GuideBookButton", tabsPanel, 240, "nav_guide", "Guide");
-			Sprite("CloseIconSprite", gui.guideBookButton, "nav_close", active: false);
-			gui.tabLabelBg = Sprite("TabLabelBg", panel, "shop_title_bg", 300, 60, new Vector3(0, 360, 0));
+			Scenes.Sprite("CloseIconSprite", gui.guideBookButton, "nav_close", active: false);
+			gui.tabLabelBg = Scenes.Sprite("TabLabelBg", panel, "shop_title_bg", 300, 60, new Vector3(0, 360, 0));
 			gui.tabLabel = Label("TabLabel", gui.tabLabelBg.gameObject);
 		}
 
 		static GameObject Tab(string name, GameObject parent, float x, string icon, string label) {
-			GameObject tab = Sprite(name, parent, "nav_btn", 110, 90, new Vector3(x, 0, 0)).gameObject;
+			GameObject tab = Scenes.Sprite(name, parent, "nav_btn", 110, 90, new Vector3(x, 0, 0)).gameObject;
 			Scenes.Add<BoxCollider>(tab, b => b.size = new Vector3(110, 90, 1));
-			Sprite("IconSprite", tab, icon, 60, 60);
+			Scenes.Sprite("IconSprite", tab, icon, 60, 60);
 			Label("Label", tab, label);
-			Sprite("Lock", tab, "nav_lock", 30, 30, active: false);
-			Sprite("AlertSprite", tab, "alert_dot", 20, 20, active: false);
-			GameObject closeBg = Sprite("CloseBg", tab, "nav_tab_back", 110, 40).gameObject;
-			Sprite("BackArrow", closeBg, "nav_tab_arrow", 20, 20, active: false);
+			Scenes.Sprite("Lock", tab, "nav_lock", 30, 30, active: false);
+			Scenes.Sprite("AlertSprite", tab, "alert_dot", 20, 20, active: false);
+			GameObject closeBg = Scenes.Sprite("CloseBg", tab, "nav_tab_back", 110, 40).gameObject;
+			Scenes.Sprite("BackArrow", closeBg, "nav_tab_arrow", 20, 20, active: false);
 			return tab;
 		}
 
@@ -90,21 +90,26 @@ namespace Example {
 			GameObject heroPanel = Scenes.Obj("HeroPanel", parent);
 			heroPanel.transform.localPosition = new Vector3(0, 260, 0);
 			gui.heroPanel = heroPanel;
-			gui.heroSelector = Sprite("HeroSelector", heroPanel, "hero_selector").gameObject;
+			gui.heroSelector = Scenes.Sprite("HeroSelector", heroPanel, "hero_selector").gameObject;
 			gui.heroNameLabel = Label("HeroNameLabel", heroPanel);
 			gui.heroDescLabel = Label("HeroDescLabel", heroPanel);
 
-			GameObject list = Scenes.Obj("ScrollViewHeroes", heroPanel);
-			GameObject item = Sprite("HeroItem1", list, "hero_item_bg", 110, 110, new Vector3(-240, -40, 0)).gameObject;
+			// The shop's hidden link to its hero list, as the scene keeps it.
+			gui.heroList = HeroList(heroPanel, new Vector3(-240, -40, 0));
+		}
+
+		/// <summary>A hero list ("ScrollViewHeroes") with its item template at the given place.</summary>
+		public static HeroList HeroList(GameObject parent, Vector3 firstItem) {
+			GameObject list = Scenes.Obj("ScrollViewHeroes", parent);
+			GameObject item = Scenes.Sprite("HeroItem1", list, "hero_item_bg", 110, 110, firstItem).gameObject;
 			Scenes.Add<BoxCollider>(item, b => b.size = new Vector3(110, 110, 1));
 			Scenes.Add<SelectableItemGUI>(item);
-			Sprite("IconSprite", item, "", 90, 90);
+			Scenes.Sprite("IconSprite", item, "", 90, 90);
 			Label("NameLabel", item);
-			Sprite("Lock", item, "hero_lock", 30, 30, active: false);
-			Sprite("SelectedSprite", item, "hero_selected", 110, 110, active: false);
-			Sprite("AlertSprite", item, "alert_dot", 20, 20, active: false);
-			// The shop's hidden link to its hero list, as the scene keeps it.
-			gui.heroList = Scenes.Add<HeroList>(list, h => h.heroItemTemplate = item);
+			Scenes.Sprite("Lock", item, "hero_lock", 30, 30, active: false);
+			Scenes.Sprite("SelectedSprite", item, "hero_selected", 110, 110, active: false);
+			Scenes.Sprite("AlertSprite", item, "alert_dot", 20, 20, active: false);
+			return Scenes.Add<HeroList>(list, h => h.heroItemTemplate = item);
 		}
 
 		/// <summary>The guide tab's page: the guide book, with its enemy, floor and power matrices below.</summary>
@@ -115,17 +120,17 @@ namespace Example {
 			gui.guideBookInStore = bookObject;
 			GuideBook book = Scenes.Add<GuideBook>(bookObject, b => {
 				b.titleLabel = Label("TitleLabel", bookObject, "", new Vector3(0, 250, 0));
-				b.iconSprite = Sprite("IconSprite", bookObject, "", 120, 120, new Vector3(-200, 150, 0));
+				b.iconSprite = Scenes.Sprite("IconSprite", bookObject, "", 120, 120, new Vector3(-200, 150, 0));
 				b.descLabel = Label("DescLabel", bookObject, "", new Vector3(60, 150, 0));
 				b.statsLabel = Label("StatsLabel", bookObject, "", new Vector3(60, 40, 0));
 			});
 
 			GameObject bottom = Scenes.Obj("GuideBookBottom", bookObject);
 			bottom.transform.localPosition = new Vector3(0, -120, 0);
-			GameObject element = Sprite("Element", bottom, "guide_element_bg", 80, 80, new Vector3(-180, -60, 0), false).gameObject;
+			GameObject element = Scenes.Sprite("Element", bottom, "guide_element_bg", 80, 80, new Vector3(-180, -60, 0), false).gameObject;
 			Scenes.Add<BoxCollider>(element, b => b.size = new Vector3(80, 80, 1));
 			Scenes.Add<UIButton>(element);
-			Sprite("IconSprite", element, "", 60, 60);
+			Scenes.Sprite("IconSprite", element, "", 60, 60);
 			Label("Label", element);
 			Scenes.Add<GuideBookBottom>(bottom, b => {
 				b.guideBook = book;
@@ -139,10 +144,10 @@ namespace Example {
 		}
 
 		static GameObject MatrixTab(string name, GameObject parent, float x, string label) {
-			GameObject tab = Sprite(name, parent, "guide_tab", 140, 50, new Vector3(x, 20, 0)).gameObject;
+			GameObject tab = Scenes.Sprite(name, parent, "guide_tab", 140, 50, new Vector3(x, 20, 0)).gameObject;
 			Scenes.Add<BoxCollider>(tab, b => b.size = new Vector3(140, 50, 1));
 			Label("Label", tab, label);
-			Sprite("SelectedSprite", tab, "guide_tab_selected", 140, 50, active: false);
+			Scenes.Sprite("SelectedSprite", tab, "guide_tab_selected", 140, 50, active: false);
 			return tab;
 		}
 
@@ -178,47 +183,47 @@ namespace Example {
 			Scenes.Add<UIDragScrollView>(row);
 			ItemShopButtonGUI itemGUI = Scenes.Add<ItemShopButtonGUI>(row);
 
-			itemGUI.itemIcon = Sprite("ItemIcon", row, "", 80, 80, new Vector3(-220, 0, 0));
-			Sprite("UnknownSprite", itemGUI.itemIcon.gameObject, "item_unknown", 80, 80, active: false);
-			itemGUI.itemIconGray = Sprite("ItemIconGray", row, "", 80, 80, new Vector3(-220, 0, 0), false);
+			itemGUI.itemIcon = Scenes.Sprite("ItemIcon", row, "", 80, 80, new Vector3(-220, 0, 0));
+			Scenes.Sprite("UnknownSprite", itemGUI.itemIcon.gameObject, "item_unknown", 80, 80, active: false);
+			itemGUI.itemIconGray = Scenes.Sprite("ItemIconGray", row, "", 80, 80, new Vector3(-220, 0, 0), false);
 			itemGUI.nameLabel = Label("NameLabel", row, "", new Vector3(-60, 25, 0));
 			// The price and its coin sit where "Unlocks at island N" shows for a locked item.
 			itemGUI.lockedLabel = Label("LockedLabel", row, "", new Vector3(180, 0, 0), false);
 			itemGUI.priceLabel = Label("PriceLabel", row, "", new Vector3(190, 30, 0));
-			itemGUI.goldIcon = Sprite("GoldIcon", row, "icon_coin", 24, 24, new Vector3(140, 30, 0));
+			itemGUI.goldIcon = Scenes.Sprite("GoldIcon", row, "icon_coin", 24, 24, new Vector3(140, 30, 0));
 			itemGUI.descLabel = Label("DescLabel", row, "", new Vector3(-60, -60, 0), false);
 			Label("HintNextLevelLabel", row, "", new Vector3(-60, -90, 0), false);
-			Sprite("AlertSprite", row, "alert_dot", 20, 20, new Vector3(-260, 40, 0), false);
-			Sprite("BottomLine", row, "item_line", 560, 4, new Vector3(0, -50, 0));
+			Scenes.Sprite("AlertSprite", row, "alert_dot", 20, 20, new Vector3(-260, 40, 0), false);
+			Scenes.Sprite("BottomLine", row, "item_line", 560, 4, new Vector3(0, -50, 0));
 			// A tap on the row (its "DescButton" area) opens or closes the description; the arrow
 			// at the bottom line shows while it is closed.
 			GameObject descButton = Widget("DescButton", row, Vector3.zero, 560, RowHeight).gameObject;
 			Scenes.Add<BoxCollider>(descButton, b => b.size = new Vector3(560, RowHeight, 1));
-			itemGUI.descButton = Sprite("DescArrow", row, "item_arrow_down", 40, 40, new Vector3(240, -30, 0));
+			itemGUI.descButton = Scenes.Sprite("DescArrow", row, "item_arrow_down", 40, 40, new Vector3(240, -30, 0));
 
 			GameObject levelBar = Scenes.Obj("LevelBar", row);
 			levelBar.transform.localPosition = new Vector3(-60, -10, 0);
 			for (int i = 0; i < 5; i++) {
-				GameObject segment = Sprite("Level" + (i + 1), levelBar, i == 0 ? "progres_bar_left" : "progres_bar_middle", 30, 10, new Vector3(i * 30, 0, 0)).gameObject;
-				Sprite("Overlay", segment, i == 0 ? "progres_bar_left_yellow" : "progres_bar_middle_yellow", 30, 10, active: false);
+				GameObject segment = Scenes.Sprite("Level" + (i + 1), levelBar, i == 0 ? "progres_bar_left" : "progres_bar_middle", 30, 10, new Vector3(i * 30, 0, 0)).gameObject;
+				Scenes.Sprite("Overlay", segment, i == 0 ? "progres_bar_left_yellow" : "progres_bar_middle_yellow", 30, 10, active: false);
 			}
 			itemGUI.levelBar = levelBar;
-			itemGUI.shortUpgradeBarCover = Sprite("ShortUpgradeBarCover", row, "progres_bar_cover", 150, 10, new Vector3(0, -10, 0), false);
-			itemGUI.shortUpgradeBarAmount = Sprite("ShortUpgradeBarAmount", row, "progres_bar_amount", 150, 10, new Vector3(0, -10, 0));
+			itemGUI.shortUpgradeBarCover = Scenes.Sprite("ShortUpgradeBarCover", row, "progres_bar_cover", 150, 10, new Vector3(0, -10, 0), false);
+			itemGUI.shortUpgradeBarAmount = Scenes.Sprite("ShortUpgradeBarAmount", row, "progres_bar_amount", 150, 10, new Vector3(0, -10, 0));
 
 			// The buy button is a direct child of the row (the shop's buy handler finds the row as its parent).
-			GameObject buy = Sprite("BuyButton", row, "shop_btn_green", 140, 60, new Vector3(180, 0, 0), false).gameObject;
+			GameObject buy = Scenes.Sprite("BuyButton", row, "shop_btn_green", 140, 60, new Vector3(180, 0, 0), false).gameObject;
 			Scenes.Add<BoxCollider>(buy, b => b.size = new Vector3(140, 60, 1));
 			itemGUI.buyButton = Scenes.Add<UIButton>(buy);
 			Scenes.Add<ItemShopBuyButtonGUI>(buy);
 			Label("Label", buy, "UPGRADE", new Vector3(0, 15, 0));
-			Sprite("GemIcon", buy, "icon_gem", 24, 24, new Vector3(-40, 45, 0), false);
-			GameObject upgradeBar = Sprite("UpgradeBar", buy, "upgrade_bar_fill", 140, 16, new Vector3(0, -40, 0), false).gameObject;
+			Scenes.Sprite("GemIcon", buy, "icon_gem", 24, 24, new Vector3(-40, 45, 0), false);
+			GameObject upgradeBar = Scenes.Sprite("UpgradeBar", buy, "upgrade_bar_fill", 140, 16, new Vector3(0, -40, 0), false).gameObject;
 			itemGUI.upgradeBarGUI = Scenes.Add<ItemShopUpgradeBarGUI>(upgradeBar);
 			Label("RushLabel", upgradeBar, "SKIP", new Vector3(0, 55, 0), false);
 			Label("RushPriceLabel", upgradeBar, "", new Vector3(10, 28, 0), false);
-			Sprite("RushGoldIcon", upgradeBar, "icon_coin", 24, 24, new Vector3(-40, 28, 0));
-			GameObject timerBg = Sprite("TimerBg", upgradeBar, "timer_bg", 100, 24, new Vector3(0, -20, 0)).gameObject;
+			Scenes.Sprite("RushGoldIcon", upgradeBar, "icon_coin", 24, 24, new Vector3(-40, 28, 0));
+			GameObject timerBg = Scenes.Sprite("TimerBg", upgradeBar, "timer_bg", 100, 24, new Vector3(0, -20, 0)).gameObject;
 			Label("TimerLabel", timerBg);
 
 			itemGUI.statWidgets = new ItemShopStatsWidget[3];
@@ -232,14 +237,14 @@ namespace Example {
 					s.statValue2Label = Label("StatValue2Label", stat, "", new Vector3(30, -10, 0));
 				});
 			}
-			itemGUI.blinkSprite = Sprite("BlinkSprite", row, "item_blink", 560, RowHeight, active: false);
+			itemGUI.blinkSprite = Scenes.Sprite("BlinkSprite", row, "item_blink", 560, RowHeight, active: false);
 			return row;
 		}
 
 		static GameObject AlertArrow(string name, GameObject parent, bool pointsUp, Vector3 position) {
 			GameObject go = Scenes.Obj(name, parent);
 			go.transform.localPosition = position;
-			GameObject arrow = Sprite("Arrow", go, pointsUp ? "alert_arrow_up" : "alert_arrow_down", 40, 40, active: false).gameObject;
+			GameObject arrow = Scenes.Sprite("Arrow", go, pointsUp ? "alert_arrow_up" : "alert_arrow_down", 40, 40, active: false).gameObject;
 			Scenes.Add<ItemShopAlertArrow>(go, a => {
 				a.pointsUp = pointsUp;
 				a.arrow = arrow;
@@ -267,18 +272,8 @@ namespace Example {
 			});
 		}
 
-		static UISprite Sprite(string name, GameObject parent, string spriteName, int width = 100, int height = 100, Vector3 position = default(Vector3), bool active = true) {
-			GameObject go = Scenes.Obj(name, parent, active);
-			go.transform.localPosition = position;
-			return Scenes.Add<UISprite>(go, s => {
-				s.spriteName = spriteName;
-				s.width = width;
-				s.height = height;
-			});
-		}
-
 		static GameObject Button(string name, GameObject parent, Vector3 position, string spriteName, bool active = true) {
-			GameObject go = Sprite(name, parent, spriteName, 200, 60, position, active).gameObject;
+			GameObject go = Scenes.Sprite(name, parent, spriteName, 200, 60, position, active).gameObject;
 			Scenes.Add<BoxCollider>(go, b => b.size = new Vector3(200, 60, 1));
 			return go;
 		}

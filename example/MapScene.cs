@@ -46,19 +46,9 @@ namespace Example {
 			});
 		}
 
-		static UISprite Sprite(string name, GameObject parent, string spriteName = "", int width = 100, int height = 100, Vector3 position = default(Vector3), bool active = true) {
-			GameObject go = Scenes.Obj(name, parent, active);
-			go.transform.localPosition = position;
-			return Scenes.Add<UISprite>(go, s => {
-				s.spriteName = spriteName;
-				s.width = width;
-				s.height = height;
-			});
-		}
-
 		/// <summary>A button whose tap runs the handler (the inspector's On Click list).</summary>
 		static UIButton Button(string name, GameObject parent, EventDelegate.Callback onClick, string spriteName = "", Vector3 position = default(Vector3), bool active = true) {
-			GameObject go = Sprite(name, parent, spriteName, 120, 60, position, active).gameObject;
+			GameObject go = Scenes.Sprite(name, parent, spriteName, 120, 60, position, active).gameObject;
 			Scenes.Add<BoxCollider>(go, b => b.size = new Vector3(120, 60, 1));
 			return Scenes.Add<UIButton>(go, b => {
 				if (onClick != null) {
@@ -82,7 +72,7 @@ namespace Example {
 			Scenes.Add<Camera>(camera);
 			Scenes.Add<MapUI>(camera);
 			manager.uiCamera = camera;
-			Sprite("ScreenBounds", camera, "", Screen.width, Screen.height);
+			Scenes.Sprite("ScreenBounds", camera, "", Screen.width, Screen.height);
 
 			GameObject anchor = Scenes.Obj("Anchor", camera);
 			manager.anchor = anchor;
@@ -107,13 +97,13 @@ namespace Example {
 		static void BuildSky(UIManager manager, GameObject anchor) {
 			GameObject sky = Scenes.Obj("SkyPanel", anchor);
 			manager.skyPanel = sky;
-			Sprite("skyBg", sky, "sky_bg", Screen.width, Screen.height, new Vector3(0, 0, 100));
+			Scenes.Sprite("skyBg", sky, "sky_bg", Screen.width, Screen.height, new Vector3(0, 0, 100));
 
 			GameObject clouds = Scenes.Obj("CloudManager", sky);
 			GameObject templates = Scenes.Obj("CloudTemplates", sky, false);
 			Scenes.Add<CloudManager>(clouds, c => c.prefabs = new[] {
-				Sprite("SkyCloud1", templates, "sky_cloud_1").gameObject,
-				Sprite("SkyCloud2", templates, "sky_cloud_2").gameObject,
+				Scenes.Sprite("SkyCloud1", templates, "sky_cloud_1").gameObject,
+				Scenes.Sprite("SkyCloud2", templates, "sky_cloud_2").gameObject,
 			});
 		}
 
@@ -121,7 +111,7 @@ namespace Example {
 		static GameObject BuildMapClouds(string name, GameObject anchor, float z) {
 			GameObject layer = Scenes.Obj(name, anchor);
 			for (int i = 0; i < 3; i++) {
-				UISprite cloud = Sprite(name + "Cloud" + (i + 1), layer, "map_cloud_" + (i + 1), 200, 100, new Vector3(-300 + i * 300, 200 - i * 200, z));
+				UISprite cloud = Scenes.Sprite(name + "Cloud" + (i + 1), layer, "map_cloud_" + (i + 1), 200, 100, new Vector3(-300 + i * 300, 200 - i * 200, z));
 				Scenes.Add<MapCloud>(cloud.gameObject);
 			}
 			return layer;
@@ -153,8 +143,8 @@ namespace Example {
 			});
 
 			GameObject numbers = Scenes.Obj("IslandNumbers", mapObject);
-			Sprite("BannerGlow", numbers, "banner_glow", 80, 80, active: false);
-			map.bannerTemplate = Sprite("BannerTemplate", numbers, "banner_enemy", 40, 50, active: false).gameObject;
+			Scenes.Sprite("BannerGlow", numbers, "banner_glow", 80, 80, active: false);
+			map.bannerTemplate = Scenes.Sprite("BannerTemplate", numbers, "banner_enemy", 40, 50, active: false).gameObject;
 
 			MapIsland[] islands = new MapIsland[Islands.Length];
 			for (int i = 0; i < Islands.Length; i++) {
@@ -176,33 +166,33 @@ namespace Example {
 				map.scrollLimiters.Add(go);
 			}
 
-			map.staticCoverClouds = Sprite("StaticCoverClouds", mapObject, "cover_clouds", 1200, 600);
+			map.staticCoverClouds = Scenes.Sprite("StaticCoverClouds", mapObject, "cover_clouds", 1200, 600);
 			Scenes.Add<CoverClouds>(map.staticCoverClouds.gameObject);
-			Sprite("StaticCoverBlank", map.staticCoverClouds.gameObject, "cover_blank", 1200, 3000, active: false);
-			map.movingCoverClouds = Sprite("MovingCoverClouds", mapObject, "cover_clouds", 1200, 600, active: false);
+			Scenes.Sprite("StaticCoverBlank", map.staticCoverClouds.gameObject, "cover_blank", 1200, 3000, active: false);
+			map.movingCoverClouds = Scenes.Sprite("MovingCoverClouds", mapObject, "cover_clouds", 1200, 600, active: false);
 
-			map.nextIslandRaysMarker = Sprite("NextIslandRays", mapObject, "next_island_rays", 200, 200, active: false).gameObject;
-			map.islandTapTutorialArrow = Sprite("IslandTapTutorialArrow", mapObject, "tut_arrow", 60, 60, active: false).gameObject;
-			map.shopOpenTutorialArrow = Sprite("ShopOpenTutorialArrow", mapObject, "tut_arrow", 60, 60, active: false).gameObject;
+			map.nextIslandRaysMarker = Scenes.Sprite("NextIslandRays", mapObject, "next_island_rays", 200, 200, active: false).gameObject;
+			map.islandTapTutorialArrow = Scenes.Sprite("IslandTapTutorialArrow", mapObject, "tut_arrow", 60, 60, active: false).gameObject;
+			map.shopOpenTutorialArrow = Scenes.Sprite("ShopOpenTutorialArrow", mapObject, "tut_arrow", 60, 60, active: false).gameObject;
 			map.moreKingdomsToComeLabel = Label("MoreKingdomsToComeLabel", mapObject, "More kingdoms to come!", new Vector3(0, IslandY(Islands.Length), 0));
-			scrollMap.marker = Sprite("LocatorMarker", mapObject, "locator_marker", 60, 60, active: false).gameObject;
+			scrollMap.marker = Scenes.Sprite("LocatorMarker", mapObject, "locator_marker", 60, 60, active: false).gameObject;
 
 			map.cameraTarget = Scenes.Obj("CameraTarget", anchor);
 
-			GameObject zeppelin = Sprite("Zeppelin", panel, "zeppelin", 120, 80).gameObject;
+			GameObject zeppelin = Scenes.Sprite("Zeppelin", panel, "zeppelin", 120, 80).gameObject;
 			Scenes.Add<Zeppelin>(zeppelin);
 			map.zeppelin = zeppelin;
 
-			Sprite("DarkScreen", panel, "dark_screen", Screen.width, Screen.height);
+			Scenes.Sprite("DarkScreen", panel, "dark_screen", Screen.width, Screen.height);
 		}
 
 		/// <summary>An island, named as its Location, with its banner under IslandNumbers.</summary>
 		static MapIsland BuildIsland(string name, int index, GameObject mapObject, GameObject numbers) {
 			Vector3 position = new Vector3(index % 2 == 0 ? -250 : 250, IslandY(index), 0);
-			GameObject go = Sprite(name, mapObject, "island_grass", 120, 100, position).gameObject;
+			GameObject go = Scenes.Sprite(name, mapObject, "island_grass", 120, 100, position).gameObject;
 			Scenes.Add<BoxCollider>(go, b => b.size = new Vector3(120, 100, 1));
 
-			UISprite banner = Sprite(name + "Banner", numbers, "banner_enemy", 40, 50, position + new Vector3(60, 50, 0));
+			UISprite banner = Scenes.Sprite(name + "Banner", numbers, "banner_enemy", 40, 50, position + new Vector3(60, 50, 0));
 			return Scenes.Add<MapIsland>(go, island => {
 				island.banner = banner.gameObject;
 				island.bannerSprite = banner;
@@ -220,7 +210,7 @@ namespace Example {
 			GameObject main = Scenes.Obj("MainPanel", camera);
 			manager.mainPanel = main;
 			manager.headerPanel = Scenes.Obj("HeaderPanel", main);
-			manager.kingIcon = Sprite("KingIcon", main, "king_icon").gameObject;
+			manager.kingIcon = Scenes.Sprite("KingIcon", main, "king_icon").gameObject;
 			manager.winButton = Button("WinButton", main, () => ui.onWinButtonClickHandler()).gameObject;
 
 			GameObject navBar = Scenes.Obj("NavBar", camera);
@@ -232,11 +222,11 @@ namespace Example {
 			Button("GameCenterButton", navBar, () => ui.onAppleGameCenterClickHandler(), "topbar_btn_gamecenter", new Vector3(250, 350, 0));
 
 			GameObject navBarBack = Scenes.Obj("NavBarBack", camera, false);
-			Sprite("BackArrow", navBarBack, "nav_back_arrow", 80, 60, new Vector3(-450, 350, 0));
+			Scenes.Sprite("BackArrow", navBarBack, "nav_back_arrow", 80, 60, new Vector3(-450, 350, 0));
 			manager.navBarBack = navBarBack;
 
 			GameObject zeppelinButton = Button("ZeppelinButton", camera, () => ui.onZeppelinButtonClickHandler(), "btn_zeppelin", new Vector3(450, -300, 0)).gameObject;
-			Sprite("AlertSprite", zeppelinButton, "alert_blink", 30, 30, new Vector3(40, 20, 0), false);
+			Scenes.Sprite("AlertSprite", zeppelinButton, "alert_blink", 30, 30, new Vector3(40, 20, 0), false);
 			manager.zeppelinButton = zeppelinButton;
 
 			GameObject tabs = Scenes.Obj("MenuBottomMainTabs", camera);
@@ -268,7 +258,7 @@ namespace Example {
 				m.textLabel = Label("TextLabel", modal);
 				m.closeButton = Button("CloseButton", modal, () => m.onClose(), "btn_close", new Vector3(250, 150, 0));
 			});
-			Sprite("ShopItemSprite", modal, "", 100, 100, new Vector3(0, 80, 0));
+			Scenes.Sprite("ShopItemSprite", modal, "", 100, 100, new Vector3(0, 80, 0));
 		}
 
 		/// <summary>
@@ -299,18 +289,8 @@ namespace Example {
 			GameObject screen = Scenes.Obj("BattleScreen", camera);
 			manager.battleScreen = screen;
 			Scenes.Add<BattleScreenGUI>(screen, b => {
-				GameObject list = Scenes.Obj("ScrollViewHeroes", screen);
-				GameObject item = Sprite("HeroItem1", list, "hero_item_bg", 110, 110, new Vector3(-240, 200, 0)).gameObject;
-				Scenes.Add<BoxCollider>(item, c => c.size = new Vector3(110, 110, 1));
-				Scenes.Add<SelectableItemGUI>(item);
-				Sprite("IconSprite", item, "", 90, 90);
-				Label("NameLabel", item);
-				Sprite("Lock", item, "hero_lock", 30, 30, active: false);
-				Sprite("SelectedSprite", item, "hero_selected", 110, 110, active: false);
-				Sprite("AlertSprite", item, "alert_dot", 20, 20, active: false);
-				Scenes.Add<HeroList>(list, h => h.heroItemTemplate = item);
-				b.scrollViewHeroes = list;
-				b.floorSelectionTutorialArrow = Sprite("FloorSelectionTutorialArrow", screen, "tut_arrow", 60, 60, active: false).gameObject;
+				b.scrollViewHeroes = ItemShopScene.HeroList(screen, new Vector3(-240, 200, 0)).gameObject;
+				b.floorSelectionTutorialArrow = Scenes.Sprite("FloorSelectionTutorialArrow", screen, "tut_arrow", 60, 60, active: false).gameObject;
 				b.floorsLabel = Label("FloorsLabel", screen, "", new Vector3(-200, 0, 0));
 				b.powersLabel = Label("PowersLabel", screen, "", new Vector3(200, 0, 0));
 			});
@@ -320,7 +300,7 @@ namespace Example {
 			Button("GuideButton", screen, () => ui.itemShopGUI.openGuideBookFromBS(), "btn_guide", new Vector3(-150, -300, 0));
 
 			GameObject loading = Scenes.Obj("BattleLoadingScreen", camera);
-			Sprite("Background", loading, "loading_bg", Screen.width, Screen.height);
+			Scenes.Sprite("Background", loading, "loading_bg", Screen.width, Screen.height);
 			Label("Label", loading, "Loading battle...");
 			manager.battleLoadingScreen = loading;
 		}
@@ -371,12 +351,12 @@ namespace Example {
 			manager.mapTutorialPanel = Scenes.Add<MapTutorialPanel>(panel, t => {
 				GameObject princess = Scenes.Obj("PrincessBubble", panel);
 				Scenes.Add<PrincessBubbleMap>(princess, p => {
-					p.bubble = Sprite("Bubble", princess, "tut_bubble_princess", 400, 150, new Vector3(-200, -200, 0)).gameObject;
+					p.bubble = Scenes.Sprite("Bubble", princess, "tut_bubble_princess", 400, 150, new Vector3(-200, -200, 0)).gameObject;
 					p.textLabel = Label("Label", p.bubble);
 				});
 				t.princessBubble = princess;
-				t.shopUpgradeTutorialArrow = Sprite("ShopUpgradeTutorialArrow", panel, "tut_arrow", 60, 60, active: false).gameObject;
-				t.mageUnlockSelectFinger = Sprite("MageUnlockSelectFinger", panel, "tut_finger", 60, 60, active: false).gameObject;
+				t.shopUpgradeTutorialArrow = Scenes.Sprite("ShopUpgradeTutorialArrow", panel, "tut_arrow", 60, 60, active: false).gameObject;
+				t.mageUnlockSelectFinger = Scenes.Sprite("MageUnlockSelectFinger", panel, "tut_finger", 60, 60, active: false).gameObject;
 			});
 		}
 	}

@@ -37,6 +37,17 @@ namespace Example {
 			return c;
 		}
 
+		/// <summary>A sprite of the given size, placed in its parent.</summary>
+		public static UISprite Sprite(string name, GameObject parent, string spriteName = "", int width = 100, int height = 100, Vector3 position = default(Vector3), bool active = true) {
+			GameObject go = Obj(name, parent, active);
+			go.transform.localPosition = position;
+			return Add<UISprite>(go, s => {
+				s.spriteName = spriteName;
+				s.width = width;
+				s.height = height;
+			});
+		}
+
 		static TextMesh Text(string name, GameObject parent, string text = "", bool active = true) {
 			return Add<TextMesh>(Obj(name, parent, active), t => t.text = text);
 		}
