@@ -78,6 +78,8 @@ namespace Tests {
 			Do("tap " + Store + "SwitchShopPanel/CoinsTab", "wait 1");
 			Assert.Equal("Sack of Coins", Text(Rows + "RMItemButton3/NameLabel"));
 			Assert.Equal("12,000", Text(Rows + "RMItemButton3/RewardLabel"));
+			Assert.Equal("150", Text(Rows + "RMItemButton1/RewardLabel"));
+			Assert.False(At(Rows + "RMItemButton1/GemIcon").activeSelf);
 			Assert.Equal("nav_sub_rm_btn_02_lit", SpriteOf(Store + "SwitchShopPanel/CoinsTab"));
 			Assert.Equal("nav_sub_rm_btn_01", SpriteOf(Store + "SwitchShopPanel/GemsTab"));
 			Do("tap " + Store + "SwitchShopPanel/HeroesTab", "wait 1");
