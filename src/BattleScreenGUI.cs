@@ -17,7 +17,8 @@ public class BattleScreenGUI : MonoBehaviour {
 
 	/// <summary>
 	/// The hero list refills itself on its next update, and the floors and powers HQ has prepared
-	/// for the battle become the player's picks, at their current levels, and are listed.
+	/// for the battle become the player's picks and are listed with their shop levels. Powers go
+	/// in at their shop level; floors are built at level 1 and upgraded in battle up to it.
 	/// </summary>
 	public void rebuildAllLists() {
 		scrollViewHeroes.GetComponent<HeroList>().listRefilled = false;
@@ -29,7 +30,7 @@ public class BattleScreenGUI : MonoBehaviour {
 		foreach (ShopItemState state in HQ.center.battlePrepFloorItems) {
 			BattleFloor floor = new BattleFloor();
 			floor.kind = (Floor.Kind)state.definition.kind;
-			floor.level = state.currentLevel;
+			floor.level = 1;
 			playerState.selectedFloors.Add(floor);
 			floorNames.Add(state.definition.name + " " + state.currentLevel);
 		}

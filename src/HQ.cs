@@ -159,7 +159,11 @@ public class HQ {
 		}
 	}
 
-	/// <summary>The floors and powers the player has (above level 0), in kind order, become the battle screen's lists.</summary>
+	/// <summary>
+	/// The floors and powers the player has (above level 0), in kind order, become the battle
+	/// screen's lists: at most three powers, of the heroes' powers only the selected hero's, and a
+	/// bred dragon becomes the battle's dragon.
+	/// </summary>
 	public void prepareItemDefListsAndCountEnabledItems() {
 		battlePrepFloorItems.Clear();
 		foreach (ShopItemState state in mapState.floorItemStates.Values) {
@@ -168,12 +172,33 @@ public class HQ {
 			}
 		}
 		battlePrepPowerItems.Clear();
+		playerState.battleDragon = null;
 		foreach (ShopItemState state in mapState.powerItemStates.Values) {
-			if (state.currentLevel > 0) {
+			if (state.currentLevel == 0) {
+				continue;
+			}
+			if (Sheets.mapSheet.dragonDefs.ContainsKey(state.definition.name)) {
+				// A bred dragon goes into battle as the battle's dragon, not in a power slot.
+				foreach (BredDragon dragon in mapState.dragons) {
+					if (dragon.name == state.definition.name) {
+						playerState.battleDragon = dragon;
+					}
+				}
+			} else if (!IsOtherHerosPower(state) && battlePrepPowerItems.Count < 3) {
 				battlePrepPowerItems.Add(state);
 			}
 		}
 		enabledItemsCount = battlePrepFloorItems.Count + battlePrepPowerItems.Count;
+	}
+
+	/// <summary>A hero's own power goes into battle only with that hero.</summary>
+	bool IsOtherHerosPower(ShopItemState state) {
+		foreach (HeroDef hero in Sheets.mapSheet.heroDefs.Values) {
+			if ((int)hero.defaultPowerKind == state.definition.kind && hero.prefabName != playerState.selectedHero) {
+				return true;
+			}
+		}
+		return false;
 	}
 
 	/// <summary>Back from the guide book opened on the pre-battle popup: the popup opens again for the tapped island.</summary>

@@ -224,8 +224,9 @@ namespace Tests {
 			Do("tap BackButtonMenager.BackButtonPressed");
 			Assert.True(Game.manager.isPaused);
 			Assert.True(UI.pausePanel.activeSelf);
-			Tap("PausePanel/Resume");
+			Do("tap BackButtonMenager.BackButtonPressed");
 			Assert.False(Game.manager.isPaused);
+			Assert.False(UI.pausePanel.activeSelf);
 
 			Game before = Game.manager;
 			Tap("PauseButton");

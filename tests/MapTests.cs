@@ -110,6 +110,9 @@ namespace Tests {
 		[Fact]
 		public void TheBattleScreenHidesTheMapGoesBackToTheIslandsPopupAndItsBattleButtonLoadsTheLevel() {
 			EnterMap("", "playerBase");
+			HQ.center.mapState.floorItemStates[(int)Floor.Kind.CROSSBOW].currentLevel = 2;
+			HQ.center.mapState.powerItemStates[(int)PowerSheet.Kind.RED_DRAGON].currentLevel = 1;
+			HQ.center.mapState.dragons.Add(new BredDragon("Red Dragon"));
 			Do("wait 3", "tap " + Map + "Island_2");
 			Assert.Contains(Camera + "PrePreBattlePopup/TitleLabel: Island 2", Shown);
 			Assert.True(At(Camera + "Anchor/MapPanel/DarkScreen").activeSelf);
@@ -120,6 +123,7 @@ namespace Tests {
 			Assert.False(At(Camera + "MainPanel").activeSelf);
 			Assert.False(At(NavBar.TrimEnd('/')).activeInHierarchy);
 			Assert.Contains("Rolling Fireball 1", LabelText(Camera + "BattleScreen/FloorsLabel"));
+			Assert.Contains("Crossbow 2", LabelText(Camera + "BattleScreen/FloorsLabel"));
 
 			Do("tap " + Camera + "BattleScreen/BackButton");
 			Assert.False(At(Camera + "BattleScreen").activeSelf);
@@ -140,6 +144,9 @@ namespace Tests {
 			Assert.Equal(0, HQ.center.coinsColletedInLevel);
 			Assert.Equal(0, HQ.center.gemsCollectedInLevel);
 			Assert.Contains("\"battleFloors\":[{", File.ReadAllText(HQ.SavePath));
+			Assert.All(HQ.center.playerState.battleFloors, floor => Assert.Equal(1, floor.level));
+			Assert.Equal("Red Dragon", HQ.center.playerState.battleDragon.name);
+			Assert.DoesNotContain(HQ.center.playerState.battlePowers, power => power.kind == PowerSheet.Kind.RED_DRAGON);
 			WaitForScene("level");
 			Do("wait 2");
 		}
