@@ -160,9 +160,9 @@ public class HQ {
 	}
 
 	/// <summary>
-	/// The floors and powers the player has (above level 0), in kind order, become the battle
-	/// screen's lists: at most three powers, of the heroes' powers only the selected hero's, and a
-	/// bred dragon becomes the battle's dragon.
+	/// The floors the player has (above level 0) and the powers, in kind order, become the battle
+	/// screen's lists: at most three powers, not the heroes' own, and a bred dragon becomes the
+	/// battle's dragon.
 	/// </summary>
 	public void prepareItemDefListsAndCountEnabledItems() {
 		battlePrepFloorItems.Clear();
@@ -174,27 +174,26 @@ public class HQ {
 		battlePrepPowerItems.Clear();
 		playerState.battleDragon = null;
 		foreach (ShopItemState state in mapState.powerItemStates.Values) {
-			if (state.currentLevel == 0) {
-				continue;
-			}
 			if (Sheets.mapSheet.dragonDefs.ContainsKey(state.definition.name)) {
-				// A bred dragon goes into battle as the battle's dragon, not in a power slot.
+				// A bred dragon goes into battle as the battle's dragon, in the slot after the powers.
 				foreach (BredDragon dragon in mapState.dragons) {
-					if (dragon.name == state.definition.name) {
+					if (dragon.name == state.definition.name && state.currentLevel > 0) {
 						playerState.battleDragon = dragon;
 					}
 				}
-			} else if (!IsOtherHerosPower(state) && battlePrepPowerItems.Count < 3) {
+			} else if (!IsHerosPower(state) && battlePrepPowerItems.Count < 3) {
+				// One not yet bought goes in too: the tutorial of the island that lends it raises it
+				// before the battle starts (the Island_2 tutorial's footman, second after the hatchling).
 				battlePrepPowerItems.Add(state);
 			}
 		}
 		enabledItemsCount = battlePrepFloorItems.Count + battlePrepPowerItems.Count;
 	}
 
-	/// <summary>A hero's own power goes into battle only with that hero.</summary>
-	bool IsOtherHerosPower(ShopItemState state) {
+	/// <summary>A hero's own power belongs to the hero, not to a power slot.</summary>
+	bool IsHerosPower(ShopItemState state) {
 		foreach (HeroDef hero in Sheets.mapSheet.heroDefs.Values) {
-			if ((int)hero.defaultPowerKind == state.definition.kind && hero.prefabName != playerState.selectedHero) {
+			if ((int)hero.defaultPowerKind == state.definition.kind) {
 				return true;
 			}
 		}

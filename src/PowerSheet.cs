@@ -9,7 +9,7 @@ public class PowerSheet {
 		/// <summary>Summons a footman; each summon costs ore (item 30's GetCurrentCostOre).</summary>
 		FOOTMAN = 30,
 		/// <summary>The tutorial battle's only power.</summary>
-		HATCHLING = 31,
+		HATCHLING = 29,
 		/// <summary>The Red Dragon's breath (item 33); its name is the MapSheet dragon's name.</summary>
 		RED_DRAGON = 33,
 		/// <summary>The heroes' own powers (HeroDef.defaultPowerKind), shown on the heroes tab.</summary>

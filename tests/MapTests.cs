@@ -146,7 +146,8 @@ namespace Tests {
 			Assert.Contains("\"battleFloors\":[{", File.ReadAllText(HQ.SavePath));
 			Assert.All(HQ.center.playerState.battleFloors, floor => Assert.Equal(1, floor.level));
 			Assert.Equal("Red Dragon", HQ.center.playerState.battleDragon.name);
-			Assert.DoesNotContain(HQ.center.playerState.battlePowers, power => power.kind == PowerSheet.Kind.RED_DRAGON);
+			Assert.Equal(new[] { PowerSheet.Kind.HATCHLING, PowerSheet.Kind.FOOTMAN },
+				HQ.center.playerState.battlePowers.ConvertAll(power => power.kind));
 			WaitForScene("level");
 			Do("wait 2");
 		}
