@@ -33,11 +33,11 @@ public class DragonDef
 			throw new XmlException("MapSheet: <" + node.Name + "> has no name attribute");
 		}
 		def.name = name.Value;
-		def.birthIslandName = ReadString(node, "birthIslandName", def.birthIslandName);
-		def.prefabName = ReadString(node, "prefabName", def.prefabName);
-		def.powerIconName = ReadString(node, "powerIconName", def.powerIconName);
-		def.numFreeBreaths = ReadInt(node, "numFreeBreaths", def.numFreeBreaths);
-		def.breathPriceGems = ReadInt(node, "breathPriceGems", def.breathPriceGems);
+		def.birthIslandName = SheetXml.String(node, "birthIslandName", def.birthIslandName);
+		def.prefabName = SheetXml.String(node, "prefabName", def.prefabName);
+		def.powerIconName = SheetXml.String(node, "powerIconName", def.powerIconName);
+		def.numFreeBreaths = SheetXml.Int(node, "numFreeBreaths", def.numFreeBreaths);
+		def.breathPriceGems = SheetXml.Int(node, "breathPriceGems", def.breathPriceGems);
 		return def;
 	}
 
@@ -52,17 +52,5 @@ public class DragonDef
 		writer.WriteAttributeString("numFreeBreaths", numFreeBreaths.ToString(CultureInfo.InvariantCulture));
 		writer.WriteAttributeString("breathPriceGems", breathPriceGems.ToString(CultureInfo.InvariantCulture));
 		writer.WriteEndElement();
-	}
-
-	private static string ReadString(XmlNode node, string attributeName, string fallback)
-	{
-		XmlAttribute attribute = node.Attributes[attributeName];
-		return attribute != null ? attribute.Value : fallback;
-	}
-
-	private static int ReadInt(XmlNode node, string attributeName, int fallback)
-	{
-		XmlAttribute attribute = node.Attributes[attributeName];
-		return attribute != null ? int.Parse(attribute.Value, NumberStyles.Integer, CultureInfo.InvariantCulture) : fallback;
 	}
 }

@@ -14,7 +14,7 @@ public class DragonRequired {
 
 	public static DragonRequired CreateFrom(XmlNode node) {
 		DragonRequired required = new DragonRequired();
-		required.dragonName = ShopItemSheetUtil.ReadString(node, "dragonName", required.dragonName);
+		required.dragonName = SheetXml.String(node, "dragonName", required.dragonName);
 		return required;
 	}
 }

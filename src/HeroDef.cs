@@ -33,9 +33,9 @@ public class HeroDef
 			throw new XmlException("MapSheet: <" + node.Name + "> has no prefabName attribute");
 		}
 		def.prefabName = prefabName.Value;
-		def.name = ReadString(node, "name", def.name);
-		def.desc = ReadString(node, "desc", def.desc);
-		def.iconName = ReadString(node, "iconName", def.iconName);
+		def.name = SheetXml.String(node, "name", def.name);
+		def.desc = SheetXml.String(node, "desc", def.desc);
+		def.iconName = SheetXml.String(node, "iconName", def.iconName);
 		XmlAttribute defaultPowerKind = node.Attributes["defaultPowerKind"];
 		if (defaultPowerKind != null)
 		{
@@ -54,11 +54,5 @@ public class HeroDef
 		writer.WriteAttributeString("iconName", iconName);
 		writer.WriteAttributeString("defaultPowerKind", defaultPowerKind.ToString());
 		writer.WriteEndElement();
-	}
-
-	private static string ReadString(XmlNode node, string attributeName, string fallback)
-	{
-		XmlAttribute attribute = node.Attributes[attributeName];
-		return attribute != null ? attribute.Value : fallback;
 	}
 }

@@ -12,8 +12,7 @@ public class HeroStatsSheet {
 
 	public void Load() {
 		heroStatsDefs.Clear();
-		XmlDocument reader = ShopItemSheetUtil.LoadXml("HeroStatsSheet");
-		foreach (XmlNode node in reader.DocumentElement.ChildNodes) {
+		foreach (XmlNode node in SheetXml.Root("HeroStatsSheet").ChildNodes) {
 			if (node.Name == HeroStatsDef.TagName) {
 				HeroStatsDef def = HeroStatsDef.CreateFrom(node);
 				heroStatsDefs[def.heroID] = def;

@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using System.Xml;
-using UnityEngine;
 
 /// <summary>
 /// One sheet of real-money packs (coins, gems, heroes or boosters) read from its file in
 /// Resources, e.g. Resources/RealCoinsItemSheet.xml, keyed by pack id in the file's order.
 /// </summary>
 public class RealMoneyItemSheet {
-	public const string TagName = "RealMoneyItems";
 
 	/// <summary>The packs by id (their InAppType names), in the order the store lists them.</summary>
 	public Dictionary<string, RealMoneyItemDefinition> realMoneyItemDefinitions = new Dictionary<string, RealMoneyItemDefinition>();
@@ -23,18 +21,10 @@ public class RealMoneyItemSheet {
 	public void Load() {
 		realMoneyItemDefinitions.Clear();
 
-		TextAsset text = Resources.Load(resourceName) as TextAsset;
-		XmlDocument reader = new XmlDocument();
-		reader.XmlResolver = null;
-		reader.LoadXml(text.text);
-
-		XmlNode defNode = reader.GetElementsByTagName(TagName)[0];
-		if (defNode != null) {
-			foreach (XmlNode node in defNode.ChildNodes) {
-				if (node.Name == RealMoneyItemDefinition.TagName) {
-					RealMoneyItemDefinition def = RealMoneyItemDefinition.CreateFrom(node);
-					realMoneyItemDefinitions[def.id] = def;
-				}
+		foreach (XmlNode node in SheetXml.Root(resourceName).ChildNodes) {
+			if (node.Name == RealMoneyItemDefinition.TagName) {
+				RealMoneyItemDefinition def = RealMoneyItemDefinition.CreateFrom(node);
+				realMoneyItemDefinitions[def.id] = def;
 			}
 		}
 	}

@@ -2,8 +2,7 @@ using System.Globalization;
 using System.Xml;
 
 /// <summary>
-/// Reads the attributes of the battle's sheets (AgentSheet.xml, WaveSheet.xml, GameSheet.xml):
-/// an absent attribute gives the fallback.
+/// Reads the game's sheets from Resources: an absent attribute gives the fallback.
 /// </summary>
 public static class SheetXml {
 
@@ -27,10 +26,11 @@ public static class SheetXml {
 		return attribute != null ? bool.Parse(attribute.Value) : fallback;
 	}
 
-	/// <summary>The root element of a sheet in Resources.</summary>
+	/// <summary>The root element of a sheet in Resources; external entities are not fetched (as MapSheet.Load).</summary>
 	public static XmlNode Root(string resourceName) {
 		UnityEngine.TextAsset text = (UnityEngine.TextAsset)UnityEngine.Resources.Load(resourceName);
 		XmlDocument document = new XmlDocument();
+		document.XmlResolver = null;
 		document.LoadXml(text.text);
 		return document.DocumentElement;
 	}

@@ -35,9 +35,9 @@ public class ShopItemDefinition {
 			throw new XmlException("Shop sheet: <" + node.Name + "> has no kind attribute");
 		}
 		def.kind = ShopItemSheetUtil.stringToKind(kind.Value, shopType);
-		def.name = ShopItemSheetUtil.ReadString(node, "name", kind.Value);
-		def.heroID = ShopItemSheetUtil.ReadString(node, "heroID", def.heroID);
-		def.startLevel = ShopItemSheetUtil.ReadInt(node, "startLevel", def.startLevel);
+		def.name = SheetXml.String(node, "name", kind.Value);
+		def.heroID = SheetXml.String(node, "heroID", def.heroID);
+		def.startLevel = SheetXml.Int(node, "startLevel", def.startLevel);
 		foreach (XmlNode child in node.ChildNodes) {
 			if (child.Name == ShopItemLevel.TagName) {
 				def.levels.Add(ShopItemLevel.CreateFrom(child));

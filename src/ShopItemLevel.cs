@@ -35,15 +35,15 @@ public class ShopItemLevel {
 
 	public static ShopItemLevel CreateFrom(XmlNode node) {
 		ShopItemLevel level = new ShopItemLevel();
-		level.playerLevelReq = ShopItemSheetUtil.ReadInt(node, "playerLevelReq", level.playerLevelReq);
-		level.costGold = ShopItemSheetUtil.ReadInt(node, "costGold", level.costGold);
-		level.costGems = ShopItemSheetUtil.ReadInt(node, "costGems", level.costGems);
-		level.costOre = ShopItemSheetUtil.ReadInt(node, "costOre", level.costOre);
-		level.upgradeTime = ShopItemSheetUtil.ReadFloat(node, "upgradeTime", level.upgradeTime);
-		level.rushCost = ShopItemSheetUtil.ReadInt(node, "rushCost", level.rushCost);
-		level.iconName = ShopItemSheetUtil.ReadString(node, "iconName", level.iconName);
-		level.description = ShopItemSheetUtil.ReadString(node, "description", level.description);
-		level.hint = ShopItemSheetUtil.ReadString(node, "hint", level.hint);
+		level.playerLevelReq = SheetXml.Int(node, "playerLevelReq", level.playerLevelReq);
+		level.costGold = SheetXml.Int(node, "costGold", level.costGold);
+		level.costGems = SheetXml.Int(node, "costGems", level.costGems);
+		level.costOre = SheetXml.Int(node, "costOre", level.costOre);
+		level.upgradeTime = SheetXml.Float(node, "upgradeTime", level.upgradeTime);
+		level.rushCost = SheetXml.Int(node, "rushCost", level.rushCost);
+		level.iconName = SheetXml.String(node, "iconName", level.iconName);
+		level.description = SheetXml.String(node, "description", level.description);
+		level.hint = SheetXml.String(node, "hint", level.hint);
 		foreach (XmlNode child in node.ChildNodes) {
 			if (child.Name == StructureRequired.TagName) {
 				level.structuresRequired.Add(StructureRequired.CreateFrom(child));
@@ -52,7 +52,7 @@ public class ShopItemLevel {
 				level.dragonRequired = DragonRequired.CreateFrom(child);
 			}
 			else if (child.Name == "Stat") {
-				level.stats[ShopItemSheetUtil.ReadString(child, "name", string.Empty)] = ShopItemSheetUtil.ReadString(child, "value", string.Empty);
+				level.stats[SheetXml.String(child, "name", string.Empty)] = SheetXml.String(child, "value", string.Empty);
 			}
 		}
 		return level;

@@ -26,8 +26,7 @@ public class ShopItemSheet {
 	public void Load() {
 		shopItemDefinitions.Clear();
 		sortedItemDefs.Clear();
-		XmlDocument reader = ShopItemSheetUtil.LoadXml(ResourceName);
-		foreach (XmlNode node in reader.DocumentElement.ChildNodes) {
+		foreach (XmlNode node in SheetXml.Root(ResourceName).ChildNodes) {
 			if (node.Name == ShopItemDefinition.TagName) {
 				ShopItemDefinition def = ShopItemDefinition.CreateFrom(node, shopType);
 				shopItemDefinitions[ShopItemSheetUtil.kindToString(def.kind, shopType)] = def;

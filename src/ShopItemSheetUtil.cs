@@ -1,10 +1,8 @@
 using System;
-using System.Globalization;
-using System.Xml;
 
 /// <summary>
 /// Helpers shared by the shop item sheets: which shop an item belongs to, the name of an item
-/// kind (the key of ShopItemSheet.shopItemDefinitions), and reading the sheets' XML attributes.
+/// kind (the key of ShopItemSheet.shopItemDefinitions), and its enum type.
 /// </summary>
 public class ShopItemSheetUtil {
 
@@ -40,33 +38,5 @@ public class ShopItemSheetUtil {
 		default:
 			return typeof(HeroStatsDef.Kind);
 		}
-	}
-
-	/// <summary>The attribute's text, or the fallback when the element does not have it.</summary>
-	public static string ReadString(XmlNode node, string attributeName, string fallback) {
-		XmlAttribute attribute = node.Attributes[attributeName];
-		return attribute != null ? attribute.Value : fallback;
-	}
-
-	public static int ReadInt(XmlNode node, string attributeName, int fallback) {
-		XmlAttribute attribute = node.Attributes[attributeName];
-		return attribute != null ? int.Parse(attribute.Value, CultureInfo.InvariantCulture) : fallback;
-	}
-
-	public static float ReadFloat(XmlNode node, string attributeName, float fallback) {
-		XmlAttribute attribute = node.Attributes[attributeName];
-		return attribute != null ? float.Parse(attribute.Value, CultureInfo.InvariantCulture) : fallback;
-	}
-
-	/// <summary>
-	/// Reads the named Resources text file as an XML document; external entities are not
-	/// fetched (as MapSheet.Load).
-	/// </summary>
-	public static XmlDocument LoadXml(string resourceName) {
-		UnityEngine.TextAsset text = UnityEngine.Resources.Load(resourceName) as UnityEngine.TextAsset;
-		XmlDocument reader = new XmlDocument();
-		reader.XmlResolver = null;
-		reader.LoadXml(text.text);
-		return reader;
 	}
 }

@@ -16,8 +16,8 @@ public class StructureRequired {
 
 	public static StructureRequired CreateFrom(XmlNode node) {
 		StructureRequired required = new StructureRequired();
-		required.structureName = ShopItemSheetUtil.ReadString(node, "structureName", required.structureName);
-		required.amount = ShopItemSheetUtil.ReadInt(node, "amount", required.amount);
+		required.structureName = SheetXml.String(node, "structureName", required.structureName);
+		required.amount = SheetXml.Int(node, "amount", required.amount);
 		return required;
 	}
 }
