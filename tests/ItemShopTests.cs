@@ -50,14 +50,6 @@ namespace Tests {
 			return HQ.center.mapState.floorItemStates[(int)kind];
 		}
 
-		static string Text(string path) {
-			return At(path).GetComponent<UILabel>().text;
-		}
-
-		static string SpriteName(string path) {
-			return At(path).GetComponent<UISprite>().spriteName;
-		}
-
 		/// <summary>The row (ItemButtonN) showing the named item.</summary>
 		static string RowOf(string itemName) {
 			foreach (Transform row in At(Shop + "/ScrollView").transform) {

@@ -36,10 +36,6 @@ namespace Tests {
 			Assert.Equal("map", Application.loadedLevelName);
 		}
 
-		static string LabelText(string path) {
-			return At(path).GetComponent<UILabel>().text;
-		}
-
 		[Fact]
 		public void AfterTheTutorialTheZeppelinFliesToTheSecondIslandAndTheArrivalIsSaved() {
 			EnterMap("", "playerBase");
@@ -122,15 +118,15 @@ namespace Tests {
 			Assert.False(At(Camera + "Anchor/MapPanel").activeSelf);
 			Assert.False(At(Camera + "MainPanel").activeSelf);
 			Assert.False(At(NavBar.TrimEnd('/')).activeInHierarchy);
-			Assert.Contains("Rolling Fireball 1", LabelText(Camera + "BattleScreen/FloorsLabel"));
-			Assert.Contains("Crossbow 2", LabelText(Camera + "BattleScreen/FloorsLabel"));
+			Assert.Contains("Rolling Fireball 1", Text(Camera + "BattleScreen/FloorsLabel"));
+			Assert.Contains("Crossbow 2", Text(Camera + "BattleScreen/FloorsLabel"));
 
 			Do("tap " + Camera + "BattleScreen/BackButton");
 			Assert.False(At(Camera + "BattleScreen").activeSelf);
 			Assert.True(At(Camera + "Anchor/MapPanel").activeSelf);
 			Assert.True(At(NavBar.TrimEnd('/')).activeInHierarchy);
 			Assert.True(At(Camera + "PrePreBattlePopup").activeSelf);
-			Assert.Equal("Island 2", LabelText(Camera + "PrePreBattlePopup/TitleLabel"));
+			Assert.Equal("Island 2", Text(Camera + "PrePreBattlePopup/TitleLabel"));
 
 			HQ.center.currency.gold = 250;
 			HQ.center.coinsColletedInLevel = 40;
@@ -250,18 +246,18 @@ namespace Tests {
 			string label = Camera + "AnnouncementPanel/ScrollView/AnnouncementLabel";
 
 			Do("wait 1");
-			Assert.Equal("The Baron's army landed on island 4", LabelText(label));
+			Assert.Equal("The Baron's army landed on island 4", Text(label));
 			Assert.True(At(Camera + "AnnouncementPanel/NextButton").activeSelf);
 			Assert.False(At(Camera + "AnnouncementPanel/PrevButton").activeSelf);
 			Assert.Equal(At(Map + "Island_4").transform.position, At(Map + "LocatorMarker").transform.position);
 
 			Do("wait 4");
-			Assert.Equal("A dragon egg was seen on island 3", LabelText(label));
+			Assert.Equal("A dragon egg was seen on island 3", Text(label));
 			Do("tap " + Camera + "AnnouncementPanel/PrevButton", "wait 1");
-			Assert.Equal("The Baron's army landed on island 4", LabelText(label));
+			Assert.Equal("The Baron's army landed on island 4", Text(label));
 			Assert.Equal(0f, At(Map + "Island_4").transform.position.y, 3);
 			Do("tap " + Camera + "AnnouncementPanel/NextButton", "wait 1");
-			Assert.Equal("A dragon egg was seen on island 3", LabelText(label));
+			Assert.Equal("A dragon egg was seen on island 3", Text(label));
 			Assert.Equal(0f, At(Map + "Island_3").transform.position.y, 3);
 
 			ui.uiScrollMap.scrollMap(At(Map + "playerBase"), true, true);
@@ -269,7 +265,7 @@ namespace Tests {
 			Do("tap " + Camera + "AnnouncementPanel/BkgButton", "wait 2");
 			Assert.Equal(0f, At(Map + "Island_3").transform.position.y, 3);
 			Do("wait 5");
-			Assert.Equal("A dragon egg was seen on island 3", LabelText(label));
+			Assert.Equal("A dragon egg was seen on island 3", Text(label));
 			Do("tap " + Camera + "AnnouncementPanel/CloseButton");
 			Assert.False(At(Camera + "AnnouncementPanel").activeSelf);
 

@@ -100,6 +100,16 @@ namespace Tests {
 			Engine.LoadScene(Example.Scenes.Boot);
 		}
 
+		/// <summary>The text of the label at the path.</summary>
+		protected static string Text(string path) {
+			return At(path).GetComponent<UILabel>().text;
+		}
+
+		/// <summary>The sprite name of the sprite at the path.</summary>
+		protected static string SpriteName(string path) {
+			return At(path).GetComponent<UISprite>().spriteName;
+		}
+
 		protected static string Shown {
 			get { return Example.Program.Show(); }
 		}

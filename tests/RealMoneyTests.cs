@@ -38,14 +38,6 @@ namespace Tests {
 			ToMap("Island_3", "playerBase", "Island_2", "Island_3");
 		}
 
-		static string Text(string path) {
-			return At(path).GetComponent<UILabel>().text;
-		}
-
-		static string SpriteOf(string path) {
-			return At(path).GetComponent<UISprite>().spriteName;
-		}
-
 		static string Saved {
 			get { return File.ReadAllText(HQ.SavePath); }
 		}
@@ -68,10 +60,10 @@ namespace Tests {
 			ToMap();
 			Do("tap " + NavBar + "GemPlusButton", "wait 1");
 			Assert.Equal("Handful of Gems", Text(Rows + "RMItemButton1/NameLabel"));
-			Assert.Equal("shop_gems_01", SpriteOf(Rows + "RMItemButton1/ItemIcon"));
+			Assert.Equal("shop_gems_01", SpriteName(Rows + "RMItemButton1/ItemIcon"));
 			Assert.Equal("$ 0.99", Text(Rows + "RMItemButton1/BuyButton/PriceLabel"));
 			Assert.Equal("3,000", Text(Rows + "RMItemButton4/RewardLabel"));
-			Assert.Equal("nav_sub_rm_btn_01_lit", SpriteOf(Store + "SwitchShopPanel/GemsTab"));
+			Assert.Equal("nav_sub_rm_btn_01_lit", SpriteName(Store + "SwitchShopPanel/GemsTab"));
 			Assert.Equal("1000", Text(Store + "goldTotal/RMgoldLabel"));
 			Assert.Equal("5", Text(Store + "gemTotal/RMgemLabel"));
 
@@ -80,8 +72,8 @@ namespace Tests {
 			Assert.Equal("12,000", Text(Rows + "RMItemButton3/RewardLabel"));
 			Assert.Equal("150", Text(Rows + "RMItemButton1/RewardLabel"));
 			Assert.False(At(Rows + "RMItemButton1/GemIcon").activeSelf);
-			Assert.Equal("nav_sub_rm_btn_02_lit", SpriteOf(Store + "SwitchShopPanel/CoinsTab"));
-			Assert.Equal("nav_sub_rm_btn_01", SpriteOf(Store + "SwitchShopPanel/GemsTab"));
+			Assert.Equal("nav_sub_rm_btn_02_lit", SpriteName(Store + "SwitchShopPanel/CoinsTab"));
+			Assert.Equal("nav_sub_rm_btn_01", SpriteName(Store + "SwitchShopPanel/GemsTab"));
 			Do("tap " + Store + "SwitchShopPanel/HeroesTab", "wait 1");
 			Assert.Equal("Hero Pack", Text(Rows + "RMItemButton1/NameLabel"));
 			Assert.Null(At(Rows + "RMItemButton2"));
@@ -123,7 +115,7 @@ namespace Tests {
 			TabTale.Publishing.RewardedAds.notReadyForTests = false;
 			Do("tap " + Store + "SwitchShopPanel/CoinsTab", "wait 1");
 			Assert.Equal("Free Coins", Text(Rows + "RMItemButton1/NameLabel"));
-			Assert.Equal("shop_btn_green", SpriteOf(Rows + "RMItemButton1/BuyButton"));
+			Assert.Equal("shop_btn_green", SpriteName(Rows + "RMItemButton1/BuyButton"));
 			Assert.True(At(Rows + "RMItemButton1/PlayLabel").activeSelf);
 			Assert.True(At(Rows + "RMItemButton1/BuyButton").GetComponent<UIButton>().isEnabled);
 
@@ -141,8 +133,8 @@ namespace Tests {
 			Do("tap " + NavBar + "SettingsButton", "wait 0.5");
 			Assert.Single(EventManager.manager.onBackButtonClick.GetInvocationList());
 			Do("tap " + Settings + "TwoOptionsInFirstRow/SoundButton", "tap " + Settings + "TwoOptionsInFirstRow/SFXButton");
-			Assert.Equal("sound_off", SpriteOf(Settings + "TwoOptionsInFirstRow/SoundButton"));
-			Assert.Equal("mute_off", SpriteOf(Settings + "TwoOptionsInFirstRow/SFXButton"));
+			Assert.Equal("sound_off", SpriteName(Settings + "TwoOptionsInFirstRow/SoundButton"));
+			Assert.Equal("mute_off", SpriteName(Settings + "TwoOptionsInFirstRow/SFXButton"));
 			Do("tap " + Settings + "ConnectToFBButton", "tap " + Settings + "ConnectToGPButton", "wait 0.2");
 			Assert.True(At(Settings + "ConnectToFBButton/Checkmark").activeSelf);
 			Assert.True(At(Settings + "ConnectToGPButton/Checkmark").activeSelf);
@@ -165,8 +157,8 @@ namespace Tests {
 			Restart();
 			MenuReady();
 			Do("tap MainMenu/Background", "wait 3", "tap " + NavBar + "SettingsButton", "wait 0.5");
-			Assert.Equal("sound_off", SpriteOf(Settings + "TwoOptionsInFirstRow/SoundButton"));
-			Assert.Equal("mute_off", SpriteOf(Settings + "TwoOptionsInFirstRow/SFXButton"));
+			Assert.Equal("sound_off", SpriteName(Settings + "TwoOptionsInFirstRow/SoundButton"));
+			Assert.Equal("mute_off", SpriteName(Settings + "TwoOptionsInFirstRow/SFXButton"));
 			Do("tap " + Settings + "RestartButton", "tap " + Settings + "RestartConfirmPanel/YesButton", "wait 0.04");
 			Assert.Equal("menu", Application.loadedLevelName);
 			Assert.False(File.Exists(HQ.SavePath));
