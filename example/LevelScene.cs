@@ -127,9 +127,9 @@ namespace Example {
 			BuildRevive(ui, hud);
 			BuildPause(ui, hud);
 			BuildEnd(ui, hud);
-			// The bottom of the screen: touching its left or right side walks the hero.
-			Button("MoveLeft", hud, () => Game.manager.thePlayer.MoveLeft());
-			Button("MoveRight", hud, () => Game.manager.thePlayer.MoveRight());
+			// The bottom left and bottom right of the screen, for a tap to land on: the hero reads the touch.
+			Scenes.Obj("MoveLeft", hud).transform.localPosition = new Vector3(-400, -350, 0);
+			Scenes.Obj("MoveRight", hud).transform.localPosition = new Vector3(400, -350, 0);
 
 			TutorialScene.Build(uiRoot);
 		}

@@ -85,7 +85,6 @@ public class BuildFloorMenu : MonoBehaviour {
 		Game.manager.SpendOre(price);
 		Tower.sharedTower.AddFloor(battleFloor.kind, battleFloor.level);
 		InGameUI.manager.incrementUsedFloorForGA(battleFloor.kind.ToString(), index + 1);
-		SetupIcons();
 		Tower.sharedTower.CheckFloorButtonsToDisableBuildPointer();
 	}
 }

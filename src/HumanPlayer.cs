@@ -16,6 +16,9 @@ public class HumanPlayer : Character {
 	/// <summary>Waypoints walked for one touch of a move zone.</summary>
 	public int stepWaypoints = 4;
 
+	/// <summary>The move zones: this share of the screen's height at its bottom, split into a left and a right half.</summary>
+	private const float MOVE_ZONE_HEIGHT = 0.25f;
+
 	private bool inputBlocked;
 	private Waypoint walkTarget;
 	private Dictionary<PowerSheet.Kind, Power> powers = new Dictionary<PowerSheet.Kind, Power>();
@@ -68,6 +71,7 @@ public class HumanPlayer : Character {
 		if (isDead) {
 			return;
 		}
+		ReadMoveTouches();
 		foreach (Power power in powers.Values) {
 			power.Update();
 		}
@@ -78,6 +82,19 @@ public class HumanPlayer : Character {
 			}
 		}
 		base.Update();
+	}
+
+	/// <summary>A touch that begins in a move zone walks the hero that way.</summary>
+	private void ReadMoveTouches() {
+		foreach (Touch touch in Input.touches) {
+			if (touch.phase == TouchPhase.Began && touch.position.y < Screen.height * MOVE_ZONE_HEIGHT) {
+				if (touch.position.x < Screen.width / 2f) {
+					MoveLeft();
+				} else {
+					MoveRight();
+				}
+			}
+		}
 	}
 
 	protected override void Fight() {

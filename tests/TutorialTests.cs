@@ -177,7 +177,7 @@ namespace Tests {
 		public void Island3BuildStepThenUpgradeStepWithItsOreGift() {
 			// Before island 3 the player has upgraded the fireball floor in the shop.
 			HQ.center.mapState.floorItemStates[(int)Floor.Kind.ROLLING_FIREBALL].currentLevel = 2;
-			EnterBattle("Island_3", new[] { Floor.Kind.ROLLING_FIREBALL }, PowerSheet.Kind.KNIGHT, PowerSheet.Kind.FOOTMAN);
+			EnterBattle("Island_3", new[] { Floor.Kind.ROLLING_FIREBALL, Floor.Kind.CROSSBOW }, PowerSheet.Kind.KNIGHT, PowerSheet.Kind.FOOTMAN);
 			WaitFor(State.LVL3_TUT1_TIME_TO_REDECORATE, 2f);
 			WaitForText("Time to remodel! First build the floor.");
 			Assert.True(Tutorial.arrowBuildSackTower.activeSelf);
@@ -186,6 +186,9 @@ namespace Tests {
 			Floor built = Tower.sharedTower.floors[1];
 			Assert.Equal(Floor.Kind.ROLLING_FIREBALL, built.kind);
 			int spent = ore - Game.manager.Ore;
+			// The second floor's button stays hidden by the tutorial until the upgrade step ends.
+			GameObject floor2Button = At("UI Root (2D)/InGameUI/BuildPanel/Floor2Button");
+			Assert.False(floor2Button.activeSelf);
 			// The upgrade step comes with 200 ore and points at the new floor.
 			WaitFor(State.LVL3_TUT2_TAP_TO_UPGRADE, 2f);
 			WaitForText("Good, now stand on the floor and tap to upgrade! Here, have some ore.", 4f);
@@ -202,6 +205,7 @@ namespace Tests {
 			Assert.Equal(State.NONE, Tutorial.tutorialState);
 			Assert.False(Tutorial.effectInstance.activeSelf);
 			Assert.False(ChangeableFloor.tutorialBlockChangeIconL6t2);
+			Assert.True(floor2Button.activeSelf);
 		}
 
 		[Fact]
