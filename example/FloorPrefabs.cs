@@ -27,7 +27,7 @@ namespace Example {
 			switch (kind) {
 				case Floor.Kind.SACK_TRAP:
 					Floor sackFloor = LevelScene.FloorBody<Floor>(name, kind);
-					SackTrapOn(sackFloor, 29);
+					SackTrapOn(sackFloor, 29, level);
 					return sackFloor;
 				case Floor.Kind.SEDUCER:
 					Floor seducerFloor = LevelScene.FloorBody<Floor>(name, kind);
@@ -65,7 +65,7 @@ namespace Example {
 		/// The sack hangs over the path at a waypoint. Its own collider (the sack's drop zone, off while
 		/// it hangs up) is a trigger box round the waypoint; its sensor, a little smaller, lets it drop.
 		/// </summary>
-		static SackTrap SackTrapOn(Floor floor, int waypoint) {
+		static SackTrap SackTrapOn(Floor floor, int waypoint, int level) {
 			GameObject go = Scenes.Obj("SackTrap", floor.gameObject);
 			go.transform.position = floor.waypoints[waypoint].transform.position;
 			Scenes.Add<BoxCollider>(go, c => {
@@ -73,7 +73,7 @@ namespace Example {
 				c.size = new Vector3(1.6f, 1.6f, 1.6f);
 			});
 			Scenes.Add<Animation>(go);
-			SackTrap trap = Scenes.Add<SackTrap>(go, t => t.defaultSheetName = "SackTrap");
+			SackTrap trap = Scenes.Add<SackTrap>(go, t => t.defaultSheetName = "SackTrap_lvl" + level);
 			Sensor(go, 0.6f);
 			return trap;
 		}

@@ -17,14 +17,14 @@ namespace Example {
 		public static void Register() {
 			Engine.RegisterScene("level", Build);
 			FloorPrefabs.Register();
-			foreach (string enemy in new[] { "Orc", "Troll", "Footman", "MageDefender" }) {
+			foreach (string enemy in new[] { "Orc", "Troll", "Footman_lvl1", "Footman_lvl2", "Footman_lvl3", "MageDefender" }) {
 				AgentPrefab<NPC>(enemy);
 			}
 			AgentPrefab<Baron>("BaronNecroTutorial");
 			foreach (string hero in new[] { "knight", "rogue", "wizard" }) {
 				AgentPrefab<HumanPlayer>(hero, "Player");
 			}
-			for (int level = 1; level <= 3; level++) {
+			for (int level = 1; level <= 2; level++) {
 				AgentPrefab<Dragon>("RedDragon_lvl" + level);
 			}
 		}

@@ -5,8 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// A hero's battle power: a blast that hurts every enemy within its radius of the hero, then
-/// cools down. Written in GameSheet.xml as &lt;Power kind="..." cooldown="..." damage="..." radius="..."/&gt;;
-/// the damage grows with the power's level.
+/// cools down. Written in GameSheet.xml as &lt;Power kind="..." cooldown="..." damage="..." radius="..."/&gt;,
+/// with a &lt;Level damage="..."/&gt; for each level when the damage changes with the level.
 /// </summary>
 public class Power {
 
@@ -15,6 +15,8 @@ public class Power {
 	public float damage = 10f;
 	public float radius = 5f;
 	public int level = 1;
+	/// <summary>The damage of each level from 1 on; a level past the last has the last one's.</summary>
+	public List<float> levelDamage = new List<float>();
 
 	private float cooldownLeft;
 
@@ -31,6 +33,9 @@ public class Power {
 	public Power Clone(int powerLevel) {
 		Power copy = (Power)MemberwiseClone();
 		copy.level = Math.Max(1, powerLevel);
+		if (levelDamage.Count > 0) {
+			copy.damage = levelDamage[Math.Min(copy.level, levelDamage.Count) - 1];
+		}
 		copy.cooldownLeft = 0f;
 		return copy;
 	}
@@ -44,7 +49,7 @@ public class Power {
 		Vector3 center = user.mytransform.position;
 		foreach (Character enemy in new List<Character>(Game.manager.enemies)) {
 			if (!enemy.isDead && Vector3.Distance(enemy.mytransform.position, center) <= radius) {
-				enemy.TakeDamage(damage * level, user);
+				enemy.TakeDamage(damage, user);
 			}
 		}
 		return true;
@@ -63,6 +68,11 @@ public class Power {
 		power.cooldown = SheetXml.Float(node, "cooldown", power.cooldown);
 		power.damage = SheetXml.Float(node, "damage", power.damage);
 		power.radius = SheetXml.Float(node, "radius", power.radius);
+		foreach (XmlNode level in node.ChildNodes) {
+			if (level.Name == "Level") {
+				power.levelDamage.Add(SheetXml.Float(level, "damage", power.damage));
+			}
+		}
 		return power;
 	}
 }

@@ -217,9 +217,10 @@ public class WaveManager : MonoBehaviour {
 		return go.GetComponent<Agent>();
 	}
 
-	/// <summary>A footman comes to the hero's side.</summary>
+	/// <summary>A footman of the footman power's level (the first while not owned, as its summon's price) comes to the hero's side.</summary>
 	public void CreateFootman() {
-		CreateAgent("Footman", Game.manager.thePlayer.mytransform.position);
+		int level = Mathf.Max(1, HQ.center.mapState.powerItemStates[(int)PowerSheet.Kind.FOOTMAN].currentLevel);
+		CreateAgent("Footman_lvl" + level, Game.manager.thePlayer.mytransform.position);
 	}
 
 	/// <summary>A mage defender takes its stand where the hero is.</summary>

@@ -102,6 +102,24 @@ namespace Tests {
 			Assert.False(UI.upgradeFloorButton.gameObject.activeSelf);
 		}
 
+		/// <summary>Issue 13: an item fights with the shop's numbers for the level it is at: a footman of the shop's level, a floor upgraded in battle.</summary>
+		[Fact]
+		public void ShopUpgradesChangeWhatTheFootmanAndAFloorDoInBattle() {
+			HQ.center.mapState.powerItemStates[(int)PowerSheet.Kind.FOOTMAN].currentLevel = 2;
+			HQ.center.mapState.floorItemStates[(int)Floor.Kind.CROSSBOW].currentLevel = 2;
+			EnterBattle("Island_4", new[] { Floor.Kind.CROSSBOW }, PowerSheet.Kind.FOOTMAN);
+			Tap("PowersMenu/Power1/Button");
+			Assert.Equal(150f, Game.manager.playerAndAllies[1].traits.health);
+			Tap("BuildPanel/Floor1Button");
+			HQ.center.currency.ore += 100;
+			Tap("MoveRight");
+			Do("wait 1.5");
+			Tap("UpgradeFloorButton");
+			Agent troll = WaveManager.manager.CreateAgent("Troll", Tower.sharedTower.WaypointAt(0, 20).transform.position);
+			Do("wait 0.5");
+			Assert.Equal(60f - 25f * 0.9f, troll.traits.health, 3);
+		}
+
 		/// <summary>Job 4: a power slot's power; footman and mage for ore with cooldowns; dragon breaths free, then gems.</summary>
 		[Fact]
 		public void PowersFootmanMageAndDragonBreathsCostAndCoolDown() {
