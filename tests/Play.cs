@@ -95,6 +95,7 @@ namespace Tests {
 		/// <summary>Starts the game again on the same save, as a player reopening it.</summary>
 		protected static void Restart() {
 			Engine.Reset();
+			TabTale.GameApplication.Reset();
 			LoadingCounterInit.loadingCounter = 0;
 			EventManager.manager = new EventManager();
 			Engine.LoadScene(Example.Scenes.Boot);

@@ -182,6 +182,12 @@ namespace Tests {
 			Assert.Equal(2500, HQ.center.currency.gold);
 			Assert.Contains(GameAnalytics.sent, e => e.Contains("facebook_popup:connected"));
 			Assert.Null(At("UI Root (2D)/ConnectToFB"));
+
+			Restart();
+			MenuReady();
+			Do("tap MainMenu/Background", "wait 3");
+			Assert.Equal("map", Application.loadedLevelName);
+			Assert.Null(At("UI Root (2D)/ConnectToFB"));
 		}
 	}
 }

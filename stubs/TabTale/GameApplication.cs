@@ -24,7 +24,7 @@ namespace TabTale {
 
 		public static GameApplication Instance { get; private set; } = new GameApplication();
 
-		/// <summary>For the host: a fresh SDK, signed out, for a new run of the game.</summary>
+		/// <summary>For the host: a fresh SDK for a new run of the game.</summary>
 		public static void Reset() {
 			Instance = new GameApplication();
 			RewardedAds.notReadyForTests = false;

@@ -1,6 +1,9 @@
 // Stand-in for the TabTale SDK's social services: Facebook log-in (ISocialNetworkService) and
-// Google Play / Game Center (ISocialService). Both sign in at once and dispatch their signal.
+// Google Play / Game Center (ISocialService). Both sign in at once and dispatch their signal, and
+// keep the sign-in in a small file under Application.persistentDataPath, so it holds across starts.
 using System;
+using System.IO;
+using UnityEngine;
 
 namespace TabTale {
 
@@ -38,12 +41,14 @@ namespace TabTale {
 
 		internal SocialNetworkService(SocialSyncCompletedSignal syncCompleted) {
 			this.syncCompleted = syncCompleted;
+			IsLoggedIn = SignIns.Has("facebook");
 		}
 
 		public bool IsLoggedIn { get; private set; }
 
 		public void Login() {
 			IsLoggedIn = true;
+			SignIns.Add("facebook");
 			Console.WriteLine("[TabTale] Facebook: logged in");
 			syncCompleted.Dispatch();
 		}
@@ -55,12 +60,14 @@ namespace TabTale {
 
 		internal SocialService(SocialServiceAuthenticateSignal authenticated) {
 			this.authenticated = authenticated;
+			IsAuthenticated = SignIns.Has("game service");
 		}
 
 		public bool IsAuthenticated { get; private set; }
 
 		public void Authenticate() {
 			IsAuthenticated = true;
+			SignIns.Add("game service");
 			Console.WriteLine("[TabTale] social service: authenticated");
 			authenticated.Dispatch(true, "authenticated");
 		}
@@ -71,6 +78,24 @@ namespace TabTale {
 
 		public void ShowAchievements() {
 			Console.WriteLine("[TabTale] social service: achievements shown");
+		}
+	}
+
+	/// <summary>The services signed in, one a line, kept between starts.</summary>
+	static class SignIns {
+
+		static string FilePath {
+			get { return Path.Combine(Application.persistentDataPath, "signins.txt"); }
+		}
+
+		internal static bool Has(string service) {
+			return File.Exists(FilePath) && Array.IndexOf(File.ReadAllLines(FilePath), service) >= 0;
+		}
+
+		internal static void Add(string service) {
+			if (!Has(service)) {
+				File.AppendAllText(FilePath, service + "\n");
+			}
 		}
 	}
 }
