@@ -11,16 +11,11 @@ public class BaronDef
 	/// <summary>Key of MapSheet.baronDefs; the baron's agent sheet name (e.g. "BaronNecroTutorial").</summary>
 	public string baronID = string.Empty;
 
-	/// <summary>Reads a Baron element; baronID is required.</summary>
+	/// <summary>Reads a Baron element.</summary>
 	public static BaronDef CreateFrom(XmlNode node)
 	{
 		BaronDef def = new BaronDef();
-		XmlAttribute baronID = node.Attributes["baronID"];
-		if (baronID == null)
-		{
-			throw new XmlException("MapSheet: <" + node.Name + "> has no baronID attribute");
-		}
-		def.baronID = baronID.Value;
+		def.baronID = SheetXml.String(node, "baronID", def.baronID);
 		return def;
 	}
 

@@ -23,16 +23,11 @@ public class DragonDef
 	/// <summary>Gem price of each breath after the free ones.</summary>
 	public int breathPriceGems;
 
-	/// <summary>Reads a Dragon element; name is required, the other attributes are optional.</summary>
+	/// <summary>Reads a Dragon element.</summary>
 	public static DragonDef CreateFrom(XmlNode node)
 	{
 		DragonDef def = new DragonDef();
-		XmlAttribute name = node.Attributes["name"];
-		if (name == null)
-		{
-			throw new XmlException("MapSheet: <" + node.Name + "> has no name attribute");
-		}
-		def.name = name.Value;
+		def.name = SheetXml.String(node, "name", def.name);
 		def.birthIslandName = SheetXml.String(node, "birthIslandName", def.birthIslandName);
 		def.prefabName = SheetXml.String(node, "prefabName", def.prefabName);
 		def.powerIconName = SheetXml.String(node, "powerIconName", def.powerIconName);

@@ -23,16 +23,11 @@ public class HeroDef
 	/// <summary>The hero's own power: shown on the heroes tab, left out of the powers tab, and its name is the power sheet key.</summary>
 	public PowerSheet.Kind defaultPowerKind;
 
-	/// <summary>Reads a Hero element; prefabName is required, the other attributes are optional.</summary>
+	/// <summary>Reads a Hero element.</summary>
 	public static HeroDef CreateFrom(XmlNode node)
 	{
 		HeroDef def = new HeroDef();
-		XmlAttribute prefabName = node.Attributes["prefabName"];
-		if (prefabName == null)
-		{
-			throw new XmlException("MapSheet: <" + node.Name + "> has no prefabName attribute");
-		}
-		def.prefabName = prefabName.Value;
+		def.prefabName = SheetXml.String(node, "prefabName", def.prefabName);
 		def.name = SheetXml.String(node, "name", def.name);
 		def.desc = SheetXml.String(node, "desc", def.desc);
 		def.iconName = SheetXml.String(node, "iconName", def.iconName);

@@ -23,11 +23,7 @@ public class HeroStatsDef {
 
 	public static HeroStatsDef CreateFrom(XmlNode node) {
 		HeroStatsDef def = new HeroStatsDef();
-		XmlAttribute heroID = node.Attributes["heroID"];
-		if (heroID == null) {
-			throw new XmlException("HeroStatsSheet: <" + node.Name + "> has no heroID attribute");
-		}
-		def.heroID = heroID.Value;
+		def.heroID = SheetXml.String(node, "heroID", def.heroID);
 		foreach (XmlNode child in node.ChildNodes) {
 			if (child.Name == ShopItemDefinition.TagName) {
 				ShopItemDefinition itemDef = ShopItemDefinition.CreateFrom(child, ShopItemSheetUtil.ShopType.HERO_STATS_SHOP);

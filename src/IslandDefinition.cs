@@ -17,16 +17,11 @@ public class IslandDefinition
 	/// </summary>
 	public Game.Mode gameMode;
 
-	/// <summary>Reads an IslandDefinition element; name is required, gameMode is optional.</summary>
+	/// <summary>Reads an IslandDefinition element.</summary>
 	public static IslandDefinition CreateFrom(XmlNode node)
 	{
 		IslandDefinition def = new IslandDefinition();
-		XmlAttribute name = node.Attributes["name"];
-		if (name == null)
-		{
-			throw new XmlException("MapSheet: <" + node.Name + "> has no name attribute");
-		}
-		def.name = name.Value;
+		def.name = SheetXml.String(node, "name", def.name);
 		XmlAttribute gameMode = node.Attributes["gameMode"];
 		if (gameMode != null)
 		{

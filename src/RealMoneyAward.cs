@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Xml;
 
 /// <summary>
@@ -13,11 +12,11 @@ public class RealMoneyAward {
 	/// <summary>How much of it the pack gives.</summary>
 	public int amount;
 
-	/// <summary>Reads an Award element; kind and amount are required.</summary>
+	/// <summary>Reads an Award element.</summary>
 	public static RealMoneyAward CreateFrom(XmlNode node) {
 		RealMoneyAward award = new RealMoneyAward();
-		award.kind = int.Parse(RealMoneyItemDefinition.RequiredAttribute(node, "kind"), NumberStyles.Integer, CultureInfo.InvariantCulture);
-		award.amount = int.Parse(RealMoneyItemDefinition.RequiredAttribute(node, "amount"), NumberStyles.Integer, CultureInfo.InvariantCulture);
+		award.kind = SheetXml.Int(node, "kind", award.kind);
+		award.amount = SheetXml.Int(node, "amount", award.amount);
 		return award;
 	}
 

@@ -33,11 +33,11 @@ public class RealMoneyItemDefinition {
 		price = string.Empty;
 	}
 
-	/// <summary>Reads a RealMoneyItem element and its Award children; id and name are required.</summary>
+	/// <summary>Reads a RealMoneyItem element and its Award children.</summary>
 	public static RealMoneyItemDefinition CreateFrom(XmlNode node) {
 		RealMoneyItemDefinition def = new RealMoneyItemDefinition();
-		def.id = RequiredAttribute(node, "id");
-		def.name = RequiredAttribute(node, "name");
+		def.id = SheetXml.String(node, "id", def.id);
+		def.name = SheetXml.String(node, "name", def.name);
 		XmlAttribute kind = node.Attributes["kind"];
 		if (kind != null) {
 			def.kind = int.Parse(kind.Value, NumberStyles.Integer, CultureInfo.InvariantCulture);
@@ -71,13 +71,5 @@ public class RealMoneyItemDefinition {
 			def.Award.Add(award.Clone());
 		}
 		return def;
-	}
-
-	internal static string RequiredAttribute(XmlNode node, string attributeName) {
-		XmlAttribute attribute = node.Attributes[attributeName];
-		if (attribute == null) {
-			throw new XmlException("RealMoneyItemSheet: <" + node.Name + "> has no " + attributeName + " attribute");
-		}
-		return attribute.Value;
 	}
 }

@@ -30,12 +30,9 @@ public class ShopItemDefinition {
 	public static ShopItemDefinition CreateFrom(XmlNode node, ShopItemSheetUtil.ShopType shopType) {
 		ShopItemDefinition def = new ShopItemDefinition();
 		def.shopType = shopType;
-		XmlAttribute kind = node.Attributes["kind"];
-		if (kind == null) {
-			throw new XmlException("Shop sheet: <" + node.Name + "> has no kind attribute");
-		}
-		def.kind = ShopItemSheetUtil.stringToKind(kind.Value, shopType);
-		def.name = SheetXml.String(node, "name", kind.Value);
+		string kind = SheetXml.String(node, "kind", string.Empty);
+		def.kind = ShopItemSheetUtil.stringToKind(kind, shopType);
+		def.name = SheetXml.String(node, "name", kind);
 		def.heroID = SheetXml.String(node, "heroID", def.heroID);
 		def.startLevel = SheetXml.Int(node, "startLevel", def.startLevel);
 		foreach (XmlNode child in node.ChildNodes) {

@@ -11,16 +11,11 @@ public class StructureDef
 	/// <summary>Key of MapSheet.structureDefs; matched against StructureRequired.structureName and Location.structure.name.</summary>
 	public string name = string.Empty;
 
-	/// <summary>Reads a Structure element; name is required.</summary>
+	/// <summary>Reads a Structure element.</summary>
 	public static StructureDef CreateFrom(XmlNode node)
 	{
 		StructureDef def = new StructureDef();
-		XmlAttribute name = node.Attributes["name"];
-		if (name == null)
-		{
-			throw new XmlException("MapSheet: <" + node.Name + "> has no name attribute");
-		}
-		def.name = name.Value;
+		def.name = SheetXml.String(node, "name", def.name);
 		return def;
 	}
 

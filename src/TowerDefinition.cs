@@ -18,13 +18,13 @@ public class TowerDefinition
 	public List<FloorDefinition> floors = new List<FloorDefinition>();
 
 	/// <summary>
-	/// Reads a Tower element. The name attribute is required; each Floor child needs a kind
-	/// (a Floor.Kind name) and may give a level (1 when absent).
+	/// Reads a Tower element: its name, and each Floor child's kind (a Floor.Kind name) and
+	/// level (1 when absent).
 	/// </summary>
 	public static TowerDefinition CreateFrom(XmlNode node)
 	{
 		TowerDefinition def = new TowerDefinition();
-		def.name = RequiredAttribute(node, "name");
+		def.name = SheetXml.String(node, "name", def.name);
 		foreach (XmlNode child in node.ChildNodes)
 		{
 			if (child.Name != FloorTagName)
@@ -32,7 +32,7 @@ public class TowerDefinition
 				continue;
 			}
 			FloorDefinition floor = new FloorDefinition();
-			floor.kind = (Floor.Kind)Enum.Parse(typeof(Floor.Kind), RequiredAttribute(child, "kind"));
+			floor.kind = (Floor.Kind)Enum.Parse(typeof(Floor.Kind), SheetXml.String(child, "kind", string.Empty));
 			XmlAttribute level = child.Attributes["level"];
 			floor.level = level != null ? int.Parse(level.Value, NumberStyles.Integer, CultureInfo.InvariantCulture) : 1;
 			def.floors.Add(floor);
@@ -53,15 +53,5 @@ public class TowerDefinition
 			writer.WriteEndElement();
 		}
 		writer.WriteEndElement();
-	}
-
-	private static string RequiredAttribute(XmlNode node, string attributeName)
-	{
-		XmlAttribute attribute = node.Attributes[attributeName];
-		if (attribute == null)
-		{
-			throw new XmlException("MapSheet: <" + node.Name + "> has no " + attributeName + " attribute");
-		}
-		return attribute.Value;
 	}
 }
