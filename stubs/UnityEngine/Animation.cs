@@ -51,10 +51,7 @@ namespace UnityEngine {
 		public string text = string.Empty;
 	}
 
-	public class Renderer : Component {
-
-		public bool enabled = true;
-	}
+	public class Renderer : Component {}
 
 	public class MeshRenderer : Renderer {}
 }

@@ -21,11 +21,6 @@ namespace UnityEngine {
 			set { gameObjectRef.name = value; }
 		}
 
-		public string tag {
-			get { return gameObjectRef.tag; }
-			set { gameObjectRef.tag = value; }
-		}
-
 		public Collider collider {
 			get { return GetComponent<Collider>(); }
 		}

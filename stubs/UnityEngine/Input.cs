@@ -92,10 +92,6 @@ namespace UnityEngine {
 	public struct RaycastHit {
 
 		public Collider collider;
-
-		public Transform transform {
-			get { return collider == null ? null : collider.transform; }
-		}
 	}
 
 	public static class Physics {

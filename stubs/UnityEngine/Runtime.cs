@@ -9,7 +9,6 @@ namespace UnityEngine {
 	public static class Time {
 
 		static double scaledTime;
-		static double realTime;
 
 		public static float timeScale = 1f;
 		public static float deltaTime { get; private set; }
@@ -20,21 +19,15 @@ namespace UnityEngine {
 			get { return (float)scaledTime; }
 		}
 
-		public static float realtimeSinceStartup {
-			get { return (float)realTime; }
-		}
-
 		internal static void Advance(float frame) {
 			frameCount++;
 			unscaledDeltaTime = frame;
 			deltaTime = frame * timeScale;
 			scaledTime += deltaTime;
-			realTime += frame;
 		}
 
 		internal static void Reset() {
 			scaledTime = 0;
-			realTime = 0;
 			frameCount = 0;
 			timeScale = 1f;
 			deltaTime = 0;
