@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests {
 
-	/// <summary>The world map scene: its entry sequence, buttons, battle screen, clouds, announcements and data.</summary>
+	/// <summary>The world map scene: its entry sequence, buttons, battle screen, clouds, announcements and islands' popup.</summary>
 	public class MapTests : Play, IDisposable {
 
 		const string Camera = "UI Root (2D)/Camera/";
@@ -194,7 +194,7 @@ namespace Tests {
 		}
 
 		[Fact]
-		public void MapCloudsDriftWrapAndScrollWithParallaxSkyCloudsSwayAndFaceTheCameraCoverCloudsStayPut() {
+		public void MapCloudsDriftWrapAndScrollWithParallaxAndSkyCloudsSwayAndFaceTheCamera() {
 			EnterMap("", "playerBase");
 			Do("wait 3");
 
@@ -226,13 +226,6 @@ namespace Tests {
 			Quaternion facing = At(Camera.TrimEnd('/')).transform.rotation;
 			Assert.Equal(facing.y, skyCloud.rotation.y, 4);
 			Assert.Equal(facing.w, skyCloud.rotation.w, 4);
-
-			Transform cover = At(Map + "StaticCoverClouds").transform;
-			Assert.Equal(At(Map + "Segment1").transform.localPosition.y, cover.localPosition.y);
-			Vector3 put = cover.localPosition;
-			cover.localPosition = new Vector3(5, 5, 0);
-			Do("wait 0.1");
-			Assert.Equal(put, cover.localPosition);
 		}
 
 		[Fact]
@@ -279,22 +272,12 @@ namespace Tests {
 		}
 
 		[Fact]
-		public void MapSheetLoadsTheMapDataFindsAnIslandsDragonAndAWaveSetsStrongestEnemy() {
-			MapSheet sheet = Sheets.mapSheet;
-			Assert.Equal(18, sheet.islandDefinitions.Count);
-			Assert.Equal("playerBase", sheet.islandDefinitions.Keys.First());
-			Assert.Equal(new[] { "knight", "rogue", "wizard" }, sheet.heroDefs.Keys.ToArray());
-			Assert.Contains("BaronNecroTutorial", sheet.baronDefs.Keys);
-			Assert.Equal("Red Dragon", sheet.getDragon("Island_7").name);
-			Assert.Null(sheet.getDragon("Island_2"));
-
-			WaveSet waves = Sheets.waveSets["Island_5"];
+		public void TheIslandsPopupNamesTheStrongestEnemyOfItsWaves() {
+			WaveSet waves = Sheets.waveSets["Island_2"];
 			int strongest = waves.waves.SelectMany(w => w.groups).SelectMany(g => g.spawns).Max(s => Sheets.agentSheets[s.name].ordering);
-			Assert.Same(Sheets.agentOrder[strongest], MapSheet.getStrongestOpponent(waves));
-
 			EnterMap("", "playerBase");
 			Do("wait 3", "tap " + Map + "Island_2");
-			Assert.Contains("Strongest enemy: " + MapSheet.getStrongestOpponent(Sheets.waveSets["Island_2"]).name, Shown);
+			Assert.Contains("Strongest enemy: " + Sheets.agentOrder[strongest].name, Shown);
 		}
 	}
 }

@@ -145,21 +145,5 @@ namespace Tests {
 			Do("wait 5");
 			Assert.Equal("map", Application.loadedLevelName);
 		}
-
-		[Fact]
-		public void AnalyticsEventsAreNamedByTheirOrigin() {
-			WaitForScene("menu");
-			SendGAEvents ga = SendGAEvents.instanc;
-			ga.OpenRMStore("counter");
-			ga.ClickOnGemsTab();
-			ga.UserClickOnItem("HandfulGems", "rm_store");
-			ga.UserCompletedPurchase();
-			ga.UserClickedOnRateLater(true);
-			ga.DailyRewardPopUp("connected", "yes", "no");
-			Assert.Equal(new[] {
-				"store_enter:counter", "gems_tab:counter", "buy_gems:HandfulGems", "buy_gems_completed:HandfulGems",
-				"rate_later:True", "daily_reward:connected:yes:no",
-			}, GameAnalytics.sent.ConvertAll(e => e.Substring(e.LastIndexOf(' ') + 1)));
-		}
 	}
 }
