@@ -647,8 +647,8 @@ public class ItemShopGUI : MonoBehaviour {
 
 
 
-		// Added on each opening and removed in finalizeShopClosing, so each open/close pair leaves
-		// the back-button handler list unchanged.
+		// Added on each opening (removed first, so that an opening that runs twice adds it once) and
+		// removed in finalizeShopClosing, so each open/close pair leaves the back-button handler list unchanged.
 		EventManager.manager.onBackButtonClick -= HQ.center.uiManager.onBackButtonClickHandlerThatAlwaysClosesShop;
 		EventManager.manager.onBackButtonClick += HQ.center.uiManager.onBackButtonClickHandlerThatAlwaysClosesShop;
 
