@@ -291,7 +291,12 @@ namespace Example {
 			Scenes.Add<BattleScreenGUI>(screen, b => {
 				b.scrollViewHeroes = ItemShopScene.HeroList(screen, new Vector3(-240, 200, 0)).gameObject;
 				b.floorSelectionTutorialArrow = Scenes.Sprite("FloorSelectionTutorialArrow", screen, "tut_arrow", 60, 60, active: false).gameObject;
-				b.floorsLabel = Label("FloorsLabel", screen, "", new Vector3(-200, 0, 0));
+				b.floorRows = new GameObject[5];
+				for (int i = 0; i < b.floorRows.Length; i++) {
+					b.floorRows[i] = Scenes.Sprite("FloorRow" + (i + 1), screen, "floor_row_bg", 300, 50, new Vector3(-200, 100 - 60 * i, 0)).gameObject;
+					Label("NameLabel", b.floorRows[i]);
+					Scenes.Sprite("SelectedSprite", b.floorRows[i], "floor_selected", 40, 40, new Vector3(130, 0, 0));
+				}
 				b.powersLabel = Label("PowersLabel", screen, "", new Vector3(200, 0, 0));
 			});
 			manager.battleButton = Button("BattleButton", screen, () => ui.onBattleClickHandler(), "btn_battle", new Vector3(350, -300, 0));

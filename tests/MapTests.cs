@@ -118,8 +118,8 @@ namespace Tests {
 			Assert.False(At(Camera + "Anchor/MapPanel").activeSelf);
 			Assert.False(At(Camera + "MainPanel").activeSelf);
 			Assert.False(At(NavBar.TrimEnd('/')).activeInHierarchy);
-			Assert.Contains("Rolling Fireball 1", Text(Camera + "BattleScreen/FloorsLabel"));
-			Assert.Contains("Crossbow 2", Text(Camera + "BattleScreen/FloorsLabel"));
+			Assert.Equal("Rolling Fireball 1", Text(Camera + "BattleScreen/FloorRow1/NameLabel"));
+			Assert.Equal("Crossbow 2", Text(Camera + "BattleScreen/FloorRow2/NameLabel"));
 
 			Do("tap " + Camera + "BattleScreen/BackButton");
 			Assert.False(At(Camera + "BattleScreen").activeSelf);
@@ -146,6 +146,35 @@ namespace Tests {
 				HQ.center.playerState.battlePowers.ConvertAll(power => power.kind));
 			WaitForScene("level");
 			Do("wait 2");
+		}
+
+		[Fact]
+		public void TheBattleScreensFloorRowsPickAtMostThreeFloorsForTheBuildPanel() {
+			foreach (Floor.Kind kind in new[] { Floor.Kind.CROSSBOW, Floor.Kind.SACK_TRAP, Floor.Kind.SEDUCER }) {
+				HQ.center.mapState.floorItemStates[(int)kind].currentLevel = 1;
+			}
+			HQ.center.mapState.powerItemStates[(int)PowerSheet.Kind.FOOTMAN].currentLevel = 1;
+			EnterMap("Island_4", "playerBase", "Island_2", "Island_3");
+			Do("wait 2", "tap " + Map + "Island_4", "tap " + Camera + "PrePreBattlePopup/BattleButton");
+			string rows = Camera + "BattleScreen/FloorRow";
+			Assert.Equal("Seducer 1", Text(rows + "4/NameLabel"));
+			Assert.False(At(rows + "5").activeSelf);
+			Assert.True(At(rows + "3/SelectedSprite").activeSelf);
+			Assert.False(At(rows + "4/SelectedSprite").activeSelf);
+			Do("tap " + rows + "3", "tap " + rows + "4");
+			Assert.False(At(rows + "3/SelectedSprite").activeSelf);
+			Assert.True(At(rows + "4/SelectedSprite").activeSelf);
+			// A fourth floor has no build button: it stays out.
+			Do("tap " + rows + "3");
+			Assert.False(At(rows + "3/SelectedSprite").activeSelf);
+
+			Do("tap " + Camera + "BattleScreen/BattleButton");
+			WaitForScene("level");
+			Do("wait 1");
+			Assert.Equal("floor_seducer_1", SpriteName("UI Root (2D)/InGameUI/BuildPanel/Floor3Button/icon"));
+			HQ.center.currency.ore = 1000;
+			Do("tap UI Root (2D)/InGameUI/BuildPanel/Floor3Button");
+			Assert.Equal(Floor.Kind.SEDUCER, Tower.sharedTower.floors[Tower.sharedTower.floors.Count - 1].kind);
 		}
 
 		[Fact]
