@@ -185,7 +185,8 @@ public class Game : MonoBehaviour {
 	/// <summary>
 	/// The tutorial's king has fallen: the tutorial battle ends as lost. When its end sequence is
 	/// over (the loader has been told to go on to the comic book), the player base counts as
-	/// conquered, so the tutorial is not played again.
+	/// conquered, so the tutorial is not played again, and the Red Dragon the first start's tutorial
+	/// lent goes back.
 	/// </summary>
 	public void KingDied() {
 		if (result != Result.NONE) {
@@ -227,6 +228,12 @@ public class Game : MonoBehaviour {
 
 	private void DefeatSequenceEnded() {
 		if (kingDied) {
+			if (HQ.center.mapState.tutorialNotFinished()) {
+				// The Red Dragon (power 33) that TutorialControl.UnlockDragonTemporarily lent goes back
+				// to level 0: nothing but that loan raises it before the base is conquered.
+				HQ.center.mapState.powerItemStates[33].currentLevel = 0;
+				HQ.center.playerState.battleDragon = null;
+			}
 			HQ.strategy.worldState.markConqueredByPlayer(HQ.strategy.namedLocations[HQ.center.currentIsland.name]);
 			HQ.center.SaveGame();
 		}

@@ -134,13 +134,16 @@ namespace Tests {
 			WaitForText("You think I will be defeated so easily? Your reign is done, old-timer.");
 			WaitFor(State.LVL1_TUT12_FATHER_NOO, 30f);
 			WaitForText("Father, noooo!");
-			// The king's death ends the battle: on to the comic book at its page 1, the steps saved.
+			// The king's death ends the battle: on to the comic book at its page 1, the steps saved,
+			// the lent Red Dragon given back.
 			WaitFor(State.NONE, 10f);
 			Assert.Equal(1, HQ.center.comicBookPage);
 			WaitForScene("comicbook");
 			string save = File.ReadAllText(Directory.GetFiles(saveDir)[0]);
 			Assert.Contains("\"L1T1_finished\":true", save);
 			Assert.Contains("\"L1T3_finished\":true", save);
+			Assert.Contains("\"power:33\":0", save);
+			Assert.Contains("\"battleDragon\":null", save);
 		}
 
 		[Fact]
