@@ -165,6 +165,7 @@ public class HQ {
 	/// battle's dragon.
 	/// </summary>
 	public void prepareItemDefListsAndCountEnabledItems() {
+		mapState.UpdateUpgrades();
 		battlePrepFloorItems.Clear();
 		foreach (ShopItemState state in mapState.floorItemStates.Values) {
 			if (state.currentLevel > 0) {
@@ -315,6 +316,7 @@ public class HQ {
 		shouldShowComicBook = saved.shouldShowComicBook;
 		comicBookShown = saved.comicBookShown;
 		mapTutorialFinished = saved.mapTutorialFinished;
+		mapState.UpdateUpgrades();
 	}
 
 	public static string SavePath {

@@ -50,6 +50,13 @@ public class MapState {
 		return states;
 	}
 
+	/// <summary>Finishes, and saves, each running timed upgrade whose time has passed (ShopItemState.UpdateUpgrade).</summary>
+	public void UpdateUpgrades() {
+		foreach (ShopItemState state in AllItemStates()) {
+			state.UpdateUpgrade();
+		}
+	}
+
 	/// <summary>When each running timed upgrade was bought (DateTime ticks), keyed as ItemLevels, for the save.</summary>
 	public Dictionary<string, long> ItemUpgradeStarts() {
 		Dictionary<string, long> starts = new Dictionary<string, long>();

@@ -116,7 +116,8 @@ public class ShopItemState {
 	}
 
 	/// <summary>
-	/// Moves a running upgrade on (called each frame by the row showing the item): its row shows
+	/// Moves a running upgrade on (called each frame by the row showing the item, and when the save
+	/// is loaded and before the battle screen's lists are made): its row shows
 	/// the time left and the falling skip price, and the level is reached, and saved, when the
 	/// upgrade time has passed.
 	/// </summary>

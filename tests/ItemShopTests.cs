@@ -224,6 +224,28 @@ namespace Tests {
 			Assert.False(At(fireball + "/BuyButton").activeSelf);
 		}
 
+		/// <summary>Issue 15: a timed upgrade whose time is up is reached, and saved, before the battle screen's lists and when the save is loaded.</summary>
+		[Fact]
+		public void ATimedUpgradeWhoseTimeIsUpIsReachedForTheBattleScreenAndAtLoad() {
+			MapWithShop(1000);
+			ShopItemState altar = FloorState(Floor.Kind.SACRIFICIAL);
+			altar.currentLevel = 1;
+			altar.upgrading = true;
+			altar.upgradeStartTime = DateTime.Now.AddSeconds(-2000);
+			ToBattleScreen();
+			Assert.EndsWith("Sacrificial Altar 2", Text("UI Root (2D)/Camera/BattleScreen/FloorsLabel"));
+			Assert.Contains("\"floor:4\":2", File.ReadAllText(HQ.SavePath));
+
+			altar.currentLevel = 1;
+			altar.upgrading = true;
+			HQ.center.SaveGame();
+			Restart();
+			WaitForScene("menu");
+			Assert.Equal(2, FloorState(Floor.Kind.SACRIFICIAL).currentLevel);
+			Assert.Contains("\"floor:4\":2", File.ReadAllText(HQ.SavePath));
+			Assert.Contains("\"itemUpgradeStarts\":{}", File.ReadAllText(HQ.SavePath));
+		}
+
 		[Fact]
 		public void BuyingWithoutEnoughMoneyOpensTheCoinStoreAndBackReturnsToTheTab() {
 			// Back from a conquest the shop opens by itself; it is shut and the zeppelin flies on.
