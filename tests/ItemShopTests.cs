@@ -233,7 +233,7 @@ namespace Tests {
 			altar.upgrading = true;
 			altar.upgradeStartTime = DateTime.Now.AddSeconds(-2000);
 			ToBattleScreen();
-			Assert.EndsWith("Sacrificial Altar 2", Text("UI Root (2D)/Camera/BattleScreen/FloorsLabel"));
+			Assert.Matches("BattleScreen/FloorRow\\d/NameLabel: Sacrificial Altar 2", Shown);
 			Assert.Contains("\"floor:4\":2", File.ReadAllText(HQ.SavePath));
 
 			altar.currentLevel = 1;
