@@ -127,9 +127,9 @@ public class MapCloud:MonoBehaviour
 
 		if (perspPos.x < -screenWrapWidth)
 		{
-			// Mirrors the overshoot to the other side: at a limit of 600, a cloud at -620 wraps to
-			// 620. worldPos is solved back so the next frame continues from there.
-			perspPos.x = screenWrapWidth + (-screenWrapWidth - perspPos.x);
+			// Carries the overshoot over to the other side: at a limit of 600, a cloud at -620 wraps
+			// to 580. worldPos is solved back so the next frame continues from there.
+			perspPos.x = screenWrapWidth - (-screenWrapWidth - perspPos.x);
 			worldPos.x= perspPos.x / paralaxRatio + offset.x;
 		}
 		else if (perspPos.x > screenWrapWidth)
@@ -140,7 +140,7 @@ public class MapCloud:MonoBehaviour
 
 		if (perspPos.y < -screenWrapHeight)
 		{
-			perspPos.y = screenWrapHeight + (-screenWrapHeight - perspPos.y);
+			perspPos.y = screenWrapHeight - (-screenWrapHeight - perspPos.y);
 			worldPos.y = perspPos.y / paralaxRatio + offset.y;
 		}
 		else if (perspPos.y > screenWrapHeight)

@@ -35,18 +35,19 @@ public class UIScrollMap : MonoBehaviour {
 	/// <summary>
 	/// Moves the panel so the target comes to the middle of the screen, at once or over the next
 	/// frames. Restricted, the panel goes no further than keeps the screen within the reached map
-	/// segments, or centres them when they are smaller than the screen.
+	/// segments and the target's own, or centres them when they are smaller than the screen.
 	/// </summary>
 	public void scrollMap(GameObject target, bool immediately, bool restrictWithinReachedMap) {
 		UIManager uiManager = HQ.center.uiManager;
 		Transform space = transform.parent;
 
 		Vector3 screenCentre = space.InverseTransformPoint(uiManager.uiCamera.transform.position);
-		Vector3 shift = screenCentre - space.InverseTransformPoint(target.transform.position);
+		Vector3 targetPoint = space.InverseTransformPoint(target.transform.position);
+		Vector3 shift = screenCentre - targetPoint;
 		shift.z = 0;
 
 		if (restrictWithinReachedMap) {
-			Bounds reached = reachedMapBounds(space);
+			Bounds reached = reachedMapBounds(space, targetPoint);
 			Vector3 halfScreen = uiManager.screenBounds.extents;
 			shift.x = restrictShift(shift.x, reached.min.x, reached.max.x, screenCentre.x, halfScreen.x);
 			shift.y = restrictShift(shift.y, reached.min.y, reached.max.y, screenCentre.y, halfScreen.y);
@@ -63,20 +64,24 @@ public class UIScrollMap : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The bounds of the shown map segments, in the given space.
+	/// The bounds of the shown map segments and of the segment holding the target, in the given space.
 	/// </summary>
-	Bounds reachedMapBounds(Transform space) {
+	Bounds reachedMapBounds(Transform space, Vector3 target) {
 		Bounds reached = new Bounds();
 		Vector3 min = Vector3.zero;
 		Vector3 max = Vector3.zero;
 		bool first = true;
 
 		foreach (GameObject segment in Map.manager.scrollLimiters) {
-			if (!segment.activeSelf) {
+			Bounds bounds = segment.GetComponent<UIWidget>().CalculateBounds(space);
+
+			// A segment is shown only once the zeppelin has arrived in it; the one it flies into
+			// counts already, so the map follows it there.
+			bool holdsTarget = target.x >= bounds.min.x && target.x <= bounds.max.x && target.y >= bounds.min.y && target.y <= bounds.max.y;
+			if (!segment.activeSelf && !holdsTarget) {
 				continue;
 			}
 
-			Bounds bounds = segment.GetComponent<UIWidget>().CalculateBounds(space);
 			if (first) {
 				min = bounds.min;
 				max = bounds.max;

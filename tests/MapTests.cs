@@ -82,6 +82,30 @@ namespace Tests {
 		}
 
 		[Fact]
+		public void BackFromWinningIsland5TheMapFollowsTheZeppelinIntoTheNewSegmentAndIsland6AsksForFacebook() {
+			HQ.center.prepareForAttack(HQ.center.mapState.islands["Island_5"], 1);
+			EnterMap("Island_5", "playerBase", "Island_2", "Island_3", "Island_4", "Island_5");
+			Do("wait 2", "tap UIManager.onShopCloseClickHandlerThatAlwaysClosesShop", "wait 5");
+			Assert.Equal("Island_6", HQ.center.playerState.zeppelinIslandName);
+			Transform zeppelin = At(Camera + "Anchor/MapPanel/Zeppelin").transform;
+			Assert.InRange(zeppelin.position.y, -Screen.height / 2f, Screen.height / 2f);
+			Assert.InRange(zeppelin.position.x, -Screen.width / 2f, Screen.width / 2f);
+			Assert.NotNull(At("UI Root (2D)/ConnectToFB"));
+		}
+
+		[Fact]
+		public void CloudsScrolledPastTheLeftAndBottomComeInAsFarFromTheRightAndTop() {
+			EnterMap("", "playerBase");
+			Do("wait 3");
+			At(Camera + "Anchor/MapPanel").transform.localPosition += new Vector3(-1500, -1500, 0);
+			Engine.Step();
+			foreach (MapCloud cloud in At(Camera + "Anchor/LowClouds").GetComponentsInChildren<MapCloud>()) {
+				Assert.InRange(cloud.perspPos.x, -0.6f * Screen.width, 0.6f * Screen.width);
+				Assert.InRange(cloud.perspPos.y, -0.6f * Screen.height, 0.6f * Screen.height);
+			}
+		}
+
+		[Fact]
 		public void TheZeppelinButtonScrollsTheMapToTheZeppelinAndASecondTapWhileScrollingIsIgnored() {
 			EnterMap("", "playerBase");
 			Do("wait 3");

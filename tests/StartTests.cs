@@ -111,6 +111,7 @@ namespace Tests {
 			Do("wait 1");
 			Assert.False(visuals.activeSelf);
 			Assert.Equal(1f, HQ.GetLevelMusicVolume());
+			HQ.center.prepareForAttack(HQ.center.mapState.islands["playerBase"], 1);
 			LevelLoader.LoadLevel();
 			for (int i = 0; i < 300 && Application.loadedLevelName != "level"; i++) {
 				Engine.Step();
