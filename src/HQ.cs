@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using LitJson;
 using TabTale;
@@ -40,6 +41,13 @@ public class HQ {
 	public MapIsland.IslandType islandType;
 	public string tappedIslandName = string.Empty;
 	public UnlockedItemData justUnlockedItemData;
+	/// <summary>
+	/// The battle hero's Health, Damage and Speed (a factor on the sheet's speed), the selected
+	/// hero's stats at their shop levels; health stays 0 until a battle is prepared.
+	/// </summary>
+	public float battleHeroHealth;
+	public float battleHeroDamage;
+	public float battleHeroSpeed;
 
 	/// <summary>The floors and powers the battle screen lists, and how many there are.</summary>
 	public List<ShopItemState> battlePrepFloorItems = new List<ShopItemState>();
@@ -137,7 +145,7 @@ public class HQ {
 		currentWaveSet = Sheets.WaveSetFor(island.name, level);
 	}
 
-	/// <summary>The selected hero's stats go into the battle; the tutorial battle has no hero chosen yet.</summary>
+	/// <summary>The selected hero's stats go into the battle; the tutorial battle has no hero chosen yet, so the first hero is taken.</summary>
 	public void prepareSelectedHeroStatsForTheBattle() {
 		if (playerState.selectedHero == string.Empty && Sheets.mapSheet.heroDefs.Count > 0) {
 			foreach (string hero in Sheets.mapSheet.heroDefs.Keys) {
@@ -145,6 +153,18 @@ public class HQ {
 				break;
 			}
 		}
+		HeroStatsState stats = mapState.heroStatsStates[playerState.selectedHero];
+		battleHeroHealth = StatValue(stats, HeroStatsDef.Kind.HEALTH);
+		battleHeroDamage = StatValue(stats, HeroStatsDef.Kind.DAMAGE);
+		battleHeroSpeed = StatValue(stats, HeroStatsDef.Kind.SPEED);
+	}
+
+	/// <summary>The value the shop shows for the stat at its current level.</summary>
+	static float StatValue(HeroStatsState stats, HeroStatsDef.Kind kind) {
+		foreach (string value in stats.statStates[(int)kind].getCurrentLevelDefinition().stats.Values) {
+			return float.Parse(value, CultureInfo.InvariantCulture);
+		}
+		return 0f;
 	}
 
 	/// <summary>The pre-battle picks become the battle's floors and powers.</summary>

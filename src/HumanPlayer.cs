@@ -24,6 +24,19 @@ public class HumanPlayer : Character {
 	private Dictionary<PowerSheet.Kind, Power> powers = new Dictionary<PowerSheet.Kind, Power>();
 	private Power runningPower;
 
+	/// <summary>The sheet's hero with the stats HQ prepared for the battle, also after a revive.</summary>
+	protected override void Init() {
+		base.Init();
+		if (HQ.center.battleHeroHealth > 0f) {
+			sheet.traits.health = HQ.center.battleHeroHealth;
+			sheet.traits.baseHealth = HQ.center.battleHeroHealth;
+			sheet.traits.speed = sheet.traits.baseSpeed * HQ.center.battleHeroSpeed;
+			sheet.traits.baseSpeed = sheet.traits.speed;
+			currentWeapon.damage.physicalDmg = HQ.center.battleHeroDamage;
+			traits = sheet.traits.Clone();
+		}
+	}
+
 	/// <summary>The hero stands at the start (placed by Game) and does not walk until told.</summary>
 	public override void Start() {
 	}

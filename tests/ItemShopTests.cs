@@ -341,8 +341,9 @@ namespace Tests {
 		}
 
 		[Fact]
-		public void UpgradesFromTheBattleScreenOpenTheHeroStatsAndBackReturnsThere() {
+		public void UpgradesFromTheBattleScreenOpenTheHeroStatsAndABoughtStatCountsInBattle() {
 			ItemShopGUI shop = MapWithShop(1000);
+			HQ.center.mapState.powerItemStates[(int)PowerSheet.Kind.FOOTMAN].currentLevel = 1;
 			ToBattleScreen();
 			HeroList battleHeroes = At("UI Root (2D)/Camera/BattleScreen/ScrollViewHeroes").GetComponent<HeroList>();
 			Assert.Equal("knight", battleHeroes.selectedHeroDef.heroID);
@@ -366,6 +367,15 @@ namespace Tests {
 			Assert.True(shop.isClosed());
 			Assert.True(battleHeroes.listRefilled);
 			Assert.Equal("knight", battleHeroes.selectedHeroDef.heroID);
+
+			// Issue 22: the battle hero fights with the bought Health and the Damage of level 1.
+			Do("tap UI Root (2D)/Camera/BattleScreen/BattleButton");
+			WaitForScene("level");
+			Do("wait 0.5");
+			HumanPlayer hero = Game.manager.thePlayer;
+			Assert.Equal(150f, hero.traits.baseHealth);
+			Assert.Equal(12f, hero.currentWeapon.damage.physicalDmg);
+			Assert.Equal(3f, hero.traits.speed);
 		}
 
 		[Fact]
