@@ -34,7 +34,7 @@ namespace Example {
 					SeducerTrapOn(seducerFloor, 16);
 					return seducerFloor;
 				case Floor.Kind.SACRIFICIAL:
-					return SacrificialFloorBody(name);
+					return SacrificialFloorBody(name, level);
 				default:
 					Floor shooterFloor = LevelScene.FloorBody<Floor>(name, kind);
 					ShooterOn(shooterFloor, kind == Floor.Kind.CROSSBOW ? "CrossbowTrap" : "FireballTrap");
@@ -95,11 +95,12 @@ namespace Example {
 
 		/// <summary>
 		/// The sacrificial floor: its liquid and bubbles, the dormant demon statue and the demon it
-		/// releases after three kills, as the tutorial tells the player.
+		/// releases after three kills at level 1, as the tutorial tells the player, and after two
+		/// from level 2 on.
 		/// </summary>
-		static SacrificialFloor SacrificialFloorBody(string name) {
+		static SacrificialFloor SacrificialFloorBody(string name, int level) {
 			SacrificialFloor floor = LevelScene.FloorBody<SacrificialFloor>(name, Floor.Kind.SACRIFICIAL);
-			floor.sacrificesReqired = 3;
+			floor.sacrificesReqired = level == 1 ? 3 : 2;
 			floor.liquid = Scenes.Obj("Liquid", floor.gameObject).transform;
 			floor.bubbles = Scenes.Obj("Bubbles", floor.gameObject).transform;
 			GameObject statue = Scenes.Obj("DormantDemon", floor.gameObject);
