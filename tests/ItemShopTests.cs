@@ -392,7 +392,7 @@ namespace Tests {
 			Assert.StartsWith("Rolling Fireball", book.titleLabel.text);
 			Do("tap " + Shop + "/BackgroundPanel/GuideBookPage/GuideBookInStore/GuideBookBottom/CROSSBOW");
 			Assert.Equal("Crossbow  (level 1/4)", book.titleLabel.text);
-			Assert.Equal("Damage: 15\nRange: 4", book.statsLabel.text);
+			Assert.Equal("Damage: 15\nRange: 4.5", book.statsLabel.text);
 			Do("tap " + Tabs + "GuideBookButton", "wait 1");
 			Assert.True(shop.isClosed());
 
