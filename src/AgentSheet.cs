@@ -112,6 +112,10 @@ public class AgentSheet {
 				Sheets.agentOrder.Add(sheet);
 			}
 		}
-		Sheets.agentOrder.Sort((a, b) => a.ordering.CompareTo(b.ordering));
+		Sheets.agentOrder.Sort(ByOrdering);
+	}
+
+	static int ByOrdering(AgentSheet a, AgentSheet b) {
+		return a.ordering.CompareTo(b.ordering);
 	}
 }

@@ -75,7 +75,11 @@ public class Character : Agent {
 		if (kind.isOfAgentKind(AgentSheet.Kind.ENEMY)) {
 			return Game.manager.playerAndAllies;
 		}
-		return Game.manager.enemies.ConvertAll(enemy => (Agent)enemy);
+		List<Agent> opponents = new List<Agent>();
+		foreach (Character enemy in Game.manager.enemies) {
+			opponents.Add(enemy);
+		}
+		return opponents;
 	}
 
 	/// <summary>The target list is the living opponents within weapon range; the nearest is fought.</summary>

@@ -119,7 +119,9 @@ public class HQ {
 	public static void SetLevelMusicVolume(float volume) {
 		musicVolume = volume;
 		AudioController.SetCategoryVolume("Music", volume);
-		center?.SaveGame();
+		if (center != null) {
+			center.SaveGame();
+		}
 	}
 
 	public static float GetLevelSFXVolume() {
@@ -130,7 +132,9 @@ public class HQ {
 	public static void SetLevelSFXVolume(float volume) {
 		sfxVolume = volume;
 		AudioController.SetCategoryVolume("SFX", volume);
-		center?.SaveGame();
+		if (center != null) {
+			center.SaveGame();
+		}
 	}
 
 	public static void LoadMenu() {
@@ -255,7 +259,11 @@ public class HQ {
 
 	/// <summary>The shop opens for the first time: the item alerts raised while it was locked go.</summary>
 	public void turnOffAlertsRaisedBeforeOpeningOfTheShop() {
-		alerts.RemoveAll(alert => alert.kind == Alert.Kind.FLOOR || alert.kind == Alert.Kind.POWER || alert.kind == Alert.Kind.STATS);
+		for (int i = alerts.Count - 1; i >= 0; i--) {
+			if (alerts[i].kind == Alert.Kind.FLOOR || alerts[i].kind == Alert.Kind.POWER || alerts[i].kind == Alert.Kind.STATS) {
+				alerts.RemoveAt(i);
+			}
+		}
 		foreach (ShopItemState state in mapState.AllItemStates()) {
 			state.alertRaised = false;
 			state.alertSeen = false;

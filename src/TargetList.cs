@@ -22,7 +22,11 @@ public class TargetList {
 	}
 
 	public void Remove(Agent agent) {
-		targets.RemoveAll(target => target.agent == agent);
+		for (int i = targets.Count - 1; i >= 0; i--) {
+			if (targets[i].agent == agent) {
+				targets.RemoveAt(i);
+			}
+		}
 	}
 
 	public void Clear() {

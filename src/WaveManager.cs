@@ -123,7 +123,7 @@ public class WaveManager : MonoBehaviour {
 		EventManager.manager.WaveCountdownStart(wave.delay, wave.name);
 	}
 
-	/// <summary>The wave waited for starts: its enemies are scheduled from now.</summary>
+	/// <summary>The wave waited for starts: its enemies are scheduled from now, each after those due no later.</summary>
 	private void OnWaveStarted() {
 		if (!waitingForWave) {
 			return;
@@ -136,14 +136,15 @@ public class WaveManager : MonoBehaviour {
 			float time = waveTime + group.delay;
 			foreach (SpawnDef spawn in group.spawns) {
 				for (int i = 0; i < spawn.count; i++) {
-					schedule.Add(new KeyValuePair<float, string>(time, spawn.name));
+					int at = schedule.Count;
+					while (at > 0 && schedule[at - 1].Key > time) {
+						at--;
+					}
+					schedule.Insert(at, new KeyValuePair<float, string>(time, spawn.name));
 					time += group.interval;
 				}
 			}
 		}
-		List<KeyValuePair<float, string>> sorted = new List<KeyValuePair<float, string>>(schedule);
-		schedule.Clear();
-		schedule.AddRange(System.Linq.Enumerable.OrderBy(sorted, entry => entry.Key));
 	}
 
 	/// <summary>Calls the counted-down wave now; the seconds left are paid as bonus ore, which is returned.</summary>
