@@ -31,11 +31,7 @@ public class HeroDef
 		def.name = SheetXml.String(node, "name", def.name);
 		def.desc = SheetXml.String(node, "desc", def.desc);
 		def.iconName = SheetXml.String(node, "iconName", def.iconName);
-		XmlAttribute defaultPowerKind = node.Attributes["defaultPowerKind"];
-		if (defaultPowerKind != null)
-		{
-			def.defaultPowerKind = (PowerSheet.Kind)Enum.Parse(typeof(PowerSheet.Kind), defaultPowerKind.Value);
-		}
+		def.defaultPowerKind = (PowerSheet.Kind)Enum.Parse(typeof(PowerSheet.Kind), SheetXml.String(node, "defaultPowerKind", def.defaultPowerKind.ToString()));
 		return def;
 	}
 

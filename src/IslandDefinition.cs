@@ -22,11 +22,7 @@ public class IslandDefinition
 	{
 		IslandDefinition def = new IslandDefinition();
 		def.name = SheetXml.String(node, "name", def.name);
-		XmlAttribute gameMode = node.Attributes["gameMode"];
-		if (gameMode != null)
-		{
-			def.gameMode = (Game.Mode)Enum.Parse(typeof(Game.Mode), gameMode.Value);
-		}
+		def.gameMode = (Game.Mode)Enum.Parse(typeof(Game.Mode), SheetXml.String(node, "gameMode", def.gameMode.ToString()));
 		return def;
 	}
 
