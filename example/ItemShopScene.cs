@@ -17,8 +17,8 @@ namespace Example {
 			ItemShopGUI gui = Scenes.Add<ItemShopGUI>(panel);
 
 			// Where the shop sits open, and shut with only its tabs showing.
-			gui.locatorOpenPosition = Widget("LocatorOpenPosition", panel, Vector3.zero).gameObject;
-			gui.locatorClosedPosition = Widget("LocatorClosedPosition", panel, new Vector3(0, -800, 0)).gameObject;
+			gui.locatorOpenPosition = Widget("LocatorOpenPosition", camera, Vector3.zero).gameObject;
+			gui.locatorClosedPosition = Widget("LocatorClosedPosition", camera, new Vector3(0, -800, 0)).gameObject;
 
 			GameObject confirmPanel = Scenes.Obj("ConfirmPanel", panel, false);
 			Scenes.Add<ItemShopConfirmPanelGUI>(confirmPanel, c => {

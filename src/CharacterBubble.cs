@@ -391,6 +391,7 @@ public class CharacterBubble : MonoBehaviour {
 				characterBubble.StartAnimatingIn();
 			}
 		} else if (characterBubble.state == CharacterBubble.State.SHOWN){
+			characterBubble.allowClickTimer = TAP_DISABLE_TIME;
 			characterBubble.SetCharachterSide(side);
 
 			characterBubble.label.gameObject.SetActive(true); //Just to make sure			

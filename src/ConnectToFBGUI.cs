@@ -98,6 +98,7 @@ public class ConnectToFBGUI : MonoBehaviour {
 	public void CloseFBConnect() {
 		if (hideFB) {
 			EventManager.manager.onBackButtonClick-=HideFBConnect;
+			HQ.center.socialSyncCompletedSignal.RemoveListener(OnFBConnectAuthenticate);
 			hideFB = false;
 			Destroy(connectToFB.gameObject);
 		}

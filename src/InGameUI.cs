@@ -1807,6 +1807,8 @@ public static InGameUI manager = null;
 		
 		reviveTicker = 0.0f;
 		stopReviveTicking = false;
+		// A purchase started for this revive no longer revives once the menu is closed.
+		RealMoneyShop.shopWithoutRMStore = false;
 		
 		if ( !reviveReported ) {
 			HQ.center.AnalticsRevive(HQ.center.islandNumberOnTheBanner,
@@ -2213,10 +2215,10 @@ public static InGameUI manager = null;
 	private string pucketOfGems = "REVIVE";
 	public void RealMoneyShopClosed()
 	{
-        Game.manager.Pause(false);
+        // The revive menu keeps the game paused; closing the menu unpauses it.
+        Game.manager.Pause(reviveMenuActive);
         // This handler also runs for shop closes with no purchase. In that case gems are still
-        // short, nothing is spent, and the revive countdown stays stopped until the menu is closed
-        // in some other way.
+        // short, nothing is spent, and the revive countdown runs again.
         if (reviveMenuActive)
         {
             if (gemCost() == 0)
@@ -2235,6 +2237,10 @@ public static InGameUI manager = null;
                 heroReviveSuccess = true;
 				timesRevived++;
 				HQ.center.AnalticsRevive(HQ.center.islandNumberOnTheBanner, TabTale.GameApplication.Instance.RewardedAds.IsReady, false, false, true, true, timesRevived, 0);
+            }
+            else
+            {
+                stopReviveTicking = false;
             }
         }
 	}

@@ -200,6 +200,7 @@ public class ItemShopGUI : MonoBehaviour {
 		tabButtonBgSpriteNames.Clear();
 		tabButtonYs.Clear();
 
+		heroList = heroPanel.transform.Find("ScrollViewHeroes").GetComponent<HeroList>();
 		// We load sprite names from unlocked (unselectable) tab buttons
 		setIconToSelectedHero();
 		memorizeButtonData(floorsButton);
@@ -214,7 +215,6 @@ public class ItemShopGUI : MonoBehaviour {
 		navbarButtonLabelColor = label.color;
 		
 		toggleAllTabsButtonToOff();
-		heroList = heroPanel.transform.Find("ScrollViewHeroes").GetComponent<HeroList>();
 		heroDescLabel = heroDescLabel.GetComponent<UILabel>();
 		heroNameLabel = heroNameLabel.GetComponent<UILabel>();
 
@@ -427,7 +427,7 @@ public class ItemShopGUI : MonoBehaviour {
 
 		// Distance between the bottom of the shop and the bottom of the scroll view. The full
 		// bounds are the shop bounds shrunk by this amount at both ends.
-		float halfCoverPanelOffsetYInItemShopUnits = relativeBoundsOfItemShopInHQ.min.y - relativeBoundsOfScrollViewInHQ.min.y;
+		float halfCoverPanelOffsetYInItemShopUnits = relativeBoundsOfScrollViewInHQ.min.y - relativeBoundsOfItemShopInHQ.min.y;
 		Vector3 newMin = new Vector3(scrollViewBoundsFull.min.x, relativeBoundsOfItemShopInHQ.min.y + halfCoverPanelOffsetYInItemShopUnits, scrollViewBoundsFull.min.z);
 		Vector3 newMax = new Vector3(scrollViewBoundsFull.max.x, relativeBoundsOfItemShopInHQ.max.y - halfCoverPanelOffsetYInItemShopUnits, scrollViewBoundsFull.max.z);
 		scrollViewBoundsFull.SetMinMax(newMin, newMax);
@@ -1147,10 +1147,11 @@ public class ItemShopGUI : MonoBehaviour {
 		}
 
 		// Leaving the store after an insufficient-funds visit puts the normal back handler back
-		// before the switch.
+		// before the switch, and ends that visit.
 		if(tabAlertKind == Alert.Kind.RM_STORE && RealMoneyShop.openedFromUpgradeStore)
 		{
 			unregisterBackButtonWhenLeavingRMStoreAfterInsufficientFunds();
+			RealMoneyShop.openedFromUpgradeStore = false;
 		}
 
 		// We mark the first hero in the stat list as selected so then we can select him on the hero list.

@@ -210,8 +210,8 @@ public class LevelLoader : MonoBehaviour {
 			visuals.SetActive(false);
 			BackButtonMenager.waitOnLoadingGoldenGate = false;
 			// Restores the music volume that was saved before the interstitial, only for map loads
-			// where ads are not skipped.
-			if(HQ.center.playerState.skipAds == false && (loadWhat == "map")){
+			// through the loader scene where ads are not skipped.
+			if(HQ.center.playerState.skipAds == false && (loadWhat == "map") && !loadDirectly){
 				TurnOffSoundUntilVideoIsOver();
 			}
 		}

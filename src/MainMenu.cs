@@ -260,6 +260,12 @@ public class MainMenu : GameView {
 			gpButton.SetActive(false);
 			inputBlocked = false;
 		}
+		else if(modelSyncStarted == false)
+		{
+			// A failed or cancelled sign-in gives the menu back.
+			SetMainText("Tap to play");
+			inputBlocked = false;
+		}
 	}
 	
 	private void OnSocialSync(){

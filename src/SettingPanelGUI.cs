@@ -143,6 +143,9 @@ public class SettingPanelGUI : MonoBehaviour {
 		}
 		// The saved list is cleared so a repeated call cannot add the old handlers twice.
 		listOfLastScrean.Clear();
+		// A log-in or sign-in still waiting for its answer no longer reaches this panel.
+		HQ.center.socialSyncCompletedSignal.RemoveListener(OnFBAuthenticate);
+		HQ.center.authenticateSignal.RemoveListener(OnGPAuthenticate);
 	}
 
 	
@@ -196,8 +199,8 @@ public class SettingPanelGUI : MonoBehaviour {
 	public void FBBUtton()
 	{
 		AudioController.Play("button");
-		// The listener stays registered until a login succeeds, so a failed login keeps it for the
-		// next attempt.
+		// The listener stays registered until a login succeeds or the panel closes, so a failed
+		// login keeps it for the next attempt.
 		HQ.center.socialSyncCompletedSignal.AddListener(OnFBAuthenticate);
 		HQ.center.socialNetwork.Login();
 	}

@@ -1083,9 +1083,9 @@ public class TutorialControl : MonoBehaviour {
         {
             floorMarkerEffect.SetActive(false);
         }
-        if (standHereEffect != null)
+        if (effectInstance != null)
         {
-            standHereEffect.SetActive(false);
+            effectInstance.SetActive(false);
         }
         darkBackground.SetActive(false);
         HumanPlayer.blockRightInput = false;
@@ -1450,6 +1450,7 @@ public class TutorialControl : MonoBehaviour {
         {
             lvl2Tut1EventValueForGA = 1f;
             L2T1BoobtTrapBlockFinished = true;
+            L2t1CounterFinished = true;
             SendTutorialEvent(lvl2Tut1EventNameForGA, lvl2Tut1EventValueForGA);
             WaveManager.manager.SetWaveUpdateModeNormal();
             Debug.Log("Level 2 tutorial 1 finished");
@@ -1839,6 +1840,7 @@ public class TutorialControl : MonoBehaviour {
                 leftMoveArrow.gameObject.SetActive(false);
                 HQ.center.tutorialState.lowHealthTutorialDone = true;
                 tutYouAreHurtEventValueForGA = 1f;
+                SendTutorialEvent(tutYouAreHurtEventNameForGA, tutYouAreHurtEventValueForGA);
                 updater -= this.WaitToRegenerate;
             }
         }

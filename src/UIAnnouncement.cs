@@ -226,7 +226,7 @@ public class UIAnnouncement : MonoBehaviour
 		}
 
 		this.incomingAnnouncementIndex = 0;
-		this.leftScrollLabel.text = string.Empty;
+		this.textLabel.text = string.Empty;
 		this.scrollInFromRight(announcements[incomingAnnouncementIndex].text, this.shouldFocus);
 	}
 

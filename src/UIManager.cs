@@ -395,18 +395,18 @@ public class UIManager : MonoBehaviour
 
 
 	/// <summary>
-	/// The back handler is removed before the accessibility check, so even a blocked tap detaches
-	/// it.
+	/// The back handler is removed after the accessibility check, so a blocked tap leaves the
+	/// battle screen's back button working.
 	/// </summary>
 	public void onUpgradesClickHandler()
 	{
-		EventManager.manager.onBackButtonClick -= new EventManager.BackButtonDelegate(this.onBackClickHandler);
-		enterInBattleScreen = false;
 		AudioController.Play("button");
 		if (!this.shopAccesible)
 		{
 			return;
 		}
+		EventManager.manager.onBackButtonClick -= new EventManager.BackButtonDelegate(this.onBackClickHandler);
+		enterInBattleScreen = false;
 		this.mainPanel.SetActive(true);
         this.itemShop.SetActive(true);
 

@@ -209,10 +209,20 @@ namespace Tests {
 			Do("wait 0.5");
 			Assert.True(Hero.isDead);
 			Assert.Equal(2, Game.manager.Gems);
+			// The gem shop opened from the menu and shut unbought: the game stays paused, the countdown runs again.
+			Tap("GemPlus");
+			Do("wait 1", "tap UI Root (2D)/RealMoneyShop/GroupToMove/CloseButton", "wait 1");
+			Assert.Null(RealMoneyShop.realMoneyShop);
+			Assert.True(Game.manager.isPaused);
+			float left = UI.reviveCDIcon.fillAmount;
+			Do("wait 0.5");
+			Assert.True(UI.reviveCDIcon.fillAmount < left);
 			Tap("ReviveMenu/NoButton");
 			Do("wait 0.5");
 			EndSequence end = UI.endSequence.GetComponent<EndSequence>();
 			Assert.True(end.completeLoseScreen.activeSelf);
+			// The declined revive's purchase ends with the menu: a store's later success revives nothing.
+			Assert.False(RealMoneyShop.shopWithoutRMStore);
 		}
 
 		/// <summary>Job 6: the revive menu counts down in real time and then ends the battle.</summary>

@@ -46,6 +46,19 @@ namespace Tests {
 			return HQ.center.uiManager.itemShopGUI;
 		}
 
+		/// <summary>How many of the back button's handlers are the named method.</summary>
+		static int BackHandlers(string method) {
+			int count = 0;
+			if (EventManager.manager.onBackButtonClick != null) {
+				foreach (Delegate handler in EventManager.manager.onBackButtonClick.GetInvocationList()) {
+					if (handler.Method.Name == method) {
+						count++;
+					}
+				}
+			}
+			return count;
+		}
+
 		static ShopItemState FloorState(Floor.Kind kind) {
 			return HQ.center.mapState.floorItemStates[(int)kind];
 		}
@@ -76,6 +89,7 @@ namespace Tests {
 			// The open tab shuts it, and the zeppelin flies on.
 			Do("tap " + Tabs + "PowersButton", "wait 1");
 			Assert.True(shop.isClosed());
+			Assert.Equal(0, BackHandlers("onBackButtonClickHandlerThatAlwaysClosesShop"));
 			Assert.False(shop.backgroundPanel.activeSelf);
 			Assert.Equal("Guide", Text(Tabs + "GuideBookButton/Label"));
 			float closedY = shop.transform.position.y;
@@ -269,6 +283,12 @@ namespace Tests {
 			Assert.Equal("TOWERS", Text(Shop + "/TabLabelBg/TabLabel"));
 			Assert.True(shop.isOpen());
 			Assert.False(RealMoneyShop.openedFromUpgradeStore);
+
+			// Left by a tab, then a plain visit left by a tab: the shut shop leaves no back handler behind.
+			Do("tap ItemShopGUI.openRMStoreFromUpgradeWithInsufficientFunds", "wait 1", "tap " + Tabs + "FloorsButton", "wait 1");
+			Do("tap " + Tabs + "RmStoreButton", "wait 1", "tap " + Tabs + "FloorsButton", "wait 1", "tap " + Tabs + "FloorsButton", "wait 1");
+			Assert.True(shop.isClosed());
+			Assert.Equal(0, BackHandlers("onBackButtonClickHandlerThatAlwaysClosesShop"));
 		}
 
 		[Fact]

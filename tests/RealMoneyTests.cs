@@ -129,6 +129,12 @@ namespace Tests {
 		[Fact]
 		public void SettingsToggleSignInRestoreLinksAndRestart() {
 			ToMap();
+			// Sign-ins that fail, then the close: the sign-ins below reach the open panel only.
+			Do("tap " + NavBar + "SettingsButton", "wait 0.5");
+			SettingPanelGUI closed = SettingPanelGUI.settingPanelGUI;
+			TabTale.SignIns.failForTests = true;
+			Do("tap " + Settings + "ConnectToFBButton", "tap " + Settings + "ConnectToGPButton", "tap " + Settings + "CloseButton", "wait 0.2");
+			TabTale.SignIns.failForTests = false;
 			int backHandlers = EventManager.manager.onBackButtonClick.GetInvocationList().Length;
 			Do("tap " + NavBar + "SettingsButton", "wait 0.5");
 			Assert.Single(EventManager.manager.onBackButtonClick.GetInvocationList());
@@ -138,6 +144,8 @@ namespace Tests {
 			Do("tap " + Settings + "ConnectToFBButton", "tap " + Settings + "ConnectToGPButton", "wait 0.2");
 			Assert.True(At(Settings + "ConnectToFBButton/Checkmark").activeSelf);
 			Assert.True(At(Settings + "ConnectToGPButton/Checkmark").activeSelf);
+			Assert.False(closed.fbCheckmark.activeSelf);
+			Assert.False(closed.gpCheckmark.activeSelf);
 			Do("tap " + Settings + "RestorePurchasesButton", "wait 0.2");
 			Assert.Equal("Nothing to restore", Text(Settings + "RMConfirmPanel/ForAmountLabel"));
 			Do("tap " + Settings + "RMConfirmPanel/OKButton");
@@ -169,6 +177,10 @@ namespace Tests {
 		public void FacebookPopupOnIslandSixClosesWithAnEventOrPaysOnSignIn() {
 			ToMap("Island_6", "playerBase", "Island_2", "Island_3", "Island_4", "Island_5");
 			Assert.Equal(Vector3.zero, At("UI Root (2D)/ConnectToFB").transform.localPosition);
+			// A failed log-in, then the close: the log-in below pays once.
+			TabTale.SignIns.failForTests = true;
+			Do("tap UI Root (2D)/ConnectToFB/LogInButton");
+			TabTale.SignIns.failForTests = false;
 			Do("tap UI Root (2D)/ConnectToFB/CloseButton", "wait 1");
 			Assert.Contains(GameAnalytics.sent, e => e.Contains("facebook_popup:closed"));
 			Assert.Null(At("UI Root (2D)/ConnectToFB"));

@@ -74,6 +74,12 @@ namespace Tests {
 		[Fact]
 		public void SignInFromTheMenu() {
 			MainMenu menu = MenuReady();
+			// A failed sign-in gives the menu back.
+			TabTale.SignIns.failForTests = true;
+			Do("tap MainMenu/GooglePlayButton");
+			TabTale.SignIns.failForTests = false;
+			Assert.Equal("Tap to play", menu.tapToPlay.text);
+			Assert.True(menu.gpButton.activeSelf);
 			Do("tap MainMenu/FacebookButton");
 			Assert.True(HQ.center.socialNetwork.IsLoggedIn);
 			Assert.Equal("Tap to play", menu.tapToPlay.text);

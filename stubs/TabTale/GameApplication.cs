@@ -29,6 +29,7 @@ namespace TabTale {
 			Instance = new GameApplication();
 			RewardedAds.notReadyForTests = false;
 			BillingService.answerPaidForTests = false;
+			SignIns.failForTests = false;
 		}
 
 		GameApplication() {

@@ -1,6 +1,7 @@
 // Stand-in for the TabTale SDK's social services: Facebook log-in (ISocialNetworkService) and
 // Google Play / Game Center (ISocialService). Both sign in at once and dispatch their signal, and
 // keep the sign-in in a small file under Application.persistentDataPath, so it holds across starts.
+// Only a test may make them fail (SignIns.failForTests).
 using System;
 using System.IO;
 using UnityEngine;
@@ -47,6 +48,10 @@ namespace TabTale {
 		public bool IsLoggedIn { get; private set; }
 
 		public void Login() {
+			if (SignIns.failForTests) {
+				Console.WriteLine("[TabTale] Facebook: log-in failed");
+				return;
+			}
 			IsLoggedIn = true;
 			SignIns.Add("facebook");
 			Console.WriteLine("[TabTale] Facebook: logged in");
@@ -66,6 +71,11 @@ namespace TabTale {
 		public bool IsAuthenticated { get; private set; }
 
 		public void Authenticate() {
+			if (SignIns.failForTests) {
+				Console.WriteLine("[TabTale] social service: authentication failed");
+				authenticated.Dispatch(false, "failed");
+				return;
+			}
 			IsAuthenticated = true;
 			SignIns.Add("game service");
 			Console.WriteLine("[TabTale] social service: authenticated");
@@ -82,7 +92,13 @@ namespace TabTale {
 	}
 
 	/// <summary>The services signed in, one a line, kept between starts.</summary>
-	static class SignIns {
+	public static class SignIns {
+
+		/// <summary>
+		/// Test-only: when true, a log-in or sign-in fails (a failed log-in answers nothing, a failed
+		/// sign-in dispatches false). Nothing in the game, the stand-in or the example sets it.
+		/// </summary>
+		public static bool failForTests;
 
 		static string FilePath {
 			get { return Path.Combine(Application.persistentDataPath, "signins.txt"); }
