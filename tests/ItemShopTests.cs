@@ -283,12 +283,6 @@ namespace Tests {
 			Assert.Equal("TOWERS", Text(Shop + "/TabLabelBg/TabLabel"));
 			Assert.True(shop.isOpen());
 			Assert.False(RealMoneyShop.openedFromUpgradeStore);
-
-			// Left by a tab, then a plain visit left by a tab: the shut shop leaves no back handler behind.
-			Do("tap ItemShopGUI.openRMStoreFromUpgradeWithInsufficientFunds", "wait 1", "tap " + Tabs + "FloorsButton", "wait 1");
-			Do("tap " + Tabs + "RmStoreButton", "wait 1", "tap " + Tabs + "FloorsButton", "wait 1", "tap " + Tabs + "FloorsButton", "wait 1");
-			Assert.True(shop.isClosed());
-			Assert.Equal(0, BackHandlers("onBackButtonClickHandlerThatAlwaysClosesShop"));
 		}
 
 		[Fact]

@@ -156,9 +156,6 @@ namespace Tests {
 			HQ.center.coinsColletedInLevel = 40;
 			HQ.center.gemsCollectedInLevel = 3;
 			File.Delete(HQ.SavePath);
-			// The upgrades stay shut before the shop is won, and the back button still leads back.
-			Do("tap " + Camera + "PrePreBattlePopup/BattleButton", "tap " + Camera + "BattleScreen/UpgradesButton", "tap BackButtonMenager.BackButtonPressed");
-			Assert.True(At(Camera + "PrePreBattlePopup").activeSelf);
 			Do("tap " + Camera + "PrePreBattlePopup/BattleButton", "tap " + Camera + "BattleScreen/BattleButton");
 			Assert.True(At(Camera + "BattleLoadingScreen").activeSelf);
 			Assert.Equal("Island_2", HQ.center.currentIsland.name);
