@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests {
 
-	/// <summary>Issue 7: the battle ("level" scene), its game core and its HUD, one test a job.</summary>
+	/// <summary>The battle ("level" scene), its game core and its HUD.</summary>
 	public class BattleTests : Play {
 
 		const string Hud = "UI Root (2D)/InGameUI/";
@@ -29,7 +29,7 @@ namespace Tests {
 			get { return Game.manager.thePlayer; }
 		}
 
-		/// <summary>Job 1: ore and gems count up, waves, power slots with prices, cooldown fill after a use.</summary>
+		/// <summary>Ore and gems count up, waves, power slots with prices, cooldown fill after a use.</summary>
 		[Fact]
 		public void HudCountsOreAndGemsAndShowsWavesPowersPricesAndCooldowns() {
 			WithDragon(30);
@@ -53,7 +53,7 @@ namespace Tests {
 			Assert.Equal(1f, UI.p1on.fillAmount);
 		}
 
-		/// <summary>Job 2: the countdown ring and the wave's name, the progress bar, "+N" ore for an early call.</summary>
+		/// <summary>The countdown ring and the wave's name, the progress bar, "+N" ore for an early call.</summary>
 		[Fact]
 		public void WavesCountDownShowTheirNameAndProgressAndPayForAnEarlyCall() {
 			HQ.center.playerState.zeppelinIslandName = "Island_4";
@@ -76,7 +76,7 @@ namespace Tests {
 			Assert.True(UI.waveButton.gameObject.activeSelf);
 		}
 
-		/// <summary>Job 3: a floor built for its price ("Floors built: N"); the hero's floor upgraded up to the shop's level.</summary>
+		/// <summary>A floor built for its price ("Floors built: N"); the hero's floor upgraded up to the shop's level.</summary>
 		[Fact]
 		public void BuildingTakesOreAndUpgradingRaisesTheHerosFloorUpToTheShopLevel() {
 			EnterBattle("Island_4", new[] { Floor.Kind.CROSSBOW }, PowerSheet.Kind.KNIGHT);
@@ -102,7 +102,7 @@ namespace Tests {
 			Assert.False(UI.upgradeFloorButton.gameObject.activeSelf);
 		}
 
-		/// <summary>Issue 13: an item fights with the shop's numbers for the level it is at: a footman of the shop's level, a floor upgraded in battle.</summary>
+		/// <summary>An item fights with the shop's numbers for the level it is at: a footman of the shop's level, a floor upgraded in battle.</summary>
 		[Fact]
 		public void ShopUpgradesChangeWhatTheFootmanAndAFloorDoInBattle() {
 			HQ.center.mapState.powerItemStates[(int)PowerSheet.Kind.FOOTMAN].currentLevel = 2;
@@ -120,7 +120,7 @@ namespace Tests {
 			Assert.Equal(60f - 25f * 0.9f, troll.traits.health, 3);
 		}
 
-		/// <summary>Job 4: a power slot's power; footman and mage for ore with cooldowns; dragon breaths free, then gems.</summary>
+		/// <summary>A power slot's power; footman and mage for ore with cooldowns; dragon breaths free, then gems.</summary>
 		[Fact]
 		public void PowersFootmanMageAndDragonBreathsCostAndCoolDown() {
 			WithDragon(20);
@@ -156,7 +156,7 @@ namespace Tests {
 			Assert.Equal(150, Game.manager.Ore);
 		}
 
-		/// <summary>Job 5: the base's bar and blink follow its health; under 30% the bar pulses.</summary>
+		/// <summary>The base's bar and blink follow its health; under 30% the bar pulses.</summary>
 		[Fact]
 		public void BaseHealthBarBlinksAndPulsesUnderThirtyPercent() {
 			EnterBattle("Island_4", new[] { Floor.Kind.CROSSBOW }, PowerSheet.Kind.KNIGHT);
@@ -174,7 +174,7 @@ namespace Tests {
 			Assert.True(UI.baseIconAndHealthBar.GetComponent<TweenScale>().enabled);
 		}
 
-		/// <summary>Job 6: revive by video (once), by gems (doubling); short of gems the unpaid store revives nothing; declining loses.</summary>
+		/// <summary>Revive by video (once), by gems (doubling); short of gems the unpaid store revives nothing; declining loses.</summary>
 		[Fact]
 		public void ReviveByVideoThenByGemsDoublingAndUnpaidStoreRevivesNothing() {
 			HQ.center.currency.gems = 12;
@@ -225,7 +225,7 @@ namespace Tests {
 			Assert.False(RealMoneyShop.shopWithoutRMStore);
 		}
 
-		/// <summary>Job 6: the revive menu counts down in real time and then ends the battle.</summary>
+		/// <summary>The revive menu counts down in real time and then ends the battle.</summary>
 		[Fact]
 		public void ReviveMenuRunningOutOfTimeEndsTheBattle() {
 			EnterBattle("Island_4", new[] { Floor.Kind.CROSSBOW }, PowerSheet.Kind.KNIGHT);
@@ -238,7 +238,7 @@ namespace Tests {
 			Assert.False(Game.manager.isPaused);
 		}
 
-		/// <summary>Job 7: pause and resume (button and back button), replay, quit to the map.</summary>
+		/// <summary>Pause and resume (button and back button), replay, quit to the map.</summary>
 		[Fact]
 		public void PauseResumeReplayAndQuitToTheMap() {
 			EnterBattle("Island_4", new[] { Floor.Kind.CROSSBOW }, PowerSheet.Kind.KNIGHT);
@@ -269,7 +269,7 @@ namespace Tests {
 			WaitForScene("map");
 		}
 
-		/// <summary>Job 7: the tutorial battle starts from the menu on a first start; quitting it goes to the menu.</summary>
+		/// <summary>The tutorial battle starts from the menu on a first start; quitting it goes to the menu.</summary>
 		[Fact]
 		public void TheTutorialBattleStartsFromTheMenuAndQuitsToTheMenu() {
 			MenuReady();
@@ -284,7 +284,7 @@ namespace Tests {
 			WaitForScene("menu");
 		}
 
-		/// <summary>Job 8: killing every wave wins, conquers the island and clears the shots; back to the map.</summary>
+		/// <summary>Killing every wave wins, conquers the island and clears the shots; back to the map.</summary>
 		[Fact]
 		public void KillingEveryWaveWinsConquersTheIslandAndGoesToTheMap() {
 			EnterBattle("Island_5", new[] { Floor.Kind.CROSSBOW }, PowerSheet.Kind.KNIGHT);
@@ -305,7 +305,7 @@ namespace Tests {
 			WaitForScene("map");
 		}
 
-		/// <summary>Job 8: the base's fall loses, puts the tower back and goes to the map.</summary>
+		/// <summary>The base's fall loses, puts the tower back and goes to the map.</summary>
 		[Fact]
 		public void TheBasesFallLosesAndPutsTheTowerBack() {
 			EnterBattle("Island_4", new[] { Floor.Kind.CROSSBOW }, PowerSheet.Kind.KNIGHT);
@@ -321,7 +321,7 @@ namespace Tests {
 			WaitForScene("map");
 		}
 
-		/// <summary>Job 9: the sound toggles switch music and effects and show it; the leaderboard opens.</summary>
+		/// <summary>The sound toggles switch music and effects and show it; the leaderboard opens.</summary>
 		[Fact]
 		public void SoundTogglesAndLeaderboard() {
 			EnterBattle("Island_4", new[] { Floor.Kind.CROSSBOW }, PowerSheet.Kind.KNIGHT);
@@ -348,7 +348,7 @@ namespace Tests {
 			HQ.SetLevelSFXVolume(1f);
 		}
 
-		/// <summary>Job 10: the scripted camera pans up to the dragon, stops on top, and hands control back below.</summary>
+		/// <summary>The scripted camera pans up to the dragon, stops on top, and hands control back below.</summary>
 		[Fact]
 		public void CameraPansUpToTheDragonAndBackToTheHero() {
 			WithDragon(0);

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests {
 
-	/// <summary>The map's upgrade shop (issue 5), one test a job, through the example's "map" scene.</summary>
+	/// <summary>The map's upgrade shop, through the example's "map" scene.</summary>
 	public class ItemShopTests : Play {
 
 		const string Shop = "UI Root (2D)/Camera/ItemShopPanel";
@@ -238,7 +238,7 @@ namespace Tests {
 			Assert.False(At(fireball + "/BuyButton").activeSelf);
 		}
 
-		/// <summary>Issue 15: a timed upgrade whose time is up is reached, and saved, before the battle screen's lists and when the save is loaded.</summary>
+		/// <summary>A timed upgrade whose time is up is reached, and saved, before the battle screen's lists and when the save is loaded.</summary>
 		[Fact]
 		public void ATimedUpgradeWhoseTimeIsUpIsReachedForTheBattleScreenAndAtLoad() {
 			MapWithShop(1000);
@@ -382,7 +382,7 @@ namespace Tests {
 			Assert.True(battleHeroes.listRefilled);
 			Assert.Equal("knight", battleHeroes.selectedHeroDef.heroID);
 
-			// Issue 22: the battle hero fights with the bought Health and the Damage of level 1.
+			// The battle hero fights with the bought Health and the Damage of level 1.
 			Do("tap UI Root (2D)/Camera/BattleScreen/BattleButton");
 			WaitForScene("level");
 			Do("wait 0.5");

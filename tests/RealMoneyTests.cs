@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests {
 
-	/// <summary>Issue 6: the real-money store, buying, video coins, the settings panel and the Facebook popup.</summary>
+	/// <summary>The real-money store, buying, video coins, the settings panel and the Facebook popup.</summary>
 	public class RealMoneyTests : Play {
 
 		const string NavBar = "UI Root (2D)/Camera/NavBar/";

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests {
 
-	/// <summary>Issue 8: floors, traps and drivers in a battle of the example's "level" scene.</summary>
+	/// <summary>Floors, traps and drivers in a battle of the example's "level" scene.</summary>
 	public class TrapTests : Play {
 
 		/// <summary>A battle on an island whose tower holds the given floors, bottom first.</summary>

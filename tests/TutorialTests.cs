@@ -5,7 +5,7 @@ using State = TutorialControl.TutorialState;
 
 namespace Tests {
 
-	/// <summary>Issue 9: the in-battle tutorial and its character bubble, in the example's "level" scene.</summary>
+	/// <summary>The in-battle tutorial and its character bubble, in the example's "level" scene.</summary>
 	public class TutorialTests : Play {
 
 		const string Bubble = "UI Root (2D)/CharacterBubble";
