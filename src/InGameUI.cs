@@ -312,8 +312,8 @@ public static InGameUI manager = null;
 			
 			if ( enableThisPower ) {
 				dragon = Sheets.mapSheet.dragonDefs[HQ.center.playerState.battleDragon.name];
-				powerOn.transform.gameObject.GetComponent<UISprite>().spriteName = dragon.powerIconName;
-				powerGray.transform.gameObject.GetComponent<UISprite>().spriteName = dragon.powerIconName + "_gray";
+				powerOn.spriteName = dragon.powerIconName;
+				powerGray.spriteName = dragon.powerIconName + "_gray";
 				
 				CreateDragon();	
 			}
@@ -341,8 +341,8 @@ public static InGameUI manager = null;
 		}
 		
 		if ( footmanAvailable ) {
-			footmanPowerOn.transform.gameObject.GetComponent<UISprite>().spriteName = "FOOTMAN";
-			footmanPowerGray.transform.gameObject.GetComponent<UISprite>().spriteName = "FOOTMAN_gray";
+			footmanPowerOn.spriteName = "FOOTMAN";
+			footmanPowerGray.spriteName = "FOOTMAN_gray";
 		}
 		
 		if ( footmanAvailable ) {
@@ -362,12 +362,12 @@ public static InGameUI manager = null;
 		// the powers, only the dragon shows a gem price once its free breaths are used.
 		if ( PowersCount >= 1 ) {
 			if ( footmanAvailable && footmanButtonIndex == 0 ) {
-				int cost = HQ.center.mapState.powerItemStates[30].GetCurrentCostOre();
+				int cost = HQ.center.mapState.powerItemStates[(int)PowerSheet.Kind.FOOTMAN].GetCurrentCostOre();
 				p1gemOrOre.gameObject.SetActive(true);
 				p1priceLabel.gameObject.SetActive(true);
 				p1priceBackground.gameObject.SetActive(true);
-				p1gemOrOre.transform.gameObject.GetComponent<UISprite>().spriteName = "money1";
-				p1priceLabel.transform.gameObject.GetComponent<UILabel>().text = cost.ToString();
+				p1gemOrOre.spriteName = "money1";
+				p1priceLabel.text = cost.ToString();
 			} else {
 				p1gemOrOre.gameObject.SetActive(false);
 				p1priceLabel.gameObject.SetActive(false);
@@ -379,8 +379,8 @@ public static InGameUI manager = null;
 					p1gemOrOre.gameObject.SetActive(true);
 					p1priceLabel.gameObject.SetActive(true);
 					p1priceBackground.gameObject.SetActive(true);
-					p1gemOrOre.transform.gameObject.GetComponent<UISprite>().spriteName = "money2";
-					p1priceLabel.transform.gameObject.GetComponent<UILabel>().text = dragon.breathPriceGems.ToString();
+					p1gemOrOre.spriteName = "money2";
+					p1priceLabel.text = dragon.breathPriceGems.ToString();
 				} else {
 					p1gemOrOre.gameObject.SetActive(false);
 					p1priceLabel.gameObject.SetActive(false);
@@ -395,12 +395,12 @@ public static InGameUI manager = null;
 		
 		if ( PowersCount >= 2 ) {
 			if ( footmanAvailable && footmanButtonIndex == 1 ) {
-				int cost = HQ.center.mapState.powerItemStates[30].GetCurrentCostOre();
+				int cost = HQ.center.mapState.powerItemStates[(int)PowerSheet.Kind.FOOTMAN].GetCurrentCostOre();
 				p2gemOrOre.gameObject.SetActive(true);
 				p2priceLabel.gameObject.SetActive(true);
 				p2priceBackground.gameObject.SetActive(true);
-				p2gemOrOre.transform.gameObject.GetComponent<UISprite>().spriteName = "money1";
-				p2priceLabel.transform.gameObject.GetComponent<UILabel>().text = cost.ToString();
+				p2gemOrOre.spriteName = "money1";
+				p2priceLabel.text = cost.ToString();
 			} else {
 				p2gemOrOre.gameObject.SetActive(false);
 				p2priceLabel.gameObject.SetActive(false);
@@ -412,8 +412,8 @@ public static InGameUI manager = null;
 					p2gemOrOre.gameObject.SetActive(true);
 					p2priceLabel.gameObject.SetActive(true);
 					p2priceBackground.gameObject.SetActive(true);
-					p2gemOrOre.transform.gameObject.GetComponent<UISprite>().spriteName = "money2";
-					p2priceLabel.transform.gameObject.GetComponent<UILabel>().text = dragon.breathPriceGems.ToString();
+					p2gemOrOre.spriteName = "money2";
+					p2priceLabel.text = dragon.breathPriceGems.ToString();
 				} else {
 					p2gemOrOre.gameObject.SetActive(false);
 					p2priceLabel.gameObject.SetActive(false);
@@ -428,12 +428,12 @@ public static InGameUI manager = null;
 		
 		if ( PowersCount >= 3 ) {
 			if ( footmanAvailable && footmanButtonIndex == 2 ) {
-				int cost = HQ.center.mapState.powerItemStates[30].GetCurrentCostOre();
+				int cost = HQ.center.mapState.powerItemStates[(int)PowerSheet.Kind.FOOTMAN].GetCurrentCostOre();
 				p3gemOrOre.gameObject.SetActive(true);
 				p3priceLabel.gameObject.SetActive(true);
 				p3priceBackground.gameObject.SetActive(true);
-				p3gemOrOre.transform.gameObject.GetComponent<UISprite>().spriteName = "money1";
-				p3priceLabel.transform.gameObject.GetComponent<UILabel>().text = cost.ToString();
+				p3gemOrOre.spriteName = "money1";
+				p3priceLabel.text = cost.ToString();
 			} else {
 				p3gemOrOre.gameObject.SetActive(false);
 				p3priceLabel.gameObject.SetActive(false);
@@ -445,8 +445,8 @@ public static InGameUI manager = null;
 					p3gemOrOre.gameObject.SetActive(true);
 					p3priceLabel.gameObject.SetActive(true);
 					p3priceBackground.gameObject.SetActive(true);
-					p3gemOrOre.transform.gameObject.GetComponent<UISprite>().spriteName = "money2";
-					p3priceLabel.transform.gameObject.GetComponent<UILabel>().text = dragon.breathPriceGems.ToString();
+					p3gemOrOre.spriteName = "money2";
+					p3priceLabel.text = dragon.breathPriceGems.ToString();
 				} else {
 					p3gemOrOre.gameObject.SetActive(false);
 					p3priceLabel.gameObject.SetActive(false);
@@ -464,7 +464,7 @@ public static InGameUI manager = null;
 		buildPanel.SetupIcons();
 		SetupPowers();
 		
-		reviveMenu.gameObject.SetActive(false);
+		reviveMenu.SetActive(false);
 		
 		mageTimer.SetTime(Sheets.gameSheet.mageCooldown);
 		summonMageButton.fillAmount = 0.0f;
@@ -528,10 +528,10 @@ public static InGameUI manager = null;
 		tweenScaleNotify = towerHeightNotify.gameObject.GetComponent<TweenScale>();
 		tweenPositionNotify = towerHeightNotify.gameObject.GetComponent<TweenPosition>();
 		
-		if (RealMoneyShop.openedFromUpgradeStore == true) {
+		if (RealMoneyShop.openedFromUpgradeStore) {
 			RealMoneyShop.openedFromUpgradeStore = false;
 		}
-		if (RealMoneyShop.closeOnSUCCESS == true) {
+		if (RealMoneyShop.closeOnSUCCESS) {
 			RealMoneyShop.closeOnSUCCESS = false;
 		}
 	}
@@ -702,21 +702,21 @@ public static InGameUI manager = null;
 			BattlePower battlePower = HQ.center.playerState.battlePowers[0]; 
 			// Icons come from the level entry of each power's shop definition. Levels start at 1,
 			// hence the -1 index.
-			string print = Sheets.powerItemSheet.shopItemDefinitions[ShopItemSheetUtil.kindToString((int)battlePower.kind, ShopItemSheetUtil.ShopType.POWER_SHOP)].levels[battlePower.level - 1].iconName;
-			p1on.transform.GetComponent<UISprite>().spriteName = powerString(print);
-			p1gray.transform.GetComponent<UISprite>().spriteName = powerStringGray(print);	
+			string iconName = Sheets.powerItemSheet.shopItemDefinitions[ShopItemSheetUtil.kindToString((int)battlePower.kind, ShopItemSheetUtil.ShopType.POWER_SHOP)].levels[battlePower.level - 1].iconName;
+			p1on.spriteName = powerString(iconName);
+			p1gray.spriteName = powerStringGray(iconName);	
 		}
 		if ( PowersCount >= 2 ) {
 			BattlePower battlePower = HQ.center.playerState.battlePowers[1];
-			string print = Sheets.powerItemSheet.shopItemDefinitions[ShopItemSheetUtil.kindToString((int)battlePower.kind, ShopItemSheetUtil.ShopType.POWER_SHOP)].levels[battlePower.level - 1].iconName;
-			p2on.transform.GetComponent<UISprite>().spriteName = powerString(print);
-			p2gray.transform.GetComponent<UISprite>().spriteName = powerStringGray(print);	
+			string iconName = Sheets.powerItemSheet.shopItemDefinitions[ShopItemSheetUtil.kindToString((int)battlePower.kind, ShopItemSheetUtil.ShopType.POWER_SHOP)].levels[battlePower.level - 1].iconName;
+			p2on.spriteName = powerString(iconName);
+			p2gray.spriteName = powerStringGray(iconName);	
 		}
 		if ( PowersCount >= 3 ) {
 			BattlePower battlePower = HQ.center.playerState.battlePowers[2];
-			string print = Sheets.powerItemSheet.shopItemDefinitions[ShopItemSheetUtil.kindToString((int)battlePower.kind, ShopItemSheetUtil.ShopType.POWER_SHOP)].levels[battlePower.level - 1].iconName;
-			p3on.transform.GetComponent<UISprite>().spriteName = powerString(print);
-			p3gray.transform.GetComponent<UISprite>().spriteName = powerStringGray(print);	
+			string iconName = Sheets.powerItemSheet.shopItemDefinitions[ShopItemSheetUtil.kindToString((int)battlePower.kind, ShopItemSheetUtil.ShopType.POWER_SHOP)].levels[battlePower.level - 1].iconName;
+			p3on.spriteName = powerString(iconName);
+			p3gray.spriteName = powerStringGray(iconName);	
 		}
 		
 		// Button 3 is hidden unless it holds a third power, or the dragon when there are exactly 2
@@ -840,21 +840,21 @@ public static InGameUI manager = null;
 						p1gemOrOre.gameObject.SetActive(true);
 						p1priceLabel.gameObject.SetActive(true);
 						p1priceBackground.gameObject.SetActive(true);
-						p1gemOrOre.transform.gameObject.GetComponent<UISprite>().spriteName = "money2";
+						p1gemOrOre.spriteName = "money2";
 						p1priceLabel.text = dragon.breathPriceGems.ToString();
 					}
 					if ( dragonButtonIndex == 1 ) {
 						p2gemOrOre.gameObject.SetActive(true);
 						p2priceLabel.gameObject.SetActive(true);
 						p2priceBackground.gameObject.SetActive(true);
-						p2gemOrOre.transform.gameObject.GetComponent<UISprite>().spriteName = "money2";
+						p2gemOrOre.spriteName = "money2";
 						p2priceLabel.text = dragon.breathPriceGems.ToString();
 					}
 					if ( dragonButtonIndex == 2 ) {
 						p3gemOrOre.gameObject.SetActive(true);
 						p3priceLabel.gameObject.SetActive(true);
 						p3priceBackground.gameObject.SetActive(true);
-						p3gemOrOre.transform.gameObject.GetComponent<UISprite>().spriteName = "money2";
+						p3gemOrOre.spriteName = "money2";
 						p3priceLabel.text = dragon.breathPriceGems.ToString();
 					}
 				}
@@ -870,7 +870,7 @@ public static InGameUI manager = null;
 		UpdateSummonButtons();
 		UpdateReviveMenu();
 		
-		if(waveButtonDisabled==false){
+		if(!waveButtonDisabled){
 			waveButtonTimer.Update();
 			if(waveTimerActive) {
 				if(waveTimerMax!=0.0f) {
@@ -892,16 +892,16 @@ public static InGameUI manager = null;
         if(!reviveAppearTimer.finished)
         {
             reviveAppearTimer.Update();
-        }else if(allowOpenRevive == false)
+        }else if(!allowOpenRevive)
         {
             // All back-button handlers are removed before the revive menu opens, so the back
             // button cannot pause or unpause while the dialog is deciding the hero's fate.
             // CloseReviveMenu subscribes the pause handler again.
             RemoveEventsFromLevel();
             reviveMenuActive = true;
-            reviveMenu.gameObject.SetActive(true);
-            reviveMenu.gameObject.GetComponent<TweenPosition>().PlayForward();
-            reviveMenu.gameObject.GetComponent<TweenScale>().PlayForward();
+            reviveMenu.SetActive(true);
+            reviveMenu.GetComponent<TweenPosition>().PlayForward();
+            reviveMenu.GetComponent<TweenScale>().PlayForward();
             Game.manager.Pause(true);
             reviveLabel.text = "Revive?";
             // gemCost() only reaches 0 when reviveGemCost in the sheet is 0; then the label shows
@@ -1012,7 +1012,7 @@ public static InGameUI manager = null;
 			{
 				upgradeFloorButton.gameObject.SetActive(true);
 			}
-		}else if(!upgradeIconWantsToBeShown)
+		}else
 		{
 			if(upgradeFloorButton.gameObject.activeInHierarchy)
 			{
@@ -1024,8 +1024,7 @@ public static InGameUI manager = null;
 	
 	private void RefreshUpgradeButton()
 	{
-		int heroFloor = Tower.sharedTower.HeroFloor();
-		lastKnownHeroFloor = heroFloor;
+		lastKnownHeroFloor = Tower.sharedTower.HeroFloor();
 
 		if(isUpgradeButtonActive())
 		{
@@ -1096,11 +1095,9 @@ public static InGameUI manager = null;
 		}
 		
 		FloorDefinition floorDef = HQ.center.currentIsland.myTower.floors[lastKnownHeroFloor];
-		ShopItemDefinition shopDef = Sheets.floorItemSheet.shopItemDefinitions[floorDef.kind.ToString()];
-		int kind = (int)floorDef.kind;
 		// An upgrade is offered only while this placed floor's level is below the level reached
 		// for that floor kind in the map's item state.
-		return floorDef.level < HQ.center.mapState.floorItemStates[kind].currentLevel;
+		return floorDef.level < HQ.center.mapState.floorItemStates[(int)floorDef.kind].currentLevel;
 	}
 	
 	private void UpdateSummonButtons()
@@ -1108,13 +1105,13 @@ public static InGameUI manager = null;
 		//===Footman button ======
 		if(footmanAvailable)
 		{
-			if(HQ.center.mapState.powerItemStates[30].GetCurrentCostOre() > Game.manager.Ore)
+			if(HQ.center.mapState.powerItemStates[(int)PowerSheet.Kind.FOOTMAN].GetCurrentCostOre() > Game.manager.Ore)
 			{
 				if(footmanButtonIndex == 0)
 				{
 					p1button.transform.GetComponent<UIButton>().isEnabled = false;
 					p1priceLabel.gameObject.SetActive(true);
-					p1priceLabel.text = HQ.center.mapState.powerItemStates[30].GetCurrentCostOre().ToString();
+					p1priceLabel.text = HQ.center.mapState.powerItemStates[(int)PowerSheet.Kind.FOOTMAN].GetCurrentCostOre().ToString();
 					if(footmanTimer.finished)
 					{
 						p1on.gameObject.SetActive(false);
@@ -1125,7 +1122,7 @@ public static InGameUI manager = null;
 				if(footmanButtonIndex == 1){
 					p2button.transform.GetComponent<UIButton>().isEnabled = false;
 					p2priceLabel.gameObject.SetActive(true);
-					p2priceLabel.text = HQ.center.mapState.powerItemStates[30].GetCurrentCostOre().ToString();
+					p2priceLabel.text = HQ.center.mapState.powerItemStates[(int)PowerSheet.Kind.FOOTMAN].GetCurrentCostOre().ToString();
 					if(footmanTimer.finished)
 					{
 						p2on.gameObject.SetActive(false);
@@ -1136,7 +1133,7 @@ public static InGameUI manager = null;
 				if(footmanButtonIndex == 2){
 					p3button.transform.GetComponent<UIButton>().isEnabled = false;
 					p3priceLabel.gameObject.SetActive(true);
-					p3priceLabel.text = HQ.center.mapState.powerItemStates[30].GetCurrentCostOre().ToString();
+					p3priceLabel.text = HQ.center.mapState.powerItemStates[(int)PowerSheet.Kind.FOOTMAN].GetCurrentCostOre().ToString();
 					if(footmanTimer.finished)
 					{
 						p3on.gameObject.SetActive(false);
@@ -1152,19 +1149,19 @@ public static InGameUI manager = null;
 				{
 					p1button.transform.GetComponent<UIButton>().isEnabled = true;
 					p1priceLabel.gameObject.SetActive(true);
-					p1priceLabel.text = HQ.center.mapState.powerItemStates[30].GetCurrentCostOre().ToString();
+					p1priceLabel.text = HQ.center.mapState.powerItemStates[(int)PowerSheet.Kind.FOOTMAN].GetCurrentCostOre().ToString();
 					p1on.gameObject.SetActive(true);
 				}
 				if(footmanButtonIndex == 1 && !tutorialBlockEnableFootman){
 					p2button.transform.GetComponent<UIButton>().isEnabled = true;
 					p2priceLabel.gameObject.SetActive(true);
-					p2priceLabel.text = HQ.center.mapState.powerItemStates[30].GetCurrentCostOre().ToString();
+					p2priceLabel.text = HQ.center.mapState.powerItemStates[(int)PowerSheet.Kind.FOOTMAN].GetCurrentCostOre().ToString();
 					p2on.gameObject.SetActive(true);
 				}
 				if(footmanButtonIndex == 2 && !tutorialBlockEnableFootman){
 					p3button.transform.GetComponent<UIButton>().isEnabled = true;
 					p3priceLabel.gameObject.SetActive(true);
-					p3priceLabel.text = HQ.center.mapState.powerItemStates[30].GetCurrentCostOre().ToString();
+					p3priceLabel.text = HQ.center.mapState.powerItemStates[(int)PowerSheet.Kind.FOOTMAN].GetCurrentCostOre().ToString();
 					p3on.gameObject.SetActive(true);
 				}
 			}
@@ -1194,46 +1191,46 @@ public static InGameUI manager = null;
 	
 	//take percent
 	float p1FillForEff = 1.0f;
-	private void fillPowerIcon1(float fillAm)
+	private void fillPowerIcon1(float fillAmount)
 	{
 		// While the tutorial blocks the footman, its icon fill is frozen so the button does not
 		// look ready.
-		if(p1on.spriteName == "FOOTMAN" && tutorialBlockEnableFootman == true){return;}
+		if(p1on.spriteName == "FOOTMAN" && tutorialBlockEnableFootman){return;}
 			
-			p1on.fillAmount = fillAm;
+			p1on.fillAmount = fillAmount;
 		
 		// The blink effect fires only on the frame the fill first reaches exactly 1.0 after being
 		// below it, not on every frame spent at full.
-		if (fillAm == 1.0f && p1FillForEff < 1.0f) {
+		if (fillAmount == 1.0f && p1FillForEff < 1.0f) {
 			p1effect.startEffect();
             EventManager.manager.powerTutorial(false, true);
         }
-			p1FillForEff = fillAm;
+			p1FillForEff = fillAmount;
 	}
 	float p2FillForEff = 1.0f;
-	private void fillPowerIcon2(float fillAm)
+	private void fillPowerIcon2(float fillAmount)
 	{
-		if(p2on.spriteName == "FOOTMAN" && tutorialBlockEnableFootman == true){return;}
+		if(p2on.spriteName == "FOOTMAN" && tutorialBlockEnableFootman){return;}
 		
-		p2on.fillAmount = fillAm;
+		p2on.fillAmount = fillAmount;
 		
-		if (fillAm == 1.0f && p2FillForEff < 1.0f) {
+		if (fillAmount == 1.0f && p2FillForEff < 1.0f) {
 			p2effect.startEffect();
 		}
-		p2FillForEff = fillAm;
+		p2FillForEff = fillAmount;
 		
 	}
 	float p3FillForEff = 1.0f;
-	private void fillPowerIcon3(float fillAm)
+	private void fillPowerIcon3(float fillAmount)
 	{
-		if(p3on.spriteName == "FOOTMAN" && tutorialBlockEnableFootman == true){return;}
+		if(p3on.spriteName == "FOOTMAN" && tutorialBlockEnableFootman){return;}
 			
-		p3on.fillAmount = fillAm;
+		p3on.fillAmount = fillAmount;
 		
-		if (fillAm == 1.0f && p3FillForEff < 1.0f) {
+		if (fillAmount == 1.0f && p3FillForEff < 1.0f) {
 			p3effect.startEffect();
 		}
-		p3FillForEff = fillAm;
+		p3FillForEff = fillAmount;
 	}
 	
 	[HideInInspector]
@@ -1290,7 +1287,7 @@ public static InGameUI manager = null;
 	private void UpdateWaveTimer(float amount)
 	{
 		waveButtonFill.fillAmount = amount;
-		if(nextWaveArrowGreen.gameObject.activeSelf == false){
+		if(!nextWaveArrowGreen.gameObject.activeSelf){
 			nextWaveArrowGreen.gameObject.SetActive(true);
 		}
 		
@@ -1756,7 +1753,7 @@ public static InGameUI manager = null;
 
     public void SummonFootman()
 	{
-		int cost = HQ.center.mapState.powerItemStates[30].GetCurrentCostOre();
+		int cost = HQ.center.mapState.powerItemStates[(int)PowerSheet.Kind.FOOTMAN].GetCurrentCostOre();
 		// Both the ore and the cooldown must allow it; the same check protects against the button
 		// being tapped while the UI still shows it enabled.
 		if(Game.manager.Ore >= cost && footmanTimer.finished)
@@ -1822,7 +1819,7 @@ public static InGameUI manager = null;
 	public void ReviveMenuOpenFinished()
 	{
 		if (reviveMenuActive) {
-			reviveTitle.gameObject.SetActive(true);
+			reviveTitle.SetActive(true);
 			// The free video revive is offered only on the first revive and only when an ad is
 			// ready; otherwise the paid button is enabled straight away.
 			if (timesRevived < 1 && TabTale.GameApplication.Instance.RewardedAds.IsReady)
@@ -1843,10 +1840,10 @@ public static InGameUI manager = null;
             
 			reviveExitAnimationFinished = false;
 		} else {
-			reviveMenu.gameObject.SetActive(false);
-			reviveTitle.gameObject.SetActive(false);
-			reviveMenu.gameObject.GetComponent<TweenPosition>().duration = 0.3f;
-			reviveMenu.gameObject.GetComponent<TweenScale>().duration = 0.3f;
+			reviveMenu.SetActive(false);
+			reviveTitle.SetActive(false);
+			reviveMenu.GetComponent<TweenPosition>().duration = 0.3f;
+			reviveMenu.GetComponent<TweenScale>().duration = 0.3f;
 			reviveFreeButton.gameObject.GetComponent<TweenPosition>().duration = 0.5f;
 			reviveExitAnimationFinished = true;
 			reviveMenuButtonIsEnabled = false;
@@ -1871,11 +1868,11 @@ public static InGameUI manager = null;
 	{
 		if (!reviveMenuActive) {
 			reviveFreeButton.gameObject.SetActive(false);
-			reviveTitle.gameObject.SetActive(false);
-			reviveMenu.gameObject.GetComponent<TweenPosition>().duration = 0.2f;
-			reviveMenu.gameObject.GetComponent<TweenScale>().duration = 0.2f;
-			reviveMenu.gameObject.GetComponent<TweenScale>().PlayReverse();
-			reviveMenu.gameObject.GetComponent<TweenPosition>().PlayReverse();
+			reviveTitle.SetActive(false);
+			reviveMenu.GetComponent<TweenPosition>().duration = 0.2f;
+			reviveMenu.GetComponent<TweenScale>().duration = 0.2f;
+			reviveMenu.GetComponent<TweenScale>().PlayReverse();
+			reviveMenu.GetComponent<TweenPosition>().PlayReverse();
 		} else {
 			reviveMenuButtonIsEnabled = true;
 			reviveBackgroundForSpeedUpTimer.SetActive(true);
@@ -2046,14 +2043,14 @@ public static InGameUI manager = null;
 	
 	public void CallNextWave()
 	{
-		int oreWaveStartedOffset = WaveManager.manager.SpeedUpWaveOffsetForActiveWaves();
+		int oreBonus = WaveManager.manager.SpeedUpWaveOffsetForActiveWaves();
 		
 		manager.waveButton.isEnabled = false;
 		
 		waveButtonTimer.Finish();
 		
 		oreWaveStartedBonus.gameObject.SetActive(true);
-		oreWaveStartedBonus.text = "+"+oreWaveStartedOffset;
+		oreWaveStartedBonus.text = "+"+oreBonus;
 		TweenAlpha ta = oreWaveStartedBonus.gameObject.GetComponent<TweenAlpha>();
 		TweenPosition tp = oreWaveStartedBonus.gameObject.GetComponent<TweenPosition>();
 		ta.ResetToBeginning();
@@ -2075,9 +2072,7 @@ public static InGameUI manager = null;
 	{
         AudioController.Play("button");
 
-		if (HQ.center.playerState.PlayerIsInTutorialLevel) {
-		}
-        else{
+		if (!HQ.center.playerState.PlayerIsInTutorialLevel) {
             EventManager.manager.onBackButtonClick -= PauseGameNotBackButtonPressed;
         }
         Game.manager.Pause(true);
@@ -2148,7 +2143,7 @@ public static InGameUI manager = null;
 	
 	private void WaveStarted()
 	{
-		if(waveName != string.Empty && waveButtonDisabled == false){
+		if(waveName != string.Empty && !waveButtonDisabled){
 			waveButton.gameObject.SetActive(nextWaveButtonVisibility());
 			TweenPosition tp = waveButton.gameObject.GetComponent<TweenPosition>();
 			tp.enabled = true;
@@ -2171,7 +2166,7 @@ public static InGameUI manager = null;
 	
 	private void WaveCountdownStart(float time, string waveName)
 	{
-		if(waveButtonDisabled == false){
+		if(!waveButtonDisabled){
 			this.waveName = waveName;
 			waveButtonTimer.SetTime(time);
 			waveTimerActive = true;
@@ -2186,8 +2181,7 @@ public static InGameUI manager = null;
 		// The call-next-wave button is hidden when there is no zeppelin island name, and on the
 		// player base and Island_2 even when there is one.
 		if(HQ.center.playerState.zeppelinIslandName == string.Empty || 
-            (HQ.center.playerState.zeppelinIslandName != string.Empty && 
-             (HQ.center.currentIsland.name == "playerBase" || HQ.center.currentIsland.name == "Island_2"))
+             HQ.center.currentIsland.name == "playerBase" || HQ.center.currentIsland.name == "Island_2"
           )
         {
 			return false;
@@ -2282,7 +2276,7 @@ public static InGameUI manager = null;
 			messageBackground.gameObject.SetActive(false);
 		}else
 		{
-			if(messageFill.gameObject.activeSelf == false)
+			if(!messageFill.gameObject.activeSelf)
 			{
 				messageFill.gameObject.SetActive(true);
 				messageBackground.gameObject.SetActive(true);

@@ -107,21 +107,21 @@ public class UIAnnouncement : MonoBehaviour
 			this.scrollInFromRight(announcements[incomingAnnouncementIndex].text, false);
 		}
 
-		bool done = false;
+		bool stillScrolling = false;
 		if (this.scrollDirection != ScrollDirection.NONE)
 		{
 			if (this.scrollDirection == ScrollDirection.SCROLLING_LEFT)
 			{
-				done = this.scrollLeft();
+				stillScrolling = this.scrollLeft();
 			}
 			else
 			{
-				done = this.scrollRight();
+				stillScrolling = this.scrollRight();
 			}
 
 			// A scroll method returns false on the frame the incoming copy reaches the label, so
 			// this branch means the slide has finished.
-			if (!done)
+			if (!stillScrolling)
 			{
 				this.leftScrollLabel.gameObject.SetActive(false);
 				this.rightScrollLabel.gameObject.SetActive(false);

@@ -137,8 +137,8 @@ public class UIManager : MonoBehaviour
 		sprite.spriteName = "topbar_btn_googleplay";
 		// The panel is switched on and straight off, so any Awake or OnEnable on it runs once
 		// before first use.
-		this.GPGSPanel.gameObject.SetActive(true);
-		this.GPGSPanel.gameObject.SetActive(false);
+		this.GPGSPanel.SetActive(true);
+		this.GPGSPanel.SetActive(false);
 
 	}
 
@@ -346,14 +346,14 @@ public class UIManager : MonoBehaviour
 		HQ.center.pourBattlePrepSelectionIntoBattle();
         HQ.center.gameAnalyticsEvents.levelPowersChosen();
         HQ.center.gameAnalyticsEvents.levelFloorsChosen();
-        MapIsland planeIsland = this.zeppelin.currentIsland.GetComponent<MapIsland>();
+        MapIsland zeppelinIsland = this.zeppelin.currentIsland.GetComponent<MapIsland>();
 		MapIsland destinationIsland = null;
 
 		// Uses the island the zeppelin is on if it is the current island, otherwise looks the
 		// current island up by name.
-		if (planeIsland.myState == HQ.center.currentIsland)
+		if (zeppelinIsland.myState == HQ.center.currentIsland)
 		{
-			destinationIsland = planeIsland;
+			destinationIsland = zeppelinIsland;
 		}
 		else
 		{
@@ -511,7 +511,7 @@ public class UIManager : MonoBehaviour
 
 	public void onGooglePlayButtonClickHandler()
 	{
-		this.GPGSPanel.gameObject.SetActive(true);
+		this.GPGSPanel.SetActive(true);
 		// Each open adds another back handler to the event; the panel's close handler must remove
 		// it.
 		EventManager.manager.onBackButtonClick += new EventManager.BackButtonDelegate(this.GPGSPanel.GetComponent<GPGSPanel>().closeClickHandler);

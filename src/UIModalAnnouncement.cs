@@ -55,8 +55,6 @@ public class UIModalAnnouncement : MonoBehaviour
 
 	public void onClose()
 	{
-		Map map = HQ.center.uiManager.map.GetComponent<Map>();
-
 		this.gameObject.SetActive(false);
 		this.initialized = false;
 
