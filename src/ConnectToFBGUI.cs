@@ -9,9 +9,6 @@ public class ConnectToFBGUI : MonoBehaviour {
 	private bool hideFB = false;
 	private bool fbIsConnected = false;
 
-	public ConnectToFBGUI(){
-	}
-
 	void Start () {
 	
 	}
@@ -24,9 +21,7 @@ public class ConnectToFBGUI : MonoBehaviour {
 	/// The popup opens only for banner island 6 and only when not already logged in.
 	/// </summary>
 	public static void OpenConnectToFB(){
-		int islandNr = HQ.center.islandNumberOnTheBanner;
-		
-		if (islandNr == 6 && HQ.center.socialNetwork.IsLoggedIn == false){			
+		if (HQ.center.islandNumberOnTheBanner == 6 && !HQ.center.socialNetwork.IsLoggedIn){			
 			ShoweFBUsOnScrean();	
 		} 
 	}
@@ -43,7 +38,7 @@ public class ConnectToFBGUI : MonoBehaviour {
 		// Starts below the screen; moveFB slides it into view.
 		connectToFB.transform.localPosition = new Vector3(0, -660, 0);
 		
-		UIPanel panel = connectToFB.gameObject.GetComponent<UIPanel>();
+		UIPanel panel = connectToFB.GetComponent<UIPanel>();
 		
 		GameObject root = GameObject.Find("UI Root (2D)");
 		// Relative anchors pin the panel to a fixed fraction of the UI root on each side.
@@ -59,18 +54,18 @@ public class ConnectToFBGUI : MonoBehaviour {
 		panel.UpdateAnchors();	
 		
 		connectFBGui = connectToFB.GetComponent<ConnectToFBGUI>();
-		connectFBGui.StartMyCorutin();
+		connectFBGui.StartOpening();
 	}
 		
-	private void StartMyCorutin(){
+	private void StartOpening(){
 		EventManager.manager.onBackButtonClick+=HideFBConnect;
-		StartCoroutine(WaitFrameToOpenRateUs());
+		StartCoroutine(WaitFramesToOpenConnectToFB());
 	}
 	
 	/// <summary>
 	/// Waits three frames so the panel anchors settle before the slide-in tween starts.
 	/// </summary>
-	IEnumerator WaitFrameToOpenRateUs()
+	IEnumerator WaitFramesToOpenConnectToFB()
 	{
 		yield return new WaitForEndOfFrame();
 		yield return new WaitForEndOfFrame();
@@ -85,7 +80,7 @@ public class ConnectToFBGUI : MonoBehaviour {
 		hideFB = true;
 		moveFB.PlayReverse();
 	
-		if (fbIsConnected == false){
+		if (!fbIsConnected){
 			SendGAEvents.instanc.FbPopUp("closed");
 		}
 		
@@ -100,7 +95,7 @@ public class ConnectToFBGUI : MonoBehaviour {
 			EventManager.manager.onBackButtonClick-=HideFBConnect;
 			HQ.center.socialSyncCompletedSignal.RemoveListener(OnFBConnectAuthenticate);
 			hideFB = false;
-			Destroy(connectToFB.gameObject);
+			Destroy(connectToFB);
 		}
 	}
 	

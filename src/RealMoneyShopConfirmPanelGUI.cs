@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using TabTale;
-using EventManagerInstance = EventManager;
 
 public class RealMoneyShopConfirmPanelGUI : MonoBehaviour
 {
@@ -45,7 +44,7 @@ public class RealMoneyShopConfirmPanelGUI : MonoBehaviour
 
 
 		//real mony shop main gui
-		private RealMoneyShopGUI itemShopGUI;
+		private RealMoneyShopGUI realMoneyShopGUI;
 
 
 	public void openPanel(RealMoneyItemDefinition itemState){
@@ -66,11 +65,11 @@ public class RealMoneyShopConfirmPanelGUI : MonoBehaviour
 		{
 			// Award kind 0 counts as gold and kind 1 as gems; any other kind adds to neither
 			// total, so it shows no icon.
-			if(item.kind == 0)
+			if(item.kind == (int)ShopItemState.RewardKind.GOLD)
             {
 				toReceiveGold += item.amount;
             }
-			if(item.kind == 1)
+			if(item.kind == (int)ShopItemState.RewardKind.GEMS)
             {
 				toReceiveGems += item.amount;
             }
@@ -79,7 +78,7 @@ public class RealMoneyShopConfirmPanelGUI : MonoBehaviour
 		
 		
 	
-		RMConfirmPanel.gameObject.SetActive(true);
+		RMConfirmPanel.SetActive(true);
 	
 		// The panel is looked up again under the live RealMoneyShop instance rather than taken
 		// from RMConfirmPanel, so this needs the shop prefab to exist; if
@@ -88,9 +87,9 @@ public class RealMoneyShopConfirmPanelGUI : MonoBehaviour
 			
 		confirmButton = rmConfirmPanel.transform.FindChild("ConfirmButton").gameObject;
 			
-		closeButton = rmConfirmPanel.gameObject.transform.FindChild("CancelButton").gameObject;
+		closeButton = rmConfirmPanel.transform.FindChild("CancelButton").gameObject;
 		
-		okButton = rmConfirmPanel.gameObject.transform.FindChild("OKButton").gameObject;
+		okButton = rmConfirmPanel.transform.FindChild("OKButton").gameObject;
 			
 			
 		confirmButton.SetActive(true);
@@ -142,27 +141,25 @@ public class RealMoneyShopConfirmPanelGUI : MonoBehaviour
 		
 		 	// Each icon shows only when its total is positive, so a pack of gold only hides the
 		 	// gem icon.
-		 	gameObject.transform.FindChild("GoldIconSprite").gameObject.SetActive(toReceiveGold>0?true:false);
+		 	gameObject.transform.FindChild("GoldIconSprite").gameObject.SetActive(toReceiveGold>0);
 
-			gameObject.transform.FindChild("GemIconSprite").gameObject.SetActive(toReceiveGems>0?true:false);
+			gameObject.transform.FindChild("GemIconSprite").gameObject.SetActive(toReceiveGems>0);
 		 }
 		 
 		 
 		 //tell the shop gui to lock the gui while the confirm panel is up, so the user cant do anythign else with it
-		 GameObject parent = transform.parent.gameObject;
-		
 		 // Needs a RealMoneyShopGUI on the direct parent; the shop buttons stay disabled until
 		 // something enables them again, and closePanel does not do that.
-		 itemShopGUI = parent.GetComponent<RealMoneyShopGUI>() ;
+		 realMoneyShopGUI = transform.parent.GetComponent<RealMoneyShopGUI>() ;
 		
-		 itemShopGUI.SetEnabledForAllButtons (false);
+		 realMoneyShopGUI.SetEnabledForAllButtons (false);
 	}
 	
 	void Start () {
 	
 		 confirmButton = RMConfirmPanel.transform.FindChild("ConfirmButton").gameObject;
-		 closeButton = RMConfirmPanel.gameObject.transform.FindChild("CancelButton").gameObject;
-		 okButton = RMConfirmPanel.gameObject.transform.FindChild("OKButton").gameObject;
+		 closeButton = RMConfirmPanel.transform.FindChild("CancelButton").gameObject;
+		 okButton = RMConfirmPanel.transform.FindChild("OKButton").gameObject;
 			
 		itemNameLabel = RMConfirmPanel.transform.FindChild("BuyItemNameLabel").gameObject;
 			
@@ -196,9 +193,9 @@ public class RealMoneyShopConfirmPanelGUI : MonoBehaviour
 		          // Runs when the shop exists, or when it is gone but a purchase was started with
 		          // shopWithoutRMStore set; in any other case the click does nothing but play the
 		          // sound.
-		          if(RealMoneyShop.realMoneyShop != null || (RealMoneyShop.realMoneyShop == null && RealMoneyShop.shopWithoutRMStore))
+		          if(RealMoneyShop.realMoneyShop != null || RealMoneyShop.shopWithoutRMStore)
 		          {
-					if(RealMoneyShop.shopWithoutRMStore == false)
+					if(!RealMoneyShop.shopWithoutRMStore)
 						RealMoneyShopGUI.blockWaitForRespone.SetActive (false);
 					
 			         gameObject.SetActive(false);
@@ -226,7 +223,7 @@ public class RealMoneyShopConfirmPanelGUI : MonoBehaviour
 		            //if store prefab has already been destroyed and we need to reopen it
     			    if(RealMoneyShop.realMoneyShop == null && RealMoneyShop.shopWithoutRMStore)
      			    {
-				        if(InGameUI.manager.stopReviveTicking == true)
+				        if(InGameUI.manager.stopReviveTicking)
 				  		 InGameUI.manager.stopReviveTicking = false;
 
 
@@ -252,7 +249,7 @@ public class RealMoneyShopConfirmPanelGUI : MonoBehaviour
 				{
 					// Shows the result only when the settings panel, the shop, or a shop-less
 					// purchase is present; otherwise an open panel is just hidden.
-					if(SettingPanelGUI.settingPanel != null || RealMoneyShop.realMoneyShop != null || (RealMoneyShop.realMoneyShop == null && RealMoneyShop.shopWithoutRMStore))
+					if(SettingPanelGUI.settingPanel != null || RealMoneyShop.realMoneyShop != null || RealMoneyShop.shopWithoutRMStore)
 					{
 							
 							Debug.Log("string"+ "     "+ discription + "        " + "string"+     "       "+ itemId);
@@ -262,11 +259,11 @@ public class RealMoneyShopConfirmPanelGUI : MonoBehaviour
 							// text "SUCCESS".
 							stateOfBuy = discription;
 					
-							RMConfirmPanel.gameObject.SetActive(true);
+							RMConfirmPanel.SetActive(true);
 					
 							confirmButton = RMConfirmPanel.transform.FindChild("ConfirmButton").gameObject;
-							closeButton = RMConfirmPanel.gameObject.transform.FindChild("CancelButton").gameObject;
-							okButton = RMConfirmPanel.gameObject.transform.FindChild("OKButton").gameObject;
+							closeButton = RMConfirmPanel.transform.FindChild("CancelButton").gameObject;
+							okButton = RMConfirmPanel.transform.FindChild("OKButton").gameObject;
 							itemNameLabel = RMConfirmPanel.transform.FindChild("BuyItemNameLabel").gameObject;
 							forAmountLabel = RMConfirmPanel.transform.FindChild("ForAmountLabel").gameObject;
 
@@ -287,11 +284,9 @@ public class RealMoneyShopConfirmPanelGUI : MonoBehaviour
 					 InAppType inAppType = InApps.GetInAppType(itemId);
 							string displayName = System.Enum.GetName(typeof(InAppType), inAppType);
 							RealMoneyItemDefinition item = RealMoneyShop.GetRealitemdefinition(displayName);
-							nameLabelText.text = string.Empty;
 							nameLabelText.text = item.name;
 			
 					}else{
-						nameLabelText.text = string.Empty;
 						nameLabelText.text = itemId;
 				    }
 									
@@ -300,12 +295,10 @@ public class RealMoneyShopConfirmPanelGUI : MonoBehaviour
 							{
 								// A cancelled purchase always shows the name "Purchase", replacing
 								// any item name set above.
-								nameLabelText.text = string.Empty;
 								nameLabelText.text = "Purchase";
 							}
 							
 							UILabel forAmmountlabel = forAmountLabel.GetComponent<UILabel>() ;
-							forAmmountlabel.text = string.Empty;
 							forAmmountlabel.text = discription;
 							
 							// Cleared on every result, whether purchase or restore.
@@ -313,15 +306,15 @@ public class RealMoneyShopConfirmPanelGUI : MonoBehaviour
 						 
 							// With closeOnSUCCESS the panel closes straight away, so the result
 							// text is never seen by the player.
-							if(RealMoneyShop.closeOnSUCCESS == true)
+							if(RealMoneyShop.closeOnSUCCESS)
 							{
 								closePanel();
 							}
 				}else{
 
-								if(RMConfirmPanel.activeSelf == true)
+								if(RMConfirmPanel.activeSelf)
 								{
-				  	              RMConfirmPanel.gameObject.SetActive(false);
+				  	              RMConfirmPanel.SetActive(false);
 								}
 					         }
 				}

@@ -50,7 +50,7 @@ public class RealMoneyShopGUI : MonoBehaviour
 	int receiveGold;
 	int receiveGems;
 
-	bool tabsAreShowOnScrean = true;
+	bool firstOpenSinceClose = true;
 	ArrayList itemButtons = new ArrayList();
 
 	/// <summary>
@@ -81,7 +81,7 @@ public class RealMoneyShopGUI : MonoBehaviour
 		// instance is reachable through it.
 		realShopGUI = this;
 		//------ Hide popup waitRespone
-		confirmPanel.gameObject.SetActive(false);
+		confirmPanel.SetActive(false);
 		adisready = TabTale.GameApplication.Instance.RewardedAds.IsReady;
 		uiScroll = scrollView.GetComponent<UIScrollView>();
 		blockWaitForRespone = transform.FindChild("BlockWaitForRespone").gameObject;
@@ -114,7 +114,7 @@ public class RealMoneyShopGUI : MonoBehaviour
 		{
 			// With tabs, the shop docks inside the item shop page; without them it stretches over
 			// the whole UI root.
-			anchorObject = GameObject.Find("UI Root (2D)").transform.FindChild ("Camera").transform.FindChild ("ItemShopPanel").transform.FindChild ("RMStorePage").gameObject;
+			anchorObject = GameObject.Find("UI Root (2D)").transform.FindChild ("Camera").FindChild ("ItemShopPanel").FindChild ("RMStorePage").gameObject;
 		}
 		else 
 		{
@@ -158,7 +158,7 @@ public class RealMoneyShopGUI : MonoBehaviour
 
 		// This flag is true on the first open after a close. SetShopTabs(false) here hides the
 		// tabs when tabs are requested, and WaitForFrame later turns them back on.
-		if (tabsAreShowOnScrean)
+		if (firstOpenSinceClose)
 		{
 			SetShopTabs(!showTabs);
 		}
@@ -290,12 +290,12 @@ public class RealMoneyShopGUI : MonoBehaviour
 			EventManager.manager.onBackButtonClick -= realShopGUI.closeShop;
 		}
 		if (RealMoneyShop.realMoneyShop != null) {
-			if(tweenRMIfHideTabs == true){
+			if(tweenRMIfHideTabs){
 				tweenPosRM.PlayReverse();
 			}
 			//--- Closing RM store?
 			realShopIsOpen = false;
-			tabsAreShowOnScrean = true;
+			firstOpenSinceClose = true;
 		}
 		RealMoneyShop.rmcalledfromlocation = RealMoneyShop.RMCalledFromLocation.NONE;
 	}
@@ -305,7 +305,6 @@ public class RealMoneyShopGUI : MonoBehaviour
 		// realShopIsOpen must already be false, which closeShop and ClosingRMtabAfterSlideOut
 		// ensure; otherwise nothing is torn down.
 		if (!realShopIsOpen) {
-			realShopIsOpen = false;
 			clearShop ();
 			RealMoneyShop.closeRealMoneyStore ();
 		}
@@ -346,7 +345,6 @@ public class RealMoneyShopGUI : MonoBehaviour
 			
 			clearShop();
 			scrollView.ResetPosition();
-			int i = 0;
 			UISprite topSprite = itemButtonTemplate.GetComponent<UISprite>();
 			// The row step is twice the sprite's drawing-space y value. For example, a y of -60
 			// gives a step of -120, so each row sits 120 units below the previous one.
@@ -354,13 +352,13 @@ public class RealMoneyShopGUI : MonoBehaviour
 				
 			Vector3 position = new Vector3 ();
 			float itemButtonNewYPos = itemButtonTemplate.transform.localPosition.y;
-			int j = 1;
+			int rowNumber = 1;
 			foreach (KeyValuePair<string, RealMoneyItemDefinition> pair in realMoneyItemDefinitions)
 			{ 
 				GameObject itemButtonNew; 
 				// Row one reuses the scene template. Its top and bottom anchors are cleared so
 				// that moving it by localPosition is not undone by NGUI anchoring.
-				if (j == 1) //If it is first button then we dont have to create new buttons and just use existing 
+				if (rowNumber == 1) //If it is first button then we dont have to create new buttons and just use existing 
 				{
 					itemButtonNew =templateButton;
 					
@@ -375,7 +373,7 @@ public class RealMoneyShopGUI : MonoBehaviour
 					itemButtonNew = Instantiate(itemButtonTemplate, itemButtonTemplate.transform.position, itemButtonTemplate.transform.rotation) as GameObject;
 					itemButtonNew.transform.parent = itemButtonTemplate.transform.parent;
 					itemButtonNew.transform.localScale = itemButtonTemplate.transform.localScale;
-					itemButtonNew.name = "RMItemButton"+(j);
+					itemButtonNew.name = "RMItemButton"+rowNumber;
 					
 					UISprite topSpriteNew1 = itemButtonNew.GetComponents<UISprite>()[0]; 
 					
@@ -393,7 +391,7 @@ public class RealMoneyShopGUI : MonoBehaviour
 				// and scale and is then moved one step further.
 				itemButtonTemplate = itemButtonNew;
 				itemButtonNewYPos += shift;
-				j++;
+				rowNumber++;
 			}
 			
 			scrollView.ResetPosition(); 
@@ -417,7 +415,7 @@ public class RealMoneyShopGUI : MonoBehaviour
 		yield return new WaitForEndOfFrame ();
 		TestForAllButtonsEnable (); 
 
-		if(tweenRMIfHideTabs == true){
+		if(tweenRMIfHideTabs){
 			tweenPosRM.PlayForward();
 		}
 	}
@@ -428,13 +426,13 @@ public class RealMoneyShopGUI : MonoBehaviour
 		// Waits a short moment after the frame before switching, so that the tab state is applied
 		// after fillShop has finished.
 		yield return new WaitForSeconds(0.05f);
-		if (tabsAreShowOnScrean)
+		if (firstOpenSinceClose)
 		{
-			tabsAreShowOnScrean = false;
+			firstOpenSinceClose = false;
 			realShopGUI.SetShopTabs(true);
 			// Reapplies the last tab so that its highlight and sheet load. If no tab has been
 			// chosen yet, the default is HERO.
-			switchToTab(tempOnButtClick);
+			switchToTab(lastRequestedTab);
 		}
 	}
 
@@ -474,10 +472,10 @@ public class RealMoneyShopGUI : MonoBehaviour
 		switchToTab(RealMoneyShopGUI.Tab.GEMS);
 	}
 
-	Tab tempOnButtClick;
-	public void switchToTab(Tab buttonClicked)
+	Tab lastRequestedTab;
+	public void switchToTab(Tab tab)
 	{
-		tempOnButtClick = buttonClicked;
+		lastRequestedTab = tab;
 		// With the tabs hidden, only the requested tab is remembered. WaitForFrame applies it once
 		// the tabs are shown.
 		if (tabsAreShow)
@@ -488,58 +486,58 @@ public class RealMoneyShopGUI : MonoBehaviour
 			{
 					if(i == 0){
 						shopTabs[i].GetComponent<UISprite>().spriteName = "nav_sub_rm_btn_01";
-						shopTabs[i].gameObject.transform.FindChild("Label").GetComponent<UILabel>().color = new Color(0.96f,0.80f,0.223f);
+						shopTabs[i].transform.FindChild("Label").GetComponent<UILabel>().color = new Color(0.96f,0.80f,0.223f);
 					}
 					if(i == 1){
 						shopTabs[i].GetComponent<UISprite>().spriteName = "nav_sub_rm_btn_02";
-						shopTabs[i].gameObject.transform.FindChild("Label").GetComponent<UILabel>().color = new Color(0.96f,0.80f,0.223f);
+						shopTabs[i].transform.FindChild("Label").GetComponent<UILabel>().color = new Color(0.96f,0.80f,0.223f);
 					}
 				if(i == 2){
 					shopTabs[i].GetComponent<UISprite>().spriteName = "nav_sub_rm_btn_02";
-					shopTabs[i].gameObject.transform.FindChild("Label").GetComponent<UILabel>().color = new Color(0.96f,0.80f,0.223f);
+					shopTabs[i].transform.FindChild("Label").GetComponent<UILabel>().color = new Color(0.96f,0.80f,0.223f);
 				}
 				if(i == 3){
 					shopTabs[i].GetComponent<UISprite>().spriteName = "nav_sub_rm_btn_01";
-					shopTabs[i].gameObject.transform.FindChild("Label").GetComponent<UILabel>().color = new Color(0.96f,0.80f,0.223f);
+					shopTabs[i].transform.FindChild("Label").GetComponent<UILabel>().color = new Color(0.96f,0.80f,0.223f);
 				}
 			}	
-			switch (buttonClicked) 
+			switch (tab) 
 			{
 				case Tab.HERO:
 				shopTabs[0].GetComponent<UISprite>().spriteName = "nav_sub_rm_btn_01_lit";
-				HQ.center.uiManager.itemShopGUI.lastTabClict = 0; //Last heroShop category Clicked
-				shopTabs[0].gameObject.transform.FindChild("Label").GetComponent<UILabel>().color = new Color(1,1,1);
+				HQ.center.uiManager.itemShopGUI.lastTabClict = (int)Tab.HERO; //Last heroShop category Clicked
+				shopTabs[0].transform.FindChild("Label").GetComponent<UILabel>().color = new Color(1,1,1);
 					RealMoneyShop.LoadRealMoneyStore(Sheets.realHeroSheetClone, RealMoneyShop.RMCalledFromLocation.MAP_RM_SHOP, true, "coins",false);
 					HQ.center.uiManager.itemShopGUI.SetRealMoneyStore(Sheets.realHeroSheetClone,RealMoneyShop.RMCalledFromLocation.MAP_RM_SHOP,true,"coins",false);
                 SendGAEvents.instanc.ClickOnHeroesTab();
 				break;
 				case Tab.EXTRAS:
 				shopTabs[1].GetComponent<UISprite>().spriteName = "nav_sub_rm_btn_02_lit";
-				HQ.center.uiManager.itemShopGUI.lastTabClict = 1; //Last heroShop category Clicked
-				shopTabs[1].gameObject.transform.FindChild("Label").GetComponent<UILabel>().color = new Color(1,1,1);
+				HQ.center.uiManager.itemShopGUI.lastTabClict = (int)Tab.EXTRAS; //Last heroShop category Clicked
+				shopTabs[1].transform.FindChild("Label").GetComponent<UILabel>().color = new Color(1,1,1);
 				RealMoneyShop.LoadRealMoneyStore(Sheets.realBoosterItemSheetClone, RealMoneyShop.RMCalledFromLocation.MAP_RM_SHOP, true, "coins",false);
 				HQ.center.uiManager.itemShopGUI.SetRealMoneyStore(Sheets.realBoosterItemSheetClone,RealMoneyShop.RMCalledFromLocation.MAP_RM_SHOP,true,"coins",false);
                 SendGAEvents.instanc.ClickOnUpgradesTab();
 				break;
 				case Tab.COINS:
 				shopTabs[2].GetComponent<UISprite>().spriteName = "nav_sub_rm_btn_02_lit";
-				HQ.center.uiManager.itemShopGUI.lastTabClict = 2;
-				shopTabs[2].gameObject.transform.FindChild("Label").GetComponent<UILabel>().color = new Color(1,1,1);
+				HQ.center.uiManager.itemShopGUI.lastTabClict = (int)Tab.COINS;
+				shopTabs[2].transform.FindChild("Label").GetComponent<UILabel>().color = new Color(1,1,1);
 				RealMoneyShop.LoadRealMoneyStore(Sheets.realCoinsItemSheet.realMoneyItemDefinitions, RealMoneyShop.RMCalledFromLocation.MAP_RM_SHOP, true, "coins",false);
 					HQ.center.uiManager.itemShopGUI.SetRealMoneyStore(Sheets.realCoinsItemSheet.realMoneyItemDefinitions, RealMoneyShop.RMCalledFromLocation.MAP_RM_SHOP, true, "coins",false);
                 SendGAEvents.instanc.ClickOnCoinsTab();
 				break;
 				case Tab.GEMS:
 				shopTabs[3].GetComponent<UISprite>().spriteName = "nav_sub_rm_btn_01_lit";
-				HQ.center.uiManager.itemShopGUI.lastTabClict = 3;
-				shopTabs[3].gameObject.transform.FindChild("Label").GetComponent<UILabel>().color = new Color(1,1,1);
+				HQ.center.uiManager.itemShopGUI.lastTabClict = (int)Tab.GEMS;
+				shopTabs[3].transform.FindChild("Label").GetComponent<UILabel>().color = new Color(1,1,1);
 				RealMoneyShop.LoadRealMoneyStore(Sheets.realGemsItemSheet.realMoneyItemDefinitions, RealMoneyShop.RMCalledFromLocation.MAP_RM_SHOP, true, "coins",false);
 					HQ.center.uiManager.itemShopGUI.SetRealMoneyStore(Sheets.realGemsItemSheet.realMoneyItemDefinitions, RealMoneyShop.RMCalledFromLocation.MAP_RM_SHOP, true, "coins",false);
                 SendGAEvents.instanc.ClickOnGemsTab();
 				break;
 				case Tab.ALLITEMS:
 				shopTabs[4].GetComponent<UISprite>().spriteName = "nav_sub_rm_btn_01_lit";
-				shopTabs[4].gameObject.transform.FindChild("Label").GetComponent<UILabel>().color = new Color(1,1,1);
+				shopTabs[4].transform.FindChild("Label").GetComponent<UILabel>().color = new Color(1,1,1);
 				// All items load with showTabs false and, unlike the other tabs, do not update
 				// itemShopGUI or set lastTabClict.
 				RealMoneyShop.LoadRealMoneyStore(Sheets.realMoneyAllItems, RealMoneyShop.RMCalledFromLocation.MAP_RM_SHOP, false, "coins",false);
@@ -667,7 +665,7 @@ public class RealMoneyShopGUI : MonoBehaviour
 		SetEnabledForAllButtons (true);
 		// The watch-a-video row is checked only at index 0. Its button stays disabled and greyed
 		// out until a rewarded ad is ready.
-		if (itemButtons.Count > 0 && ((GameObject)itemButtons [0]).activeSelf == true) {
+		if (itemButtons.Count > 0 && ((GameObject)itemButtons [0]).activeSelf) {
 			GameObject firstButton = itemButtons [0] as GameObject;
 			if (firstButton.GetComponentInChildren<RealMoneyShopBuyButtonGUI> ().itemState.id == "VideoCoins") {
 				UIButton buyButt = firstButton.transform.Find ("BuyButton").GetComponent<UIButton> ();
@@ -695,31 +693,28 @@ public class RealMoneyShopGUI : MonoBehaviour
 		RealMoneyShopBuyButtonGUI buyButtonGUI = buyButton.GetComponent<RealMoneyShopBuyButtonGUI>();
 		buyButtonGUI.itemState = itemState;
 		
-		bool hideShop = false;
-
 		UISprite icon =itemIcon.GetComponent<UISprite>();
 		icon.spriteName = itemState.iconName;
 
-		UILabel buyLabelUI = priceLabel.GetComponent<UILabel>();
+		UILabel priceLabelUI = priceLabel.GetComponent<UILabel>();
 		// The item id must match a TabTale.InAppType name exactly; if it does not, Enum.Parse
 		// throws and the row is left half filled.
 		TabTale.InAppType inappID = (TabTale.InAppType)System.Enum.Parse(typeof(TabTale.InAppType), itemState.id);
 		itemState.price =  TabTale.GameApplication.Instance.BillingService.GetLocalizedPriceString(TabTale.InApps.GetName (inappID));
 		// If the store returns no localized price, such as before billing has loaded, a fixed
 		// placeholder price is shown instead.
-		buyLabelUI.text = itemState.price != string.Empty ? itemState.price : "$ 0.99";
+		priceLabelUI.text = itemState.price != string.Empty ? itemState.price : "$ 0.99";
 
 		UILabel description =descriptionLabel.GetComponent<UILabel>();
-		UIButton button0 =buyButton.GetComponent<UIButton>();
 		
-		nameLabel.GetComponent<UILabel>().text = hideShop ? "?????????" : itemState.name;
+		nameLabel.GetComponent<UILabel>().text = itemState.name;
 		
 		if (itemState.id == "VideoCoins")
 		{
 			
 
 			buyLabel.SetActive(false);
-			priceLabel.gameObject.SetActive(false);
+			priceLabel.SetActive(false);
 			cameraIcon.SetActive(true);
 			buyButton.GetComponent<UISprite>().spriteName = "shop_btn_green";
 			playButtonLabel.SetActive(true);
@@ -731,7 +726,7 @@ public class RealMoneyShopGUI : MonoBehaviour
 			buyButton.GetComponent<UISprite>().spriteName = "shop_btn_gold";
 
 			buyLabel.SetActive(true);
-			priceLabel.gameObject.SetActive(true);
+			priceLabel.SetActive(true);
 		}
 
 		foreach (RealMoneyAward award in itemState.Award)
@@ -769,10 +764,10 @@ public class RealMoneyShopGUI : MonoBehaviour
 			showRewardLabel = true;
 		
 
-		rewardLabel.gameObject.SetActive (showRewardLabel);
+		rewardLabel.SetActive (showRewardLabel);
 		description.gameObject.SetActive (!showRewardLabel);
 		
-		if (rewardLabel.gameObject.activeInHierarchy) {
+		if (rewardLabel.activeInHierarchy) {
 			// Shows the larger award with group separators; for example, 1500 gold and 0 gems
 			// shows "1,500".
 			rewardLabel.GetComponent<UILabel>().text = receiveGold > receiveGems ? receiveGold.ToString ("n0"): receiveGems.ToString ("n0");

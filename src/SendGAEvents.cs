@@ -14,8 +14,8 @@ public class SendGAEvents : MonoBehaviour {
 	/// Store origin is kept across calls so tab, video and purchase events can be tagged with it.
 	/// </summary>
 	public string opendFromLocation = string.Empty; 
-	private string tabIsSelected = string.Empty;
-	private string itemClick = string.Empty;
+	private string selectedTab = string.Empty;
+	private string clickedItemId = string.Empty;
 	private string storeOrigin = string.Empty;
 
 
@@ -36,39 +36,39 @@ public class SendGAEvents : MonoBehaviour {
 	// User Press Coins Toggle
 	public void ClickOnCoinsTab()
 	{
-		tabIsSelected = "coins";
+		selectedTab = "coins";
 		// Event format is "<tab>_tab:<origin>", for example "gems_tab:main".
-		GameAnalytics.NewDesignEvent(tabIsSelected + "_tab:" + opendFromLocation);
+		GameAnalytics.NewDesignEvent(selectedTab + "_tab:" + opendFromLocation);
 	}
 	
 	// User Press Gems Toggle
 	public void ClickOnGemsTab()
 	{
-		tabIsSelected = "gems";
-		GameAnalytics.NewDesignEvent(tabIsSelected + "_tab:" + opendFromLocation);
+		selectedTab = "gems";
+		GameAnalytics.NewDesignEvent(selectedTab + "_tab:" + opendFromLocation);
 	}
 	
 	// User Press Heroes Toggle
 	public void ClickOnHeroesTab()
 	{
-		tabIsSelected = "hero";
-		GameAnalytics.NewDesignEvent(tabIsSelected + "_tab:" + opendFromLocation);
+		selectedTab = "hero";
+		GameAnalytics.NewDesignEvent(selectedTab + "_tab:" + opendFromLocation);
 	}
 	
 	// User Press upgrades Toggle
 	public void ClickOnUpgradesTab()
 	{
-		tabIsSelected = "upgrades";
-		GameAnalytics.NewDesignEvent(tabIsSelected + "_tab:" + opendFromLocation);
+		selectedTab = "upgrades";
+		GameAnalytics.NewDesignEvent(selectedTab + "_tab:" + opendFromLocation);
 	}
 	#endregion
 	
 	// User Press On End Of Video
 	public void UserClickOnVideoReward()
 	{
-		// If no tab has been clicked yet, tabIsSelected is empty and the event name starts with
+		// If no tab has been clicked yet, selectedTab is empty and the event name starts with
 		// "_video".
-		GameAnalytics.NewDesignEvent(tabIsSelected + "_video:" + opendFromLocation);
+		GameAnalytics.NewDesignEvent(selectedTab + "_video:" + opendFromLocation);
 	}
 	
 	// User Click on an items
@@ -79,7 +79,7 @@ public class SendGAEvents : MonoBehaviour {
 		storeOrigin = originPurchase;
 		if(storeOrigin == "rm_store")
 		{
-			itemClick = itemId;
+			clickedItemId = itemId;
 			if(opendFromLocation == "level_counter")
 			{
 				// Purchases opened from the level counter are tagged with world and level instead
@@ -88,23 +88,23 @@ public class SendGAEvents : MonoBehaviour {
 			}
 			else 
 			{
-				GameAnalytics.NewDesignEvent("buy_"+ tabIsSelected + ":" + itemId);
+				GameAnalytics.NewDesignEvent("buy_"+ selectedTab + ":" + itemId);
 			}
 		}
 	}
 	
 	public void UserCompletedPurchase()
 	{
-		// Relies on storeOrigin and itemClick saved by the last UserClickOnItem call.
+		// Relies on storeOrigin and clickedItemId saved by the last UserClickOnItem call.
 		if(storeOrigin == "rm_store")
 		{
 			if(opendFromLocation == "level_counter")
 			{
-				GameAnalytics.NewDesignEvent("buy_gems_level_completed:" + gaParameters.getWorldID() + ":" + gaParameters.formatedLevelID() + ":" + itemClick);
+				GameAnalytics.NewDesignEvent("buy_gems_level_completed:" + gaParameters.getWorldID() + ":" + gaParameters.formatedLevelID() + ":" + clickedItemId);
 			}
 			else 
 			{
-				GameAnalytics.NewDesignEvent("buy_"+ tabIsSelected + "_completed:" + itemClick);
+				GameAnalytics.NewDesignEvent("buy_"+ selectedTab + "_completed:" + clickedItemId);
 			}
 		}
 	}

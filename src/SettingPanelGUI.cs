@@ -187,13 +187,13 @@ public class SettingPanelGUI : MonoBehaviour {
 		// Refreshes the sprite from the stored volume and reports whether music is on, that is,
 		// volume above 0.
 		soundToggle.spriteName = HQ.GetLevelMusicVolume()>0?"sound_on":"sound_off";
-		return (HQ.GetLevelMusicVolume()>0?true:false);
+		return HQ.GetLevelMusicVolume()>0;
 	}
 	
 	private bool TestSFXState()
 	{
 		sfxToggle.spriteName = HQ.GetLevelSFXVolume()>0?"mute_on":"mute_off";
-		return (HQ.GetLevelSFXVolume()>0?true:false);
+		return HQ.GetLevelSFXVolume()>0;
 	}
 	
 	public void FBBUtton()
