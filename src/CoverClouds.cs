@@ -12,7 +12,7 @@ public class CoverClouds : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		// Reapplies the stored position every frame, overriding any other change to localPosition.
-		if (newLocalPosition.Equals(transform.localPosition) == false) {
+		if (!newLocalPosition.Equals(transform.localPosition)) {
 
 			transform.localPosition = newLocalPosition; 
 		}

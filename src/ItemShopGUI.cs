@@ -353,7 +353,7 @@ public class ItemShopGUI : MonoBehaviour {
 		for(int i = 0; i < 3; i++)
 		{
 			UISprite iconSprite = tabButtons[i].transform.FindChild("IconSprite").gameObject.GetComponent<UISprite>();
-			UILabel tabLabel = tabButtons[i].transform.FindChild("Label").gameObject.GetComponent<UILabel>();
+			UILabel buttonLabel = tabButtons[i].transform.FindChild("Label").gameObject.GetComponent<UILabel>();
 			// Locked tabs use the icon name with an "_off" suffix. toggleTabButton checks for this
 			// suffix so that it does not replace a locked icon with an "_on" or plain one.
 			string suffix = shopUnlocked ? string.Empty : "_off";
@@ -361,11 +361,11 @@ public class ItemShopGUI : MonoBehaviour {
 			tabButtons[i].transform.FindChild("Lock").gameObject.SetActive(!shopUnlocked);
 			if(!shopUnlocked)
 			{
-				tabLabel.color = Color.gray;
+				buttonLabel.color = Color.gray;
 			}
 			else
 			{
-				tabLabel.color = navbarButtonLabelColor;
+				buttonLabel.color = navbarButtonLabelColor;
 			}
 		}
 	}
@@ -488,9 +488,9 @@ public class ItemShopGUI : MonoBehaviour {
 		RealMoneyShop.openedFromUpgradeStore = true;
 		
 		lastSheetLoaded = Sheets.realCoinsItemSheet.realMoneyItemDefinitions;
-		lastTabClict = 2;
+		lastTabClict = (int)RealMoneyShopGUI.Tab.COINS;
 		SendGAEvents.instanc.OpenRMStore("insufficient_funds");
-		// Index 2 is stored in lastTabClict. switchTabTo passes it to the store as its sub-tab
+		// The coins tab is stored in lastTabClict. switchTabTo passes it to the store as its sub-tab
 		// unless the store was called from the map plus button.
 		SetRealMoneyStore(Sheets.realCoinsItemSheet.realMoneyItemDefinitions, RealMoneyShop.RMCalledFromLocation.SHOP, true, "coins", true);
 		// Remember the tab that was open so that leaving the store, or finishing a purchase, can
@@ -550,15 +550,15 @@ public class ItemShopGUI : MonoBehaviour {
 
 	public void openGuideBookFromPreBattleOnEnemy(UIButton buttonClicked)
 	{
-		GuideBook guideBookInStore = HQ.center.uiManager.itemShop.GetComponent<ItemShopGUI>().guideBookInStore.GetComponent<GuideBook>();
-		guideBookInStore.openedFrom = GuideBook.GuideBookOpenedFrom.FROM_PRE_BATTLE_ON_ENEMY;
+		GuideBook guideBook = HQ.center.uiManager.itemShop.GetComponent<ItemShopGUI>().guideBookInStore.GetComponent<GuideBook>();
+		guideBook.openedFrom = GuideBook.GuideBookOpenedFrom.FROM_PRE_BATTLE_ON_ENEMY;
 		openGuideBookFromPreBattle(buttonClicked);
 	}
 
 	public void openGuideBookFromPreBattleOnBottom()
 	{
-		GuideBook guideBookInStore = HQ.center.uiManager.itemShop.GetComponent<ItemShopGUI>().guideBookInStore.GetComponent<GuideBook>();
-		guideBookInStore.openedFrom = GuideBook.GuideBookOpenedFrom.FROM_PRE_BATTLE_BOTTOM;
+		GuideBook guideBook = HQ.center.uiManager.itemShop.GetComponent<ItemShopGUI>().guideBookInStore.GetComponent<GuideBook>();
+		guideBook.openedFrom = GuideBook.GuideBookOpenedFrom.FROM_PRE_BATTLE_BOTTOM;
 		openGuideBookFromPreBattle(null);
 	}
 
@@ -588,8 +588,8 @@ public class ItemShopGUI : MonoBehaviour {
 		uiManager.itemShop.SetActive(true);
 		uiManager.cornerElements.SetActive(true);
 		
-		GuideBook guideBookInStore = HQ.center.uiManager.itemShop.GetComponent<ItemShopGUI>().guideBookInStore.GetComponent<GuideBook>();
-		guideBookInStore.openedFrom = GuideBook.GuideBookOpenedFrom.FROM_BS_BOTTOM;
+		GuideBook guideBook = HQ.center.uiManager.itemShop.GetComponent<ItemShopGUI>().guideBookInStore.GetComponent<GuideBook>();
+		guideBook.openedFrom = GuideBook.GuideBookOpenedFrom.FROM_BS_BOTTOM;
 		currentGuideBookButtonInMatrix = null;
 		switchTabTo(Alert.Kind.GUIDE_BOOK, 0);
 	}
@@ -1261,7 +1261,7 @@ public class ItemShopGUI : MonoBehaviour {
 	{
 		// We reposition scrollView and background panel should be adjusted according to fact that new tab should
 		// include hero alert arrow as well.
-		UIScrollView uiPanel = scrollView.GetComponent<UIScrollView>(); 
+		UIScrollView uiScrollView = scrollView.GetComponent<UIScrollView>(); 
 		UIPanel scrollViewPanel = scrollView.GetComponent<UIPanel>();
 		
 		// Remove old components:
@@ -1270,8 +1270,7 @@ public class ItemShopGUI : MonoBehaviour {
 			clearShop();
 		}
 		
-		Alert.Kind tmp = tabAlertKind;
-		if(tmp == Alert.Kind.STATS)
+		if(tabAlertKind == Alert.Kind.STATS)
 		{
 			heroList.removeUnlockedHeroAlertIfAny();
 		}
@@ -1286,7 +1285,7 @@ public class ItemShopGUI : MonoBehaviour {
 			scrollViewPanel.bottomAnchor.relative = scrollViewFullBottomAnchorValue;
 			scrollViewPanel.UpdateAnchors();
 			scrollViewPanel.Update();
-			uiPanel.ResetPosition();
+			uiScrollView.ResetPosition();
 			currentScrollViewBounds = alertKind == Alert.Kind.STATS ? scrollViewBoundsShort
 				: scrollViewBoundsFull;
 			templateItemWidget.topAnchor.target = scrollViewPanel.transform;
@@ -1300,18 +1299,18 @@ public class ItemShopGUI : MonoBehaviour {
 		
 		// We prepare ItemShop to fit selected alert kind.
 		tabIndex = 0;
-		int indexOfTab = 0;
+		int storeSubTabIndex = 0;
 		
 		// Unless called from the map plus button, the store opens on the last sub-tab and sheet
 		// used; from the plus button it uses the sub-tab passed in.
 		if(RealMoneyShop.rmcalledfromlocation != RealMoneyShop.RMCalledFromLocation.MAP_PLUS_BUTTON)
 		{
-			indexOfTab = lastTabClict;
+			storeSubTabIndex = lastTabClict;
 			_sheet = lastSheetLoaded;
 		}
 		else
 		{
-			indexOfTab = indexOfSubTab;
+			storeSubTabIndex = indexOfSubTab;
 		}
 		
 		
@@ -1386,7 +1385,7 @@ public class ItemShopGUI : MonoBehaviour {
 			parchmentFull.SetActive(false);
 			RealMoneyShop.LoadRealMoneyStore(_sheet, _loadfromlocation, _showTabs, _miniShopType, _closeShopOnSUCCESS);
 			
-			RealMoneyShop.realMoneyShopGUI.switchToTab((RealMoneyShopGUI.Tab)indexOfTab);
+			RealMoneyShop.realMoneyShopGUI.switchToTab((RealMoneyShopGUI.Tab)storeSubTabIndex);
 			tabIndex = 3;
 			newTabLabelText = "SHOP";
 			break;
@@ -1439,7 +1438,7 @@ public class ItemShopGUI : MonoBehaviour {
 		{
 			turnOffTabAlert(tabButtons[tabIndex]);
 		}
-		uiPanel.ResetPosition();
+		uiScrollView.ResetPosition();
 		// Switching to a tab while the shop is shut opens it, except while the battle screen is
 		// showing.
 		if(!open && !HQ.center.uiManager.battleScreen.activeSelf)
@@ -1606,7 +1605,7 @@ public class ItemShopGUI : MonoBehaviour {
 			
 			// Powers that are a hero's default power are left out here; they show on the heroes
 			// tab through getStatsAndPowerItems.
-			bool hero = false; // we check if it is hero to skip it.
+			bool isHeroPower = false; // we check if it is hero to skip it.
 			//If item is a power and it is not hero power:
 			foreach(KeyValuePair<string, HeroDef> heroEntry in Sheets.mapSheet.heroDefs)
 			{
@@ -1614,12 +1613,12 @@ public class ItemShopGUI : MonoBehaviour {
 				if(itemDefinition.shopType == ShopItemSheetUtil.ShopType.POWER_SHOP
 				   && ((int)heroDef.defaultPowerKind) == itemDefinition.kind)
 				{
-					hero = true;
+					isHeroPower = true;
 					break;
 				}
 			}
 			
-			if(!hero)
+			if(!isHeroPower)
 			{
 				ItemShopCardDef itemCard = new ItemShopCardDef();
 				itemCard.itemDef = itemDefinition;
@@ -1741,8 +1740,8 @@ public class ItemShopGUI : MonoBehaviour {
 			itemWidget.topAnchor.target = null;
 			itemWidget.bottomAnchor.target = null;
 			itemWidget.UpdateAnchors();
-			GameObject upgradeBarDummyObject = currentItem.transform.Find("BuyButton").Find("UpgradeBar").gameObject;
-			upgradeBarDummyObject.GetComponent<ItemShopUpgradeBarGUI>().Initialize(itemState);
+			GameObject upgradeBarObject = currentItem.transform.Find("BuyButton").Find("UpgradeBar").gameObject;
+			upgradeBarObject.GetComponent<ItemShopUpgradeBarGUI>().Initialize(itemState);
 			
 			FillButtonData(currentItem, itemState);
 			itemButtons.Add(currentItem);
@@ -1763,21 +1762,21 @@ public class ItemShopGUI : MonoBehaviour {
 	public int getNumRows(string text)
 	{
 		// count number of rows in text:
-		int rows = 0;
+		int searchFrom = 0;
 		// Counts newline characters plus one: "" gives 1, "a\nb" gives 2, and a trailing "\n" adds
 		// an empty row.
-		int currentRows = 1;
-		while(rows >= 0)
+		int rowCount = 1;
+		while(searchFrom >= 0)
 		{
-			rows = text.IndexOf("\n", rows);
-			if(rows >= 0)
+			searchFrom = text.IndexOf("\n", searchFrom);
+			if(searchFrom >= 0)
 			{
-				currentRows++;
-				rows++;
+				rowCount++;
+				searchFrom++;
 			}
 		}
 		
-		return currentRows;
+		return rowCount;
 	}
 	
 	public void FillButtonData(GameObject button, ShopItemState itemState)
@@ -1881,13 +1880,13 @@ public class ItemShopGUI : MonoBehaviour {
 		if(itemState.canLevelUp())
 		{
 			nextLevel = itemState.getNextLevelDefinition();
-			foreach(StructureRequired str in nextLevel.structuresRequired)
+			foreach(StructureRequired structureRequired in nextLevel.structuresRequired)
 			{
-				StructureState structureState = HQ.center.mapState.structures[str.structureName];
+				StructureState structureState = HQ.center.mapState.structures[structureRequired.structureName];
 				// nCopiesRequired is set only when structures have been lost below the most ever
 				// owned; it becomes the number of lost copies, and then the "regain" hint is
 				// shown.
-				if(str.amount > structureState.amount)
+				if(structureRequired.amount > structureState.amount)
 				{
 					buildingRequired = true;
 					if(structureState.amount < structureState.maxAmountOwned)
@@ -1910,11 +1909,11 @@ public class ItemShopGUI : MonoBehaviour {
 		}
 		
 		DragonDef currentDragonDef = null;
-		foreach(KeyValuePair<string, DragonDef> heroPair in Sheets.mapSheet.dragonDefs)
+		foreach(KeyValuePair<string, DragonDef> dragonPair in Sheets.mapSheet.dragonDefs)
 		{
-			if(itemDef.name == heroPair.Value.name)
+			if(itemDef.name == dragonPair.Value.name)
 			{
-				currentDragonDef = heroPair.Value;
+				currentDragonDef = dragonPair.Value;
 			}
 		}
 		
@@ -1922,10 +1921,10 @@ public class ItemShopGUI : MonoBehaviour {
 		StructureDef structureDefRequired = null;
 		if(itemDefLevel1.structuresRequired.Count > 0)
 		{
-			StructureRequired structureDef1 = itemDefLevel1.structuresRequired[0];
-			structureDefRequired = Sheets.mapSheet.structureDefs[structureDef1.structureName];
+			StructureRequired firstStructureRequired = itemDefLevel1.structuresRequired[0];
+			structureDefRequired = Sheets.mapSheet.structureDefs[firstStructureRequired.structureName];
 		}
-		bool match = false;
+		bool requirementMissing = false;
 		
 		//buildings
 		MapIsland mapIsland = null;
@@ -1948,29 +1947,28 @@ public class ItemShopGUI : MonoBehaviour {
 			lockedLabel.text = "Unlocks at\nisland " + mapIsland.bannerNumberLabel.text;
 		}
 		
-		// heroRequired is never set to true in the shown code, so match depends only on missing
+		// heroRequired is never set to true, so requirementMissing depends only on missing
 		// buildings or dragons.
-		bool lockChecker = buildingRequired || dragonRequired;
-		if(heroRequired || lockChecker)
+		if(heroRequired || buildingRequired || dragonRequired)
 		{
-			match = true;
+			requirementMissing = true;
 		}
 		
 		//---end check if is locked ---
 		
-		bool locked2 = itemState.currentLevel == 0 && (buildingRequired || dragonRequired || heroRequired);
-		itemGUI.stillUnknown = locked2;
-		unknownIcon.SetActive(locked2 || locked);
+		bool stillUnknown = itemState.currentLevel == 0 && (buildingRequired || dragonRequired || heroRequired);
+		itemGUI.stillUnknown = stillUnknown;
+		unknownIcon.SetActive(stillUnknown || locked);
 		
 		string titleText = itemDef.name;
 		nameLabel.text = titleText;
 		String hintText = nextLevel == null ? string.Empty : "Reach level " + nextLevel.playerLevelReq + "\nto advance this skill";
 		descButton.SetActive(true);
-		UISprite buyButtonGUI = buyButton.GetComponent<UISprite>();
+		UISprite buyButtonSprite = buyButton.GetComponent<UISprite>();
 		
 		UILabel buyButtonLabel = buyButton.transform.FindChild("Label").GetComponent<UILabel>();
 		
-		if(itemState.currentLevel == 0 && locked2)
+		if(stillUnknown)
 		{
 			priceLabel.gameObject.SetActive(false);
 			goldIcon.SetActive(false);
@@ -1996,7 +1994,7 @@ public class ItemShopGUI : MonoBehaviour {
 			iconSpriteGray.spriteName = itemState.getNextLevelDefinition().iconName + "_gray";
 			iconSpriteGray.gameObject.SetActive(true);
 			
-			buyButtonGUI.spriteName = "shop_btn_green_grey";
+			buyButtonSprite.spriteName = "shop_btn_green_grey";
 			buyButtonLabel.color = Color.black;
 			buyButtonLabel.effectColor = Color.gray;
 			itemGUI.shortUpgradeBarAmount.gameObject.SetActive(false);
@@ -2006,15 +2004,15 @@ public class ItemShopGUI : MonoBehaviour {
 			iconSpriteGray.gameObject.SetActive(false);
 			itemGUI.shortUpgradeBarAmount.gameObject.SetActive(true);
 			
-			buyButtonGUI.spriteName = "shop_btn_green";
+			buyButtonSprite.spriteName = "shop_btn_green";
 			buyButtonLabel.color = buyButtonLabelColor;
 			buyButtonLabel.effectColor = buyButtonLabelEffectColor;
 			
 			descLabel.text = itemState.getCurrentLevelDefinition().description;
-			priceLabel.gameObject.SetActive(!match);
-			goldIcon.gameObject.SetActive(!match);
-			lockedLabel.gameObject.SetActive(match);
-			upgradeBar.gameObject.SetActive(!match && itemState.upgrading);
+			priceLabel.gameObject.SetActive(!requirementMissing);
+			goldIcon.SetActive(!requirementMissing);
+			lockedLabel.gameObject.SetActive(requirementMissing);
+			upgradeBar.gameObject.SetActive(!requirementMissing && itemState.upgrading);
 			levelBar.SetActive(true);
 			// The gold icon shows for gold prices and the gem icon for gem prices; when an item
 			// has both, the label shows only the gold price.
@@ -2048,7 +2046,7 @@ public class ItemShopGUI : MonoBehaviour {
 			
 			if(itemState.canLevelUp())
 			{
-				hintNextLevelLabel.gameObject.SetActive(match);
+				hintNextLevelLabel.gameObject.SetActive(requirementMissing);
 				if(itemState.currentLevel != 0)
 				{
 					if(nCopiesRequired>0 && itemState.canLevelUp())
@@ -2065,7 +2063,7 @@ public class ItemShopGUI : MonoBehaviour {
 					}
 				}
 				
-				if(match)
+				if(requirementMissing)
 				{
 					hintNextLevelLabel.gameObject.SetActive(true);
 				}
@@ -2081,7 +2079,7 @@ public class ItemShopGUI : MonoBehaviour {
 				rushLabelObj.SetActive(itemState.upgrading);
 				rushPriceLabelObj.SetActive(itemState.upgrading);
 				priceLabel.gameObject.SetActive(!itemState.upgrading);
-				goldIcon.gameObject.SetActive(!itemState.upgrading && nextLevel.costGold > 0);
+				goldIcon.SetActive(!itemState.upgrading && nextLevel.costGold > 0);
 				if(itemState.upgrading)
 				{
 					bool hasEnoughGoldToRush = HQ.center.currency.gold >= itemState.currentRushPrice;
@@ -2098,7 +2096,7 @@ public class ItemShopGUI : MonoBehaviour {
 			{
 				iconSprite.spriteName = itemState.getCurrentLevelDefinition().iconName;
 				priceLabel.gameObject.SetActive(false);
-				goldIcon.gameObject.SetActive(false);
+				goldIcon.SetActive(false);
 				lockedLabel.gameObject.SetActive(false);
 				rushLabelObj.SetActive(false);
 				hintNextLevelLabel.gameObject.SetActive(false);
@@ -2113,9 +2111,9 @@ public class ItemShopGUI : MonoBehaviour {
 		
 		// We update item to show properly the descriptions
 		descLabel.gameObject.SetActive(itemGUI.descOpen);
-		descButton.gameObject.SetActive(!itemGUI.descOpen);
+		descButton.SetActive(!itemGUI.descOpen);
 		buyButton.gameObject.SetActive(itemGUI.descOpen && itemState.canLevelUp());
-		lockedLabel.gameObject.SetActive(match);
+		lockedLabel.gameObject.SetActive(requirementMissing);
 		
 		itemGUI.showStats(itemGUI.descOpen && itemState.currentLevel > 0, itemState.canLevelUp());
 		
@@ -2132,13 +2130,13 @@ public class ItemShopGUI : MonoBehaviour {
 		                               descButtonSprite.transform.localPosition.z);
 		descButtonSprite.transform.localPosition = localPos;
 		
-		buyButtonGUI.UpdateAnchors();
-		foreach(ItemStats octagon in itemGUI.itemStats)
+		buyButtonSprite.UpdateAnchors();
+		foreach(ItemStats stat in itemGUI.itemStats)
 		{
-			octagon.widget.GetComponent<UIWidget>().UpdateAnchors();
-			octagon.widget.statNameLabel.UpdateAnchors();
-			octagon.widget.statValue1Label.UpdateAnchors();
-			octagon.widget.statValue2Label.UpdateAnchors();
+			stat.widget.GetComponent<UIWidget>().UpdateAnchors();
+			stat.widget.statNameLabel.UpdateAnchors();
+			stat.widget.statValue1Label.UpdateAnchors();
+			stat.widget.statValue2Label.UpdateAnchors();
 		}
 		
 		BoxCollider itemBoxCollider = itemGUI.GetComponent<BoxCollider>();
@@ -2161,14 +2159,14 @@ public class ItemShopGUI : MonoBehaviour {
 			iconSpriteGray.gameObject.SetActive(true);
 			iconSpriteGray.spriteName = iconSprite.spriteName + "_gray";
 		}
-		string whereIsHeroDef = tabAlertKind == Alert.Kind.STATS ? itemState.definition.heroID : string.Empty;
+		string alertHeroName = tabAlertKind == Alert.Kind.STATS ? itemState.definition.heroID : string.Empty;
 		// Stat items at level 0 on the heroes tab never show a dot; others show one only when an
 		// alert exists for them.
-		bool showDotAlert = itemState.currentLevel == 0 && tabAlertKind == Alert.Kind.STATS ? false : true;
+		bool showDotAlert = itemState.currentLevel != 0 || tabAlertKind != Alert.Kind.STATS;
 		if(showDotAlert)
 		{
 			showDotAlert = HQ.center.checkAlerts(itemState.alertKind, itemState.definition.name,
-			                                     whereIsHeroDef) != null;
+			                                     alertHeroName) != null;
 		}
 
 		if(locked)
@@ -2309,7 +2307,7 @@ public class ItemShopGUI : MonoBehaviour {
 		AudioController.Play("button");
 		ItemShopBuyButtonGUI buyButtonGUI = buyButton.GetComponent<ItemShopBuyButtonGUI>();
 		ItemShopButtonGUI itemGUI = buyButton.transform.parent.GetComponent<ItemShopButtonGUI>();
-		ShopItemState itemState = buyButton.GetComponent<ItemShopBuyButtonGUI>().itemState;
+		ShopItemState itemState = buyButtonGUI.itemState;
 		if(itemGUI.stillUnknown)
 		{
 			return;
@@ -2391,7 +2389,7 @@ public class ItemShopGUI : MonoBehaviour {
 			realPrice = itemState.GetCostGold(itemState.currentLevel + 1);
 			realPriceGem = itemState.GetCostGem(itemState.currentLevel + 1);
 		}
-		string whatKindOfItem = string.Empty;
+		string currencyUsed = string.Empty;
 		int currentGold = HQ.center.currency.gold;
 		int currentGem = HQ.center.currency.gems;
 		string nameAction = string.Empty;
@@ -2400,7 +2398,7 @@ public class ItemShopGUI : MonoBehaviour {
 		// price of 0 the else branch passes, and the level goes up for free.
 		if(realPrice > 0 && currentGold >= realPrice)
 		{
-			whatKindOfItem = "gold";
+			currencyUsed = "gold";
 			HQ.center.currency.gold -= realPrice;
 			
 			switch(itemState.alertKind)
@@ -2427,10 +2425,10 @@ public class ItemShopGUI : MonoBehaviour {
 		}
 		else if(currentGem >= realPriceGem)
 		{
-			whatKindOfItem = "gems";
+			currencyUsed = "gems";
 			HQ.center.currency.gems -= realPriceGem;
 		}
-		if(whatKindOfItem != string.Empty)
+		if(currencyUsed != string.Empty)
 		{
 			itemState.LevelUp();
 			
@@ -2464,7 +2462,7 @@ public class ItemShopGUI : MonoBehaviour {
 			// change.
 			RefreshItems();
 		//Achievement for upgrading a tower for the first time
-		if ((HQ.center.tutorialState.shopUpgradeTutorialDone==true)&&(towerUpgradForAchivements==false))
+		if (HQ.center.tutorialState.shopUpgradeTutorialDone && !towerUpgradForAchivements)
 		{
 				towerUpgradForAchivements=true;
 			}
@@ -2473,8 +2471,8 @@ public class ItemShopGUI : MonoBehaviour {
 			ShopItemDefinition itemdef=null;
 			if(itemState.definition.shopType == ShopItemSheetUtil.ShopType.FLOOR_SHOP)
 			{
-				Floor.Kind kind2 = (Floor.Kind)itemState.definition.kind;
-					if(Sheets.floorItemSheet.shopItemDefinitions.TryGetValue(kind2
+				Floor.Kind floorKind = (Floor.Kind)itemState.definition.kind;
+					if(Sheets.floorItemSheet.shopItemDefinitions.TryGetValue(floorKind
 				                                                   .ToString(), out itemdef)
 				   && itemdef != null)
 				{

@@ -25,7 +25,6 @@ public class ItemShopUpgradeBarGUI : MonoBehaviour {
 	/// </summary>
 	public void Initialize (ShopItemState itemState) {
 		uiProgressSprite = this.GetComponent<UISprite>();
-		Transform sibling = transform.parent.Find("BuyButton");
 		itemShopGUI = transform.parent.parent.parent.parent.GetComponent<ItemShopGUI>();
 		rushLabel = transform.Find("RushLabel").gameObject;
 		rushPriceLabel = transform.Find("RushPriceLabel").gameObject;
