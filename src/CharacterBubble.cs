@@ -130,9 +130,9 @@ public class CharacterBubble : MonoBehaviour {
 	void Update () {
 		//sometimes the scale spring needs a frame to calculate correct dimensions for label background so we wait for one frame
 		if (state == CharacterBubble.State.ANIMATING_IN){
-			if (animatingInFramePassed == false){
+			if (!animatingInFramePassed){
 				animatingInFramePassed = true;
-			} else if(animatingInShouldResetAnimation == true){
+			} else if(animatingInShouldResetAnimation){
 				showSpeechBubble();
 				//if I play backawards the next step the speech bubble hade the problem that it got back to scale 0 on screen
 				scaleTween.enabled = true;
@@ -149,8 +149,8 @@ public class CharacterBubble : MonoBehaviour {
 
 		// startImmediatly keeps this branch running after the delay timer goes negative, until
 		// StartAnimatingIn clears it.
-		if ((startingDelayTimer >= 0 || startImmediatly == true)){
-			if (usePauseInStep == false){
+		if (startingDelayTimer >= 0 || startImmediatly){
+			if (!usePauseInStep){
 				startingDelayTimer -= Game.deltaTime;
 			} else {
 				startingDelayTimer -= RealTime.deltaTime;
@@ -166,7 +166,7 @@ public class CharacterBubble : MonoBehaviour {
 		// The stay timer only counts while SHOWN, so time spent animating in does not shorten the
 		// visible time.
 		if (timer > 0 && startingDelayTimer <= 0 && characterBubble.state == CharacterBubble.State.SHOWN){
-			if (usePauseInStep == false){
+			if (!usePauseInStep){
 				timer -= Game.deltaTime;
 			} else {
 				timer -= RealTime.deltaTime;
@@ -181,7 +181,7 @@ public class CharacterBubble : MonoBehaviour {
 		// With TAP_DISABLE_TIME of 1, the tap hint shows about one second after Show and taps are
 		// accepted from then on.
 		if (fullScreenClick && allowClickTimer > 0) {
-			if (usePauseInStep == false){
+			if (!usePauseInStep){
 				allowClickTimer -= Game.deltaTime;
 			} else {
 				allowClickTimer -= RealTime.deltaTime;
@@ -198,7 +198,7 @@ public class CharacterBubble : MonoBehaviour {
 	/// during the initial tap lock.
 	/// </summary>
 	public void Tapped() {
-		if (fullScreenClick == false){
+		if (!fullScreenClick){
 			return;
 		}
 		if (characterBubble.state != CharacterBubble.State.ANIMATING_IN &&
@@ -358,7 +358,6 @@ public class CharacterBubble : MonoBehaviour {
 		characterBubble.lockLabel();
 		characterBubble.label.text = string.Empty;
 		characterBubble.label.gameObject.SetActive(true);
-		characterBubble.label.text = string.Empty;
 		characterBubble.hideLabel();
 
 		characterBubble.labelHelp.gameObject.SetActive(false);
@@ -373,7 +372,7 @@ public class CharacterBubble : MonoBehaviour {
 		characterBubble.side = side;
 		characterBubble.bubbleLocator = bubbleLocator;
 
-		if (tutorialBg == false) {
+		if (!tutorialBg) {
 			characterBubble.speechBubble.spriteName = "tut_txtbaloon";
 		} else {
 			characterBubble.speechBubble.spriteName = "tut_txtbaloon2";

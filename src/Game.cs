@@ -229,9 +229,9 @@ public class Game : MonoBehaviour {
 	private void DefeatSequenceEnded() {
 		if (kingDied) {
 			if (HQ.center.mapState.tutorialNotFinished()) {
-				// The Red Dragon (power 33) that TutorialControl.UnlockDragonTemporarily lent goes back
+				// The Red Dragon that TutorialControl.UnlockDragonTemporarily lent goes back
 				// to level 0: nothing but that loan raises it before the base is conquered.
-				HQ.center.mapState.powerItemStates[33].currentLevel = 0;
+				HQ.center.mapState.powerItemStates[(int)PowerSheet.Kind.RED_DRAGON].currentLevel = 0;
 				HQ.center.playerState.battleDragon = null;
 			}
 			HQ.strategy.worldState.markConqueredByPlayer(HQ.strategy.namedLocations[HQ.center.currentIsland.name]);

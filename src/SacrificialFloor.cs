@@ -11,7 +11,7 @@ public class SacrificialFloor : Floor
 	private Transform dormantDemonTransform;
 	
 	private int enemiesKilled;
-	private float levelDiff;
+	private float targetLevel;
 	private float riseSpeed;
 	
 	private bool countingKills = true;
@@ -44,10 +44,10 @@ public class SacrificialFloor : Floor
 						enemiesKilled++;
 						// The target level is one step ahead of the kill count; with 4 required,
 						// the first kill sets 0.5 and the third reaches 1.0.
-						levelDiff = (enemiesKilled+1) / (float)sacrificesReqired;
+						targetLevel = (enemiesKilled+1) / (float)sacrificesReqired;
 						// Dividing by 0.5 means each rise toward the new level takes about half a
 						// second.
-						riseSpeed = levelDiff / 0.5f;
+						riseSpeed = targetLevel / 0.5f;
 					}
 					
 					// Once the threshold is reached, counting stops until the released ally
@@ -69,7 +69,7 @@ public class SacrificialFloor : Floor
 						tutorialL17T1DemonReleased = true;
 						
 						liquid.localScale = new Vector3(1,0,1);
-						levelDiff = 0;
+						targetLevel = 0;
 						
 						// The ally is unparented so it moves independently of the floor.
 						joinedAlly.mytransform.parent = null;
@@ -88,18 +88,18 @@ public class SacrificialFloor : Floor
 		liquid.LookAtCamera();
 		bubbles.LookAtCamera();
 		
-		// A levelDiff of zero means the liquid is not rising; the clamp below sets it back to zero
+		// A targetLevel of zero means the liquid is not rising; the clamp below sets it back to zero
 		// when the target is reached.
-		if (levelDiff > 0)
+		if (targetLevel > 0)
 		{
 			float amount = riseSpeed * Game.deltaTime;
 			Vector3 currLevel = liquid.localScale;
 			currLevel.y += amount;
 			
-			if (currLevel.y > levelDiff)
+			if (currLevel.y > targetLevel)
 			{
-				currLevel.y = levelDiff;
-				levelDiff = 0;
+				currLevel.y = targetLevel;
+				targetLevel = 0;
 			}
 			
 			liquid.localScale = currLevel;

@@ -67,10 +67,7 @@ public class SeducerTrap : Trap
 				foreach(Target target in targetList.targets)
 				{
 					// Targets are checked again because the list may be up to 0.1 seconds stale.
-					if (target.agent.isDead || target.agent.kind.isOfAgentKind(AgentSheet.Kind.ELUSIVE) || target.agent.kind.isOfAgentKind(AgentSheet.Kind.NON_SEDUCIBLE)) 
-					{
-					}
-					else 
+					if (!(target.agent.isDead || target.agent.kind.isOfAgentKind(AgentSheet.Kind.ELUSIVE) || target.agent.kind.isOfAgentKind(AgentSheet.Kind.NON_SEDUCIBLE))) 
 					{
 						target.agent.Receive(Message.CHANGE_FACTION, this, AgentSheet.Kind.ALLY, seduceDuration, enemyDebuffEffect);
 						fired = true;

@@ -278,10 +278,10 @@ public class TutorialControl : MonoBehaviour {
                 Game.manager.startingFloor = 1;
                 Game.manager.startingWaypoint = 9;
                 // dragon
-                int dragonPowerIemIndex = 33; //(red)
+                int dragonPowerItemIndex = (int)PowerSheet.Kind.RED_DRAGON;
                 // The dragon is unlocked temporarily on the base level only while the player has
                 // not unlocked it.
-                if (HQ.center.mapState.powerItemStates[dragonPowerIemIndex].currentLevel == 0)
+                if (HQ.center.mapState.powerItemStates[dragonPowerItemIndex].currentLevel == 0)
                 {
                     UnlockDragonTemporarily();
                 }
@@ -291,13 +291,13 @@ public class TutorialControl : MonoBehaviour {
                 Game.manager.startingFloor = 1;
                 Game.manager.startingWaypoint = 2;
                 InGameUI.manager.p3button.gameObject.SetActive(false);
-                // unlock cage power             
-                int cagePowerIemIndex = 30;
-                if (HQ.center.mapState.powerItemStates[cagePowerIemIndex].currentLevel == 0)
+                // unlock footman power
+                int footmanPowerItemIndex = (int)PowerSheet.Kind.FOOTMAN;
+                if (HQ.center.mapState.powerItemStates[footmanPowerItemIndex].currentLevel == 0)
                 {                    
-                    // The cage is granted for the level 2 tutorial only while the player has not
+                    // The footman is granted for the level 2 tutorial only while the player has not
                     // unlocked it. battlePowers[1] is guarded by the count check.
-                    HQ.center.mapState.powerItemStates[cagePowerIemIndex].LevelUpForTutorial();
+                    HQ.center.mapState.powerItemStates[footmanPowerItemIndex].LevelUpForTutorial();
                     // Index 1 is written only when the list has at least two entries.
                     if (HQ.center.playerState.battlePowers.Count > 1)
                     {
@@ -331,10 +331,10 @@ public class TutorialControl : MonoBehaviour {
 
     void UnlockDragonTemporarily()
     {
-        int dragonPowerIemIndex = 33; //(red)
+        int dragonPowerItemIndex = (int)PowerSheet.Kind.RED_DRAGON;
         BredDragon dragon = new BredDragon("Red Dragon");
         HQ.center.playerState.battleDragon = dragon;
-        HQ.center.mapState.powerItemStates[dragonPowerIemIndex].currentLevel = 1;
+        HQ.center.mapState.powerItemStates[dragonPowerItemIndex].currentLevel = 1;
     }
 
 
@@ -609,8 +609,7 @@ public class TutorialControl : MonoBehaviour {
                     {
                         if (enemy.transform.position.y < Game.manager.thePlayer.mytransform.position.y - 0.3f)
                         {
-                            if ((enemy.transform.position.y < Game.manager.thePlayer.mytransform.position.y - 0.3f)
-                                && ((Game.manager.thePlayer.driver.state.direction == 0) || Game.manager.thePlayer.driver.state.direction == EDirection.DOWN)
+                            if (((Game.manager.thePlayer.driver.state.direction == EDirection.NONE) || Game.manager.thePlayer.driver.state.direction == EDirection.DOWN)
                                 && !enemy.isDead)
                             {
                                 Game.manager.thePlayer.anim.Play("idle");
@@ -757,7 +756,6 @@ public class TutorialControl : MonoBehaviour {
                     break;
                 case 12:
                    Debug.Log("Level 1 tutorial 12 start");
-                   string kingHasDiedEventName = tutorialState.ToString();
                     tutorialState = TutorialState.LVL1_TUT12_FATHER_NOO;
                     CharacterBubble.Show("Father, noooo!", 0.5f, CharacterBubble.ShowIcon.PRINCESS, false, 4f, false, false, CharacterBubble.Side.LEFT, CharacterBubble.BubbleLocator.PRINCESS);
                     lateUpdater -= this.StartNextStep;
@@ -821,7 +819,7 @@ public class TutorialControl : MonoBehaviour {
                     // first sacrificial floor. This requires one to exist in the tower.
                     floorMarkerEffect = (GameObject)Instantiate(floorMarkerSackTrapEffectPrefab, new Vector3(0, buildedDemonFloorL11T1.waypoints[1].transform.position.y - 0.555f, 0 ), Quaternion.identity);
                     effectInstance = (GameObject)Instantiate(standHereEffect, new Vector3(buildedDemonFloorL11T1.waypoints[1].transform.position.x, buildedDemonFloorL11T1.waypoints[1].transform.position.y, buildedDemonFloorL11T1.waypoints[1].transform.position.z + 1), Quaternion.identity);
-                    effectInstance.gameObject.SetActive(true);
+                    effectInstance.SetActive(true);
                     lateUpdater -= this.StartNextStep;
                     break;
             }
@@ -1114,7 +1112,7 @@ public class TutorialControl : MonoBehaviour {
     {
         if (dorcPortalEffect != null && dorcPortalEffect.activeSelf)
         {
-            dorcPortalEffect.gameObject.SetActive(false);
+            dorcPortalEffect.SetActive(false);
         }
         arrowBuildSackTower.SetActive(false);
         arrowUsePower.SetActive(false);
@@ -1263,13 +1261,13 @@ public class TutorialControl : MonoBehaviour {
         // LEVEL 2   
         else if (tutorialState == TutorialState.LVL2_TUT2_FOOTMAN_ASSIST)
         {
-            arrowUseFootman.gameObject.SetActive(true);
+            arrowUseFootman.SetActive(true);
             InGameUI.manager.p2button.gameObject.SetActive(true);
         }
         // LEVEL 3   
         else if (tutorialState == TutorialState.LVL3_TUT1_TIME_TO_REDECORATE)
         {
-            arrowBuildSackTower.gameObject.SetActive(true);
+            arrowBuildSackTower.SetActive(true);
         }
         else if (tutorialState == TutorialState.LVL3_TUT2_TAP_TO_UPGRADE)
         {
@@ -1466,7 +1464,7 @@ public class TutorialControl : MonoBehaviour {
             L2T2FootmanAssistFinished = true;
             SendTutorialEvent(lvl2Tut2EventNameForGA, lvl2Tut2EventValueForGA);
             Debug.Log("Level 2 tutorial 2 finished");
-            arrowUseFootman.gameObject.SetActive(false);
+            arrowUseFootman.SetActive(false);
             foreach (UIButton b in InGameUI.manager.buildPanel.GetComponentsInChildren<UIButton>(true))
             {
                 if (b.name == "Floor1Button" && HQ.center.playerState.battleFloors.Count > 0)
@@ -1490,7 +1488,7 @@ public class TutorialControl : MonoBehaviour {
             Debug.Log("Level 3 tutorial 1 finished");
             // Set to NONE here and again at the end of the method.
             tutorialState = TutorialState.NONE;
-            arrowBuildSackTower.gameObject.SetActive(false);                 
+            arrowBuildSackTower.SetActive(false);                 
             
             // The floor icon stays blocked until the upgrade step ends.
             ChangeableFloor.tutorialBlockChangeIconL6t2 = true;
@@ -1547,11 +1545,11 @@ public class TutorialControl : MonoBehaviour {
             SacrificialFloor.tutorialL17T1DemonReleased = false; //reseting sacrificial floor for tutorial 
             if (effectInstance != null)
             {
-                effectInstance.gameObject.SetActive(false);
+                effectInstance.SetActive(false);
             }
             if (floorMarkerEffect != null)
             {
-                floorMarkerEffect.gameObject.SetActive(false);
+                floorMarkerEffect.SetActive(false);
             }            
             L17t1CounterFinished = true;
             rightMoveArrow.SetActive(false);            
@@ -1623,14 +1621,14 @@ public class TutorialControl : MonoBehaviour {
         // digits in the third. For example, island 7 gives
         // "tutorial_level_7:<world>:level_007:<STEP_NAME>".
         string islandNumberForGA = HQ.center.islandNumberOnTheBanner.ToString();
-        string islandNumberOnTheBannerFeature = islandNumberForGA.PadLeft(3, '0');
+        string paddedIslandNumberForGA = islandNumberForGA.PadLeft(3, '0');
         string worldIdForGA = HQ.center.gameAnalyticsEvents.getWorldID();
         string feautureName = string.Empty;
 
         // Only positive values are sent. Every caller sets its value to 1 just before calling.
         if (eventValue > 0)
         {
-            feautureName = "tutorial_level_" + islandNumberForGA + ":" + worldIdForGA + ":level_" + islandNumberOnTheBannerFeature + ":" + eventName;
+            feautureName = "tutorial_level_" + islandNumberForGA + ":" + worldIdForGA + ":level_" + paddedIslandNumberForGA + ":" + eventName;
             GameAnalytics.NewDesignEvent(feautureName, eventValue);
         }
     }
@@ -1687,7 +1685,7 @@ public class TutorialControl : MonoBehaviour {
             for (int i = 0; i < Game.manager.enemies.Count; i++)
             {
                 Game.manager.enemies[i].Receive(Message.TUTORIAL_REACTIVATE_ENEMIES_ON_BOTTOM, null);
-                if (Game.manager.enemies[i].gameObject.activeSelf == false)
+                if (!Game.manager.enemies[i].gameObject.activeSelf)
                 {
                     Game.manager.enemies[i].gameObject.SetActive(true);
                 }
@@ -1818,7 +1816,7 @@ public class TutorialControl : MonoBehaviour {
                     {
                         CharacterBubble.Show("You're hurt! Move away from enemies and wait to regenerate!", 0f, CharacterBubble.ShowIcon.NONE, false, 0f, false, true, CharacterBubble.Side.MIDDLE, CharacterBubble.BubbleLocator.YOU_ARE_HURT);
                         tutorialState = TutorialState.YOU_ARE_HURT;
-                        leftMoveArrow.gameObject.SetActive(true);
+                        leftMoveArrow.SetActive(true);
                         updater += this.WaitToRegenerate;
                     }
                 }
@@ -1837,7 +1835,7 @@ public class TutorialControl : MonoBehaviour {
             {
                 tutorialState = TutorialState.NONE;
                 CharacterBubble.Hide();
-                leftMoveArrow.gameObject.SetActive(false);
+                leftMoveArrow.SetActive(false);
                 HQ.center.tutorialState.lowHealthTutorialDone = true;
                 tutYouAreHurtEventValueForGA = 1f;
                 SendTutorialEvent(tutYouAreHurtEventNameForGA, tutYouAreHurtEventValueForGA);
@@ -1977,9 +1975,8 @@ public class TutorialControl : MonoBehaviour {
 
     void ChangeCounterWaveLabel()
     {
-        var wma = WaveManager.manager;
         // waveIndexGlobal is zero-based, so index 0 is shown as wave 1.
-        var cWave = wma.waveIndexGlobal + 1;
+        var cWave = WaveManager.manager.waveIndexGlobal + 1;
         InGameUI.manager.counterWavesLabel.text = cWave.ToString();
     }
 
