@@ -7,13 +7,12 @@ public class CloudManager : MonoBehaviour {
 
 	// Use this for initialization
 	void Awake () {
-		float y = 0f;
-		Vector3 v = new Vector3(0, y, 8f);
+		Vector3 v = new Vector3(0, 0f, 8f);
 
 		// Spawns 15 to 21 clouds, each placed 3 to 7.2 units higher than the last, starting from y
 		// 0.
-		int num = Random.Range(15,22);
-		for (int i = 0; i < num; i++) {
+		int cloudCount = Random.Range(15,22);
+		for (int i = 0; i < cloudCount; i++) {
 			// The modulo maps 0 to 99 onto the prefab indices; an empty prefab array would divide
 			// by zero.
 			int index = Random.Range(0, 100) % prefabs.Length;
@@ -51,7 +50,7 @@ public class Cloud
 	public Cloud(Transform t, float speed) {
 		transform = t;
 		wspeed = speed;
-		angle = Random.Range(0f,(float)Mathf.PI);
+		angle = Random.Range(0f,Mathf.PI);
 		range = Random.Range(-70,40);
 		rangeX = Random.Range(10,100);
 		// Depth offsets between -10 and 10 are pushed to 15 to keep clouds out of the central

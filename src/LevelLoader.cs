@@ -30,7 +30,7 @@ public class LevelLoader : MonoBehaviour {
 	private List<string> unlockedTips = new List<string>();
 	
 	private TabTale.IModalHandle _handler;
-	private float presentStateOfSound;
+	private float savedMusicVolume;
 	
 	private Updater updater;
 	private bool loadDirectly;
@@ -87,10 +87,10 @@ public class LevelLoader : MonoBehaviour {
 		CreateLoader();
 		
 		Location location = HQ.strategy.namedLocations["playerBase"];
-		bool conqueredInFirstPlace = HQ.strategy.worldState.neverConqueredByPlayer(location);
+		bool playerBaseNeverConquered = HQ.strategy.worldState.neverConqueredByPlayer(location);
 		
 				
-		if(conqueredInFirstPlace && HQ.center.shouldShowComicBook && !HQ.center.comicBookShown) {
+		if(playerBaseNeverConquered && HQ.center.shouldShowComicBook && !HQ.center.comicBookShown) {
 			theLoader.LoadSceneInternal("comicbook");
 			HQ.center.comicBookShown = true;
 			HQ.center.shouldShowComicBook = false;
@@ -212,13 +212,13 @@ public class LevelLoader : MonoBehaviour {
 			// Restores the music volume that was saved before the interstitial, only for map loads
 			// through the loader scene where ads are not skipped.
 			if(HQ.center.playerState.skipAds == false && (loadWhat == "map") && !loadDirectly){
-				TurnOffSoundUntilVideoIsOver();
+				RestoreMusicVolumeAfterInterstitial();
 			}
 		}
 	}
 	
-	private void TurnOffSoundUntilVideoIsOver() {
-		HQ.SetLevelMusicVolume(presentStateOfSound);
+	private void RestoreMusicVolumeAfterInterstitial() {
+		HQ.SetLevelMusicVolume(savedMusicVolume);
 	}
 	
 	private void WaitForLoadingAnimtionClose() {
@@ -290,7 +290,7 @@ public class LevelLoader : MonoBehaviour {
 	    // Music is muted while the interstitial is shown, and the volume is saved for restoring
 	    // once the gate opens.
 	    if( (HQ.center.playerState.skipAds == false) && (loadWhat == "map")){
-			presentStateOfSound = HQ.GetLevelMusicVolume();
+			savedMusicVolume = HQ.GetLevelMusicVolume();
 			HQ.SetLevelMusicVolume(0f);
             TabTale.GameApplication.Instance.LocationManager.Show(TabTale.ApplicationLocation.Interstitial, true);			
 		}

@@ -45,7 +45,7 @@ public class LoadingCounterInit : MonoBehaviour {
 				
 				loadingCounter += (int) incrementBy;
 				
-				counterText = ((int) loadingCounter).ToString() + "%";
+				counterText = loadingCounter.ToString() + "%";
 				loadingCounterText.text = counterText;
 				loadingCounterShadow.text = counterText;
 				

@@ -46,7 +46,7 @@ public class MainMenu : GameView {
 	private float timeOutTimer;
 
 	private bool inputBlocked;
-	private float musicVolume = -1f;//set in GoToScene method, used to get proper value after music stopped and loading scene was changed
+	private float musicVolume = -1f;//set in PlayIntroMovie, restored in GoToScene, used to get proper value after music stopped and loading scene was changed
 	
 	public static MainMenu persistentInstance = null;// powinno się pojawić tylko raz w grze, i istnieć przez cały czas
 
@@ -155,7 +155,7 @@ public class MainMenu : GameView {
 			updater -= TimeOut;
 			// Input is not unblocked while a model sync is running, since that sync clears the
 			// block itself.
-			if(modelSyncStarted == false)
+			if(!modelSyncStarted)
 			{
 				inputBlocked = false;
 				SetMainText("Tap to play");
@@ -253,14 +253,14 @@ public class MainMenu : GameView {
 		
 		if(socialService.IsAuthenticated)
 		{
-			if(modelSyncStarted == false)
+			if(!modelSyncStarted)
 			{
 				SetMainText("Tap to play");
 			}
 			gpButton.SetActive(false);
 			inputBlocked = false;
 		}
-		else if(modelSyncStarted == false)
+		else if(!modelSyncStarted)
 		{
 			// A failed or cancelled sign-in gives the menu back.
 			SetMainText("Tap to play");
@@ -270,7 +270,7 @@ public class MainMenu : GameView {
 	
 	private void OnSocialSync(){
 		Debug.LogWarning("######## FB login");
-		if(modelSyncStarted == false)
+		if(!modelSyncStarted)
 		{
 			SetMainText("Tap to play");
 		}

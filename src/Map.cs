@@ -354,7 +354,7 @@ public class Map : Atom
 			}
 			case MapSequencePhase.WAIT_STORE_UNLOCK:
 			{
-				if (phaseTimer.finished == true)
+				if (phaseTimer.finished)
 				{
                     HQ.center.uiManager.itemShopGUI.openShopAutomaticallyOnLevelEntrance(true);
 
@@ -429,7 +429,7 @@ public class Map : Atom
 			{
                 if (nextIslandLoc != null)
                 {
-                    if (phaseTimer.finished == true)
+                    if (phaseTimer.finished)
                     {
                         phaseTimer.SetTime(zeppelinIgnitionTime);
                         mapSequencePhase = MapSequencePhase.IGNITING_ZEPPELIN;
@@ -449,7 +449,7 @@ public class Map : Atom
 			}
 			case MapSequencePhase.IGNITING_ZEPPELIN:
 			{
-				if (phaseTimer.finished == true)
+				if (phaseTimer.finished)
 				{
 					AudioController.Play("Zeppelin_fly");
 					zeppelinScript.travelTo(nextIsland.gameObject);
@@ -603,7 +603,7 @@ public class Map : Atom
 	{
 		bool newIslandTapArrowState = true;
 
-		if (HQ.center.mapTutorialFinished == true)
+		if (HQ.center.mapTutorialFinished)
 		{
 			newIslandTapArrowState = false;
 		}

@@ -35,16 +35,16 @@ public class MapSheet:IConfigData
         mapDefinitions.Clear();
         islandDefinitions.Clear();
 		
-		UnityEngine.Object xdoc = Resources.Load("MapSheet");
-		TextAsset text = xdoc as TextAsset;
-		XmlDocument reader = new XmlDocument();
+		UnityEngine.Object asset = Resources.Load("MapSheet");
+		TextAsset text = asset as TextAsset;
+		XmlDocument document = new XmlDocument();
 		// Setting XmlResolver to null stops LoadXml from fetching external DTDs or entities.
-		reader.XmlResolver = null;
-		reader.LoadXml(text.text);
+		document.XmlResolver = null;
+		document.LoadXml(text.text);
 		
 		// Only the first element with the "Map" tag is read; other unknown child tags are ignored.
 		// Duplicate names overwrite earlier entries.
-		XmlNode defNode = reader.GetElementsByTagName(TagName)[0];
+		XmlNode defNode = document.GetElementsByTagName(TagName)[0];
 		if (defNode != null)
 		{
 			foreach (XmlNode node in defNode.ChildNodes)

@@ -178,8 +178,7 @@ public class ScriptableCamera : MonoBehaviour {
 	public void panCameraTowardsTarget()
 	{
 		Vector3 updateMovement = new Vector3 (0, frameMovement, 0);
-		Vector3 updatePosition = updateMovement + transform.position;		
-		transform.position = updatePosition;		
+		transform.position = updateMovement + transform.position;		
 		
 		if (currentScrollFrame < numAccelerationFrames)
 		{
