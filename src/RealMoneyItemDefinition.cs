@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Xml;
 
 /// <summary>
@@ -38,18 +37,9 @@ public class RealMoneyItemDefinition {
 		RealMoneyItemDefinition def = new RealMoneyItemDefinition();
 		def.id = SheetXml.String(node, "id", def.id);
 		def.name = SheetXml.String(node, "name", def.name);
-		XmlAttribute kind = node.Attributes["kind"];
-		if (kind != null) {
-			def.kind = int.Parse(kind.Value, NumberStyles.Integer, CultureInfo.InvariantCulture);
-		}
-		XmlAttribute iconName = node.Attributes["iconName"];
-		if (iconName != null) {
-			def.iconName = iconName.Value;
-		}
-		XmlAttribute description = node.Attributes["description"];
-		if (description != null) {
-			def.description = description.Value;
-		}
+		def.kind = SheetXml.Int(node, "kind", def.kind);
+		def.iconName = SheetXml.String(node, "iconName", def.iconName);
+		def.description = SheetXml.String(node, "description", def.description);
 		foreach (XmlNode child in node.ChildNodes) {
 			if (child.Name == RealMoneyAward.TagName) {
 				def.Award.Add(RealMoneyAward.CreateFrom(child));

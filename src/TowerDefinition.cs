@@ -33,8 +33,7 @@ public class TowerDefinition
 			}
 			FloorDefinition floor = new FloorDefinition();
 			floor.kind = (Floor.Kind)Enum.Parse(typeof(Floor.Kind), SheetXml.String(child, "kind", string.Empty));
-			XmlAttribute level = child.Attributes["level"];
-			floor.level = level != null ? int.Parse(level.Value, NumberStyles.Integer, CultureInfo.InvariantCulture) : 1;
+			floor.level = SheetXml.Int(child, "level", 1);
 			def.floors.Add(floor);
 		}
 		return def;
